@@ -1,0 +1,18 @@
+/*
+ * Declares a component whose Start and Update do nothing.
+ */
+using UnityEngine;
+
+public class AmazonInsightsManager : MonoBehaviour
+{
+
+    private void Start()
+    {
+        
+    }
+
+    private void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// One-off goal tied to a single bike, completed from the upgrade event for that bike.
+/// </summary>
+public class ChallengeFullyUpgradeBike : ChallengeBase
+{
+	public int bikeID;
+
+
+	void OnEnable()
+	{
+		FEUpgrade.onUpgradeBike += BikeUpgraded;
+	}
+
+	void OnDisable()
+	{
+		FEUpgrade.onUpgradeBike -= BikeUpgraded;
+	}
+
+	private void BikeUpgraded(int currentBikeID)
+	{
+		// Completes only when the upgraded bike matches bikeID and the selected bike's level reads
+		// 0 at that moment.
+		if (!HasBeenCompleted() && currentBikeID == bikeID && EKBikeMgr.SelectedBike.level == 0f)
+			ChallengeCompleted();
+	}
+	
+public override void UpdateProgress()
+{
+}
+
+
+	public override void GetProgress(out float challengeProgress, out float target)
+	{
+		if (HasBeenCompleted())
+			challengeProgress = 1f;
+		else
+			challengeProgress = 0f;
+		target = 1f;
+	}
+
+	public override string GetString(bool inGame)
+	{
+		string challengeString;
+		EKBikeDef bike = EKBikeMgr.GetBikeByID(bikeID);
+		challengeString = string.Format(Language.Get("ChallengeFullyUpgradeBike"), bike.Name);
+		return challengeString;
+	}
+
+	public override void ClearProgress()
+	{
+	}
+}

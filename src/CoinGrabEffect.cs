@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CoinGrabEffect : MonoBehaviour
+{
+	private void OnFinish()
+	{
+		gameObject.SetActive(false);
+	}
+}

@@ -1,0 +1,49 @@
+using Fabric;
+using UnityEngine;
+
+/// <summary>
+/// Moves the suspension graphic to follow on local Y and plays a front suspension sound when
+/// compressed.
+/// </summary>
+public class EKSlideSuspension : MonoBehaviour
+{
+	private const float suspensionLength = 0.5f;
+
+	public Transform follow;
+
+	public Transform position;
+
+	private Vector3 curPosition;
+
+	private float normDist;
+
+	private void Start()
+	{
+		curPosition = position.localPosition;
+		// Reference point half a unit (suspensionLength) up from this transform; the rest distance
+		// to it is measured once.
+		Vector3 b = base.transform.position + base.transform.up * 0.5f;
+		normDist = (position.position - b).magnitude;
+	}
+
+	private void LateUpdate()
+	{
+		Vector3 vector = base.transform.InverseTransformPoint(follow.transform.position);
+		curPosition.y = vector.y;
+		position.localPosition = curPosition;
+		if (normDist != 0f)
+		{
+			Vector3 b = base.transform.position + base.transform.up * 0.5f;
+			Vector3 vector2 = position.position - b;
+			float magnitude = vector2.magnitude;
+			float num = magnitude / normDist;
+			// Sound plays only below 80% of rest length; intensity 1 - (ratio - 0.2) * 2.5 runs
+			// from 0 at 0.8 to 1 at 0.2.
+			if (num < 0.8f)
+			{
+				EventManager.Instance.SetParameter("FrontSuspension", "Intensity", 1f - (num - 0.2f) * 2.5f, base.gameObject);
+				EventManager.Instance.PostEvent("FrontSuspension", EventAction.PlaySound, null, base.gameObject);
+			}
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+public class SoundStingHandler : MonoBehaviour
+{
+	void Start ()
+	{
+	}	
+	void Update ()
+	{
+	
+	}
+}

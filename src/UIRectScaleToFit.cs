@@ -1,0 +1,51 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class UIRectScaleToFit : MonoBehaviour {
+
+	public RectTransform fitThis;
+
+	public bool keepAspect;
+
+	private RectTransform trans;
+
+	protected void Awake()
+	{
+		Apply();
+	}
+
+	protected void OnRectTransformDimensionsChange()
+	{
+		Apply();
+	}
+	
+	private void Apply()
+	{
+		if(fitThis == null)
+			return;
+
+		if(trans == null)
+			trans = transform as RectTransform;
+
+		Vector3 scale = new Vector3();
+		scale.x = trans.rect.width / fitThis.rect.width;
+		scale.y = trans.rect.height / fitThis.rect.height;
+
+		// Skips a zero-size rect so the fitted object is never collapsed; a zero-size fitThis
+		// divides to infinity and is not caught.
+		if(scale.x == 0 || scale.y == 0)
+			return;
+
+		if(keepAspect)
+		{
+			// Uses the smaller factor so both sides fit.
+			scale.x = Mathf.Min(scale.x, scale.y);
+			scale.y = scale.x;
+		}
+		scale.z = 1.0f;
+
+		fitThis.localScale = scale;
+	}
+
+
+}
