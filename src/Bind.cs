@@ -96,7 +96,7 @@ public class Bind
 		// Both infos may be null here, in which case reads return null and writes do nothing.
 		return new Bind(parentO, parentType, propInfo, fieldInfo, type);
 	}
-	public Object GetValue()
+	public System.Object GetValue()
 	{
 		if (propInfo != null)
 			return propInfo.GetValue(Convert.ChangeType(parentO, parentType), null);

@@ -90,12 +90,12 @@ public class EKGame : MonoBehaviour
 	
 	void Start ()
 	{
-		UtilsScene.CallWhenLoaded( "ALLLOADED", AllLoaded );
+		UtilsScene.CallWhenLoaded( "AllLoaded", AllLoaded );
 	}
 
 	static bool doDelayedQuit = false;
 	/// <summary>
-	/// Runs once every scene reports "ALLLOADED"; until then Pridevel and PridevelGo are null.
+	/// Runs once every scene reports "AllLoaded"; until then Pridevel and PridevelGo are null.
 	/// </summary>
 	void AllLoaded( object userData )
 	{

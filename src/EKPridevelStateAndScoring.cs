@@ -1,4 +1,5 @@
 using UnityEngine;
+using UtilsExtensions;
 using System.Collections.Generic;
 using System.Linq;
 

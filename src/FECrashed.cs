@@ -466,7 +466,7 @@ public class FECrashed : MonoBehaviour
 
     private void ShowButtons()
     {
-        UtilsMonoSceneSingleton<FEHUD>.Instance.ShowHUDBtns();
+        UtilsMonoSceneSingleton<FEHUD>.Instance.ShowHUDBtns(true);
         if (replayBtn != null && replayBtn.gameObject.activeSelf)
         {
             replayBtn.interactable = true;

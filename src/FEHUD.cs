@@ -607,7 +607,7 @@ public class FEHUD : UtilsMonoSceneSingleton<FEHUD>
     
     public void CrashedButtons()
     {
-        if(FECrashed.GetCrashedTarget() == FECrashed.CrashType.None)
+        if(FECrashed.GetCrashedTarget() == FECrashed.CrashedTarget.none)
         {
             ShowCrashedButtons(false);
         }

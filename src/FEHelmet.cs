@@ -50,7 +50,7 @@ public class FEHelmet : MonoBehaviour
 	{
         if (def != null)
         {
-            PageCarouselUI pages = page.pages;
+            UIPages pages = page.pages;
             // Scrolls only when the carousel is not already on this tile's page.
             if (pages.curPage != page.curIndex)
             {

@@ -188,7 +188,7 @@ public class FEPause : MonoBehaviour
         // this indexes out of range.
         for (int i = 0; i < UtilsMonoSceneSingleton<ChallengeMgr>.Instance.GetNumActiveChallenges(); ++i)
         {
-            activeChallenges[i].SetUp(i);
+            activeChallenges[i].SetUp(i, true);
         }
     }
 
@@ -316,7 +316,7 @@ public class FEPause : MonoBehaviour
 
 	void NowQuit(UtilsHistory.HistoryGoToOperation op)
 	{
-		EKGame.Quit(pushState: false, now: true);
+		EKGame.Quit(goToLevels: false, alreadyDoneQuit: true);
 	}
 
 

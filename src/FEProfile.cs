@@ -260,7 +260,7 @@ public class FEProfile : MonoBehaviour, FEDisableInfoBar
 		}
 
         SoundMgr.PlayFlames("FlameFlare");
-        flames.FlareUp();
+        flames.FlareUp(null);
 
         // Stops any unfinished slide, so two tweens never move the button at once.
         if (moveTween != null)

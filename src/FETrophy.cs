@@ -4,6 +4,7 @@
  * count it down.
  */
 using UnityEngine;
+using UtilsExtensions;
 
 public class FETrophy : MonoBehaviour
 {

@@ -77,7 +77,7 @@ public class IAPManager : UtilsMonoSceneSingleton<IAPManager>
         else if (itemID.StartsWith("pridevel.bike"))
 		{
 			int bikeID = 0;
-			if (Int32.TryParse(itemID.Substring(9), out bikeID))
+			if (Int32.TryParse(itemID.Substring(13), out bikeID))
 			{
 				EKBikeDef bike = EKBikeMgr.GetBikeByID(bikeID);
 				if (bike != null)

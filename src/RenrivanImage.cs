@@ -85,7 +85,7 @@ public class RenrivanImage
 	/// already there. It also re-queues an unloaded entry; the load starts only while nothing else
 	/// is loading.
 	/// </summary>
-	public static RenrivanImage Get(string name, bool createSprite)
+	public static RenrivanImage Get(string name, bool createSprite = true)
 	{
 		RenrivanImage g;
 		

@@ -67,7 +67,7 @@ public class RenrivanMetrics
 		}
 	}
 
-	public static void EndEvent(string eventName, Dictionary<string, object> parameters)
+	public static void EndEvent(string eventName, Dictionary<string, object> parameters = null)
 	{
 		EndEvent(eventName, -1, parameters);
 	}

@@ -293,7 +293,7 @@ public class SoundMgr : UtilsMonoSceneSingleton<SoundMgr>
 		Fabric.EventManager.Instance.PostEvent(buttonMessage, Fabric.EventAction.PlaySound, null, UtilsMonoSceneSingleton<SoundMgr>.Instance.gameObject);
 	}
 
-	static public void PlayStinger (string stingerName, bool strict)
+	static public void PlayStinger (string stingerName, bool strict = true)
 	{	
 		if (!UtilsMonoSceneSingleton<SoundMgr>.Exists()) return;
 
@@ -398,7 +398,7 @@ public class SoundMgr : UtilsMonoSceneSingleton<SoundMgr>
 		}
 	}
 
-	static public void MusicPlayer (string musicPiece, bool allowCurrentToContinue, float delay)
+	static public void MusicPlayer (string musicPiece, bool allowCurrentToContinue = false, float delay = 0f)
 	{
         // Asking for the piece already playing does nothing, so a running track is not restarted.
         if (musicPiece == _currentMusicPiece || !UtilsMonoSceneSingleton<SoundMgr>.Exists())

@@ -88,7 +88,7 @@ public class TDPlayerPrefs
 	/// <summary>
     /// Set the value of a preference.
     /// </summary>
-    public static void SetInt(string key, int val, TDPlayerPrefsSyncType sync, int version = 0)
+    public static void SetInt(string key, int val, TDPlayerPrefsSyncType sync = TDPlayerPrefsSyncType.Local, int version = 0)
 	{
 		Init();
 
@@ -115,7 +115,7 @@ public class TDPlayerPrefs
 	/// <summary>
 	/// Set the value of a preference.
 	/// </summary>
-	public static void SetFloat(string key, float val, TDPlayerPrefsSyncType sync, int version = 0)
+	public static void SetFloat(string key, float val, TDPlayerPrefsSyncType sync = TDPlayerPrefsSyncType.Local, int version = 0)
 	{
 		Init();
 
@@ -141,7 +141,7 @@ public class TDPlayerPrefs
 	/// <summary>
 	/// Set the value of a preference.
 	/// </summary>
-	public static void SetString(string key, string val, TDPlayerPrefsSyncType sync, int version = 0)
+	public static void SetString(string key, string val, TDPlayerPrefsSyncType sync = TDPlayerPrefsSyncType.Local, int version = 0)
 	{
 		Init();
 

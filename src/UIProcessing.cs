@@ -42,7 +42,7 @@ public class UIProcessing : Renrivan.SingletonScene<UIProcessing>, FEDisableInfo
 			temp();
 	}
 
-	public static void Close(System.Action onClosed)
+	public static void Close(System.Action onClosed = null)
 	{
 		UIProcessing.onClosed = onClosed;
 		UtilsHistory.GoBack();

@@ -128,12 +128,12 @@ public class UIQuestionCharacter : UtilsMonoSceneSingleton<UIQuestionCharacter>,
 		return Ask(question, null,  ButtonIcon.none, null, ButtonIcon.none, callback, character, true, true, showBackground, animType);
 	}
 
-	static public UIQuestionCharacter.Question Ask( string question, string buttonText, ButtonIcon buttonIcon, QuestionCallBack callback, Character character, bool autoClose = true, bool popUp = true ) 
+	static public UIQuestionCharacter.Question Ask( string question, string buttonText, ButtonIcon buttonIcon, QuestionCallBack callback = null, Character character = Character.mechanic, bool autoClose = true, bool popUp = true ) 
 	{
 		return Ask(question, buttonText, buttonIcon, null, ButtonIcon.none, callback, character, autoClose, popUp);
 	}
 	
-	static public UIQuestionCharacter.Question Ask( string question, string buttonText, ButtonIcon buttonIcon, string buttonText2, ButtonIcon buttonIcon2, QuestionCallBack callback, Character character, bool autoClose = true, bool popUp = true, bool showBackground = true, UITutorialAnimation.TutorialAnimType animType = UITutorialAnimation.TutorialAnimType.none) 
+	static public UIQuestionCharacter.Question Ask( string question, string buttonText, ButtonIcon buttonIcon, string buttonText2, ButtonIcon buttonIcon2, QuestionCallBack callback, Character character = Character.mechanic, bool autoClose = true, bool popUp = true, bool showBackground = true, UITutorialAnimation.TutorialAnimType animType = UITutorialAnimation.TutorialAnimType.none) 
 	{
 		Sprite[] buttonIcons = UIQuestionCharacter.Instance.buttonIcons;
 		// The enum values index buttonIcons, so that array must follow ButtonIcon order, with none
@@ -141,7 +141,7 @@ public class UIQuestionCharacter : UtilsMonoSceneSingleton<UIQuestionCharacter>,
 		return Ask(question, buttonText, buttonIcons[(int)buttonIcon], buttonText2, buttonIcons[(int)buttonIcon2], callback, character, autoClose, popUp, showBackground, animType);
 	}
 
-	static public UIQuestionCharacter.Question Ask( string question, string buttonText, ButtonIcon buttonIcon, string buttonText2, ButtonIcon buttonIcon2, string buttonText3, ButtonIcon buttonIcon3, QuestionCallBack callback, Character character, bool autoClose = true, bool popUp = true, bool showBackground = true, UITutorialAnimation.TutorialAnimType animType = UITutorialAnimation.TutorialAnimType.none) 
+	static public UIQuestionCharacter.Question Ask( string question, string buttonText, ButtonIcon buttonIcon, string buttonText2, ButtonIcon buttonIcon2, string buttonText3, ButtonIcon buttonIcon3, QuestionCallBack callback, Character character = Character.mechanic, bool autoClose = true, bool popUp = true, bool showBackground = true, UITutorialAnimation.TutorialAnimType animType = UITutorialAnimation.TutorialAnimType.none) 
 	{
 		Sprite[] buttonIcons = UIQuestionCharacter.Instance.buttonIcons;
 		return Ask(question, buttonText, buttonIcons[(int)buttonIcon], buttonText2, buttonIcons[(int)buttonIcon2], buttonText3, buttonIcons[(int)buttonIcon3], callback, character, autoClose, popUp, showBackground, animType );

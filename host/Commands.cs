@@ -1,0 +1,183 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The typed commands a person plays the game with, one a line: what a finger, a pad, the
+/// physics engine or an animation event would do in the Unity player.
+/// </summary>
+public static class Commands
+{
+	public static TextWriter output = Console.Out;
+
+	/// <summary>
+	/// Runs one command line; false when the game has quit.
+	/// </summary>
+	public static bool Run(string line)
+	{
+		string[] words = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#"))
+			return true;
+		switch (words[0])
+		{
+			case "frames":
+				Frames(words.Length > 1 ? int.Parse(words[1]) : 1);
+				break;
+			case "send":
+				if (words.Length > 3)
+					Find(words[1]).SendMessage(words[2], Argument(words[3]));
+				else
+					Find(words[1]).SendMessage(words[2]);
+				break;
+			case "goto":
+				UtilsHistory.GoTo(words[1]);
+				break;
+			case "back":
+				UtilsHistory.GoBack();
+				break;
+			case "axis":
+				Input.SetAxis(words[1], Number(words[2]));
+				break;
+			case "button":
+				Input.SetButton(words[1], words[2] == "down");
+				break;
+			case "touch":
+				Touch(new Vector2(Number(words[1]), Number(words[2])));
+				break;
+			case "place":
+				Place(Find(words[1]), new Vector2(Number(words[2]), Number(words[3])), words.Length > 5 ? new Vector2(Number(words[4]), Number(words[5])) : (Vector2?)null);
+				break;
+			case "trigger":
+				Find(words[1]).SendMessage(words.Length > 3 && words[3] == "exit" ? "OnTriggerExit2D" : "OnTriggerEnter2D", Find(words[2]).GetComponentInChildren<Collider2D>(), SendMessageOptions.DontRequireReceiver);
+				break;
+			case "contact":
+				Contact(Find(words[1]), Find(words[2]), words.Length > 3 ? Number(words[3]) : 1f);
+				break;
+			case "show":
+				Show();
+				break;
+			case "prefs":
+				Prefs(words.Length > 1 ? words[1] : "");
+				break;
+			default:
+				output.WriteLine("Unknown command: " + words[0]);
+				break;
+		}
+		return !Application.quitRequested;
+	}
+
+	public static void Frames(int count)
+	{
+		for (int i = 0; i < count && !Application.quitRequested; i++)
+			EngineLoop.Step();
+	}
+
+	/// <summary>
+	/// A path starts at a root object, active or not, and goes down by child names.
+	/// </summary>
+	public static GameObject Find(string path)
+	{
+		string[] names = path.Split(new[] { '/' }, 2);
+		foreach (GameObject root in EngineLoop.rootObjects)
+		{
+			if (root.name != names[0])
+				continue;
+			Transform found = names.Length > 1 ? root.transform.Find(names[1]) : root.transform;
+			if (found != null)
+				return found.gameObject;
+		}
+		throw new ArgumentException("No object at " + path);
+	}
+
+	static object Argument(string word)
+	{
+		int i;
+		float f;
+		if (int.TryParse(word, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+			return i;
+		if (float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+			return f;
+		return word;
+	}
+
+	static float Number(string word)
+	{
+		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>
+	/// A tap: the finger lands for a frame and lifts the next.
+	/// </summary>
+	static void Touch(Vector2 position)
+	{
+		Input.SetTouch(position, TouchPhase.Began);
+		EngineLoop.Step();
+		Input.SetTouch(position, TouchPhase.Ended);
+		EngineLoop.Step();
+		Input.ClearTouches();
+	}
+
+	static void Place(GameObject go, Vector2 position, Vector2? velocity)
+	{
+		go.transform.position = new Vector3(position.x, position.y, go.transform.position.z);
+		Rigidbody2D body = go.GetComponent<Rigidbody2D>();
+		if (body != null)
+		{
+			body.position = position;
+			if (velocity.HasValue)
+				body.velocity = velocity.Value;
+		}
+	}
+
+	static void Contact(GameObject go, GameObject other, float speed)
+	{
+		Collision2D collision = new Collision2D();
+		collision.collider = other.GetComponentInChildren<Collider2D>();
+		collision.otherCollider = go.GetComponentInChildren<Collider2D>();
+		collision.rigidbody = other.GetComponentInParent<Rigidbody2D>();
+		collision.otherRigidbody = go.GetComponentInParent<Rigidbody2D>();
+		collision.relativeVelocity = new Vector2(0, -speed);
+		ContactPoint2D point = new ContactPoint2D();
+		point.point = go.transform.position;
+		point.normal = Vector2.up;
+		point.collider = collision.collider;
+		point.otherCollider = collision.otherCollider;
+		collision.contacts = new[] { point };
+		go.SendMessage("OnCollisionEnter2D", collision, SendMessageOptions.DontRequireReceiver);
+	}
+
+	static void Show()
+	{
+		GameObject current = UtilsHistory.CurrentHistory();
+		output.WriteLine("screen: " + (current != null ? current.name : "(none)"));
+		output.Write("shown:");
+		foreach (GameObject root in EngineLoop.rootObjects)
+		{
+			if (root.activeSelf && root.GetComponent<UtilsScene>() != null)
+				output.Write(" " + root.name);
+		}
+		output.WriteLine();
+	}
+
+	static void Prefs(string prefix)
+	{
+		TDPlayerPrefs.ForAllKeys(key =>
+		{
+			if (!key.StartsWith(prefix, StringComparison.Ordinal))
+				return;
+			switch (TDPlayerPrefs.GetType(key))
+			{
+				case TDPlayerPrefsTypes.Integer:
+					output.WriteLine(key + " = " + TDPlayerPrefs.GetInt(key));
+					break;
+				case TDPlayerPrefsTypes.Float:
+					output.WriteLine(key + " = " + TDPlayerPrefs.GetFloat(key).ToString(CultureInfo.InvariantCulture));
+					break;
+				default:
+					output.WriteLine(key + " = " + TDPlayerPrefs.GetString(key));
+					break;
+			}
+		});
+	}
+}

@@ -1,0 +1,87 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Builds what the game's scenes hold and sets it going, as the Unity player does when it loads
+/// them: the boot scene (cameras, managers, sound, pop-up frame, dialogs, splash) first, then the
+/// menu screens, then the "AllLoaded" marker that tells the splash that loading is over.
+/// </summary>
+public static class GameStart
+{
+	/// <summary>
+	/// Screens that no first-commit script drives yet are still built, blank, so the router can
+	/// move through them.
+	/// </summary>
+	public static readonly string[] BlankScreens = { "Setup", "Levels", "SubLevels", "BikeInfo", "Upgrade", "Shop", "Outfits", "Helmets", "Profile", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "GoalsComplete", "Goals", "Results", "Credits" };
+
+	public static void Boot()
+	{
+		BootScene();
+		// The menu scenes arrive a frame after the splash, as an additive load would.
+		EngineLoop.Step();
+		MenuScenes();
+		Scene("AllLoaded", false);
+	}
+
+	static void BootScene()
+	{
+		Resources.Register("Achievements", ScriptableObject.CreateInstance<UniSocialAchievements>());
+		Resources.Register("Leaderboards", ScriptableObject.CreateInstance<UniSocialLeaderboardDefs>());
+
+		Camera gameCamera = new GameObject("GameCamera").AddComponent<Camera>();
+		gameCamera.tag = "MainCamera";
+		new GameObject("GUICamera").AddComponent<Camera>();
+		new GameObject("GUIBarCamera").AddComponent<Camera>().gameObject.AddComponent<FEGUIBarCam>();
+
+		Scene("SoundManager", true, typeof(SoundMgr));
+		Scene("Managers", true, typeof(IAPManager), typeof(InitSocialFeatures), typeof(RenrivanBackShortcut),
+			typeof(RenrivanMetricsUnity), typeof(RenrivanMetricsFacebook), typeof(RenrivanMetricsFlurryAndroid), typeof(RenrivanMetricsInsights));
+
+		GameObject popUp = Scene("PopUp", false, typeof(UIPopUp));
+		UIPopUpBorder border = Placeholders.Fill(new GameObject("Border").AddComponent<UIPopUpBorder>());
+		border.transform.SetParent(popUp.transform, false);
+		popUp.GetComponent<UIPopUp>().border = border;
+
+		GameObject question = Scene("QuestionCharacter", false, typeof(UIScreenTransition), typeof(UIQuestionCharacter));
+		UIQuestionCharacter character = question.GetComponent<UIQuestionCharacter>();
+		character.characters = new UIQuestionCharacter.CharacterDef[] { new UIQuestionCharacter.CharacterDef { objects = new GameObject[1] }, new UIQuestionCharacter.CharacterDef { objects = new GameObject[1] } };
+		character.buttonIcons = new Sprite[Enum.GetValues(typeof(UIQuestionCharacter.ButtonIcon)).Length];
+		character.buttons = new UIQuestionCharacter.Button[3];
+		Placeholders.Fill(character);
+
+		GameObject dialog = Scene("Question", false, typeof(UIQuestion));
+		dialog.GetComponent<UIQuestion>().buttons = new UIQuestion.Button[3];
+		Placeholders.Fill(dialog.GetComponent<UIQuestion>());
+		Scene("Processing", false, typeof(UIProcessing));
+
+		Scene("Splash", true, typeof(FESplash));
+	}
+
+	static void MenuScenes()
+	{
+		Scene("Intro", false, typeof(Animator), typeof(FEIntro));
+		Scene("Main", false, typeof(Animator), typeof(FEMain));
+		foreach (string name in BlankScreens)
+			Scene(name, false);
+	}
+
+	/// <summary>
+	/// A scene root is built inactive so its components are wired before they wake, as a loaded
+	/// scene's are; then it wakes, and screens other than the boot ones are hidden until shown.
+	/// </summary>
+	public static GameObject Scene(string name, bool visible, params Type[] components)
+	{
+		GameObject root = new GameObject(name);
+		root.SetActive(false);
+		root.AddComponent<UtilsScene>();
+		foreach (Type type in components)
+		{
+			Component component = root.GetComponent(type) ?? root.AddComponent(type);
+			if (component is MonoBehaviour)
+				Placeholders.Fill(component);
+		}
+		root.SetActive(true);
+		root.SetActive(visible);
+		return root;
+	}
+}

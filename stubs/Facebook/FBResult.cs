@@ -1,0 +1,16 @@
+// Stand-in for the Facebook SDK's result objects (Facebook SDK for Unity): the offline answers FB gives.
+namespace Facebook.Unity
+{
+	internal class FBResult : IGraphResult, ILoginResult
+	{
+		public string Error { get; private set; }
+		public string RawResult { get; private set; }
+		public bool Cancelled { get; private set; }
+
+		public FBResult(string error, bool cancelled)
+		{
+			Error = error;
+			Cancelled = cancelled;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.Analytics.Analytics (Unity engine): custom events go nowhere and report Ok.
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+	public static class Analytics
+	{
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+		{
+			return AnalyticsResult.Ok;
+		}
+	}
+
+	public enum AnalyticsResult
+	{
+		Ok = 0,
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.ScriptableObject (Unity engine): a data asset; CreateInstance sends Awake and OnEnable as Unity does on load.
+using System;
+
+namespace UnityEngine
+{
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject
+		{
+			return (T)CreateInstance(typeof(T));
+		}
+
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Messages.Call(so, "Awake");
+			Messages.Call(so, "OnEnable");
+			return so;
+		}
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.UI.Image (Unity UI): shows a sprite (holder only).
+namespace UnityEngine.UI
+{
+	public class Image : MaskableGraphic
+	{
+		public Sprite sprite;
+	}
+}
