@@ -150,7 +150,7 @@ public static class Commands
 	static void Show()
 	{
 		GameObject current = UtilsHistory.CurrentHistory();
-		output.WriteLine("screen: " + (current != null ? current.name : "(none)"));
+		output.WriteLine("current: " + (current != null ? current.name : "(none)") + ", " + UtilsHistory.Count + " in history");
 		output.Write("shown:");
 		foreach (GameObject root in EngineLoop.rootObjects)
 		{

@@ -24,7 +24,6 @@ public abstract class ChallengeBase : MonoBehaviour, IComparable {
 
 	public enum GoalType {
 		completeInOneGo, 		  //progress is reset after each jump and on restart
-		completeInOneJump = completeInOneGo, // the name ChallengeHoop and ChallengeLoopTheLoop use
 		completeInOneLevelAttempt,//progress is reset on restart
 		accumulateOverLifetime    //this will accumulate over your lifetime
 	}

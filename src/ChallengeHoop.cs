@@ -64,7 +64,7 @@ public class ChallengeHoop : ChallengeBase
 	/// </summary>
 	private void JumpCompleted(float jumpAirTime, float topHeight, int currentBikeID)
 	{
-		if (completionType == GoalType.completeInOneJump)
+		if (completionType == GoalType.completeInOneGo)
 		{
 			if (progress >= numHoops)
 				ChallengeCompleted();

@@ -28,7 +28,7 @@ public class ChallengeLoopTheLoop : ChallengeBase
 	{
 		// Both one-run and one-jump goals are checked only at run end, so a one-jump goal here
 		// behaves like one run.
-		if (completionType == GoalType.completeInOneLevelAttempt || completionType == GoalType.completeInOneJump)
+		if (completionType == GoalType.completeInOneLevelAttempt || completionType == GoalType.completeInOneGo)
 		{
 			if (progress >= numLoopTheLoops)
 				ChallengeCompleted();

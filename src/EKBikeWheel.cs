@@ -433,7 +433,7 @@ public class EKBikeWheel : MonoBehaviour
 
 				// Back-wheel sideways force is scaled to 35% when positive, so that direction
 				// breaks the suspension less easily.
-				if ( position == WheelPos.Back && suspensionForce.x > 0)
+				if ( position == WheelPos.Rear && suspensionForce.x > 0)
 				{
 					suspensionForce.x *= 0.35f;
 				}

@@ -6,7 +6,7 @@ public class EKIxroTro : MonoBehaviour {
 	public const int baseCheckpointCost = 1000;
 
 	private EKBike bike = null;
-	private EKOutfit outfit = null;
+	private EKOutfit outfit = new EKOutfit();
 	private int currentLoadedOutfitID = -1;
 	private int currentLoadedBikeID = -1;
 	private bool hasCape = false;

@@ -34,7 +34,7 @@ public class EKSharks : MonoBehaviour
 			sprites[i] = sharks[i].GetComponent<TDQSprite9>();
 			// Initial direction comes from the sprite's mirroring: mirrored sprites start moving
 			// toward negative x.
-			directions[i] = ((sprites[i].TransformMode != TDBitmap.TransformModes.Normal) ? (-1) : 1);
+			directions[i] = ((sprites[i].TransformMode != TDBitmap.TransformModes.None) ? (-1) : 1);
 		}
 	}
 
@@ -43,8 +43,8 @@ public class EKSharks : MonoBehaviour
 		for (int i = 0; i < sharks.Length; i++)
 		{
 			sharks[i].localPosition = starts[i];
-			sprites[i].TransformMode = ((!(directions[i] >= 0f)) ? TDBitmap.TransformModes.Mirrored : TDBitmap.TransformModes.Normal);
-			sprites[i].Anchor = ((TDBitmap.TransformModes.Normal != sprites[i].TransformMode) ? TDQuad.Anchors.BottomRight : TDQuad.Anchors.BottomRight);
+			sprites[i].TransformMode = ((!(directions[i] >= 0f)) ? TDBitmap.TransformModes.FlipH : TDBitmap.TransformModes.None);
+			sprites[i].Anchor = ((TDBitmap.TransformModes.None != sprites[i].TransformMode) ? TDQuad.Anchors.BotRight : TDQuad.Anchors.BotRight);
 			// Restores positive speeds since Update flips their sign at each turn.
 			speeds[i] = Mathf.Abs(speeds[i]);
 		}
@@ -81,8 +81,8 @@ public class EKSharks : MonoBehaviour
 			{
 				// Reverses by negating speed, not direction; the facing uses their product.
 				speeds[i] = 0f - speeds[i];
-				sprites[i].TransformMode = ((!(directions[i] * speeds[i] >= 0f)) ? TDBitmap.TransformModes.Mirrored : TDBitmap.TransformModes.Normal);
-				sprites[i].Anchor = ((TDBitmap.TransformModes.Normal != sprites[i].TransformMode) ? TDQuad.Anchors.BottomRight : TDQuad.Anchors.BottomRight);
+				sprites[i].TransformMode = ((!(directions[i] * speeds[i] >= 0f)) ? TDBitmap.TransformModes.FlipH : TDBitmap.TransformModes.None);
+				sprites[i].Anchor = ((TDBitmap.TransformModes.None != sprites[i].TransformMode) ? TDQuad.Anchors.BotRight : TDQuad.Anchors.BotRight);
 			}
 		}
 	}

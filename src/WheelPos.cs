@@ -4,7 +4,5 @@
 public enum WheelPos
 {
 	Rear = 0,
-	Fore = 1,
-	// EKBikeWheel names the rear wheel the back wheel.
-	Back = Rear
+	Fore = 1
 }

@@ -180,9 +180,13 @@ namespace UnityEngine
 		}
 
 		// Active scene objects only, as in Unity; see Resources.FindObjectsOfTypeAll for the rest.
+		// The array is of the type asked for, as Unity's is, so callers may cast it.
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return EngineLoop.FindObjects(type, false);
+			Object[] found = EngineLoop.FindObjects(type, false);
+			Object[] typed = (Object[])Array.CreateInstance(type, found.Length);
+			Array.Copy(found, typed, found.Length);
+			return typed;
 		}
 	}
 }
