@@ -57,4 +57,40 @@ public class MainMenuTests
 		Play.Run("send QuestionCharacter OnAnswer 2", "frames 60");
 		Assert.True(Application.quitRequested);
 	}
+
+	[Fact]
+	public void TheGuideShowsAButtonForEachLabelUpToTheFirstEmptyOne()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		UIQuestionCharacter dialog = UIQuestionCharacter.Instance;
+		UIQuestionCharacter.Ask("Two?", "One", UIQuestionCharacter.ButtonIcon.none, "Two", UIQuestionCharacter.ButtonIcon.none, null);
+		Play.Run("frames 60");
+		Assert.True(dialog.buttons[1].visibility.activeSelf);
+		Assert.False(dialog.buttons[2].visibility.activeSelf);
+		Assert.Equal("Two", dialog.buttons[1].largeText.Text);
+
+		Play.Run("send QuestionCharacter OnAnswer 1", "frames 60");
+		UIQuestionCharacter.Ask("None?", "", UIQuestionCharacter.ButtonIcon.none, "", UIQuestionCharacter.ButtonIcon.none, "Three", UIQuestionCharacter.ButtonIcon.none, null);
+		Play.Run("frames 60");
+		Assert.False(dialog.buttons[0].visibility.activeSelf);
+		Assert.False(dialog.buttons[2].visibility.activeSelf);
+	}
+
+	[Fact]
+	public void NewMusicStopsThePieceBeforeUnlessItMayGoOn()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		GameObject sound = GameObject.Find("SoundManager");
+		Fabric.EventManager events = Fabric.EventManager.Instance;
+		SoundMgr.MusicPlayer("Menu2Loop", true);
+		Assert.True(events.IsEventActive("MenuMusic", sound));
+		SoundMgr.MusicPlayer("Menu3Loop");
+		Assert.False(events.IsEventActive("Menu2Loop", sound));
+		Assert.True(events.IsEventActive("Menu3Loop", sound));
+		SoundMgr.MusicPlayer("StopMusic");
+		Assert.False(events.IsEventActive("Menu3Loop", sound));
+		Assert.Null(SoundMgr.currentMusicPiece);
+	}
 }

@@ -62,4 +62,18 @@ public class NavigationTests
 		Assert.Equal(1, answer);
 		Assert.Equal(new[] { "Setup.OnGainFocus" }, Heard());
 	}
+
+	[Fact]
+	public void MovesAskedDuringAMoveWaitTheirTurn()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		UtilsHistory.GoTo("Setup");
+		UtilsHistory.GoTo("Levels");
+		Assert.True(UtilsHistory.HistoryHasQueuedOperations());
+		Play.Run("frames 90");
+		Assert.Equal("Levels", Play.Screen);
+		Assert.Equal(3, UtilsHistory.Count);
+		Assert.False(Commands.Find("Setup").activeSelf);
+	}
 }

@@ -1,0 +1,43 @@
+using System.IO;
+using Xunit;
+
+public class SaveTests
+{
+	[Fact]
+	public void SyncRulesDecideWhichWriteWins()
+	{
+		TDPlayerPrefsStore store = new TDPlayerPrefsStore();
+		store.SetInt("Best", 10, TDPlayerPrefsSyncType.Largest);
+		store.SetInt("Best", 7, TDPlayerPrefsSyncType.Largest);
+		Assert.Equal(10, store.GetInt("Best"));
+		// A plain write keeps the key's rule.
+		store.SetInt("Best", 8);
+		Assert.Equal(10, store.GetInt("Best"));
+
+		store.SetFloat("Time", 30f, TDPlayerPrefsSyncType.Smallest);
+		store.SetFloat("Time", 31f, TDPlayerPrefsSyncType.Smallest);
+		Assert.Equal(30f, store.GetFloat("Time"));
+
+		store.SetInt("Coins", 500, TDPlayerPrefsSyncType.LargestVersioned, 1);
+		store.SetInt("Coins", 200, TDPlayerPrefsSyncType.LargestVersioned, 2);
+		store.SetInt("Coins", 100, TDPlayerPrefsSyncType.LargestVersioned, 2);
+		Assert.Equal(200, store.GetInt("Coins"));
+		Assert.Equal(2, store.GetVersion("Coins"));
+	}
+
+	[Fact]
+	public void ADamagedSaveIsRecoveredFromItsBackup()
+	{
+		if (Isolated.Run(this)) return;
+		TDPlayerPrefs.SetInt("Stars", 4);
+		TDPlayerPrefs.Save();
+		byte[] saved = File.ReadAllBytes(TDPlayerPrefs.filename);
+		saved[saved.Length - 1] ^= 0xff;
+		File.WriteAllBytes(TDPlayerPrefs.filename, saved);
+
+		TDPlayerPrefs.Store.DeleteAll();
+		TDPlayerPrefs.DoLoad();
+		Assert.Equal(4, TDPlayerPrefs.GetInt("Stars"));
+		Assert.Equal(File.ReadAllBytes(TDPlayerPrefs.filename + ".bak"), File.ReadAllBytes(TDPlayerPrefs.filename));
+	}
+}
