@@ -107,10 +107,6 @@ public class RenrivanMetrics
 			tevent.parameters.Add("Duration", (DateTime.Now - tevent.startTime).Duration().TotalMilliseconds);
 			
 			tevent.startTime = DateTime.MinValue;
-			if (parameters != null && parameters.Count > 0)
-				tevent.parameters = new Dictionary<string,object>(parameters);
-			else
-				tevent.parameters = null;
         }
 
 
