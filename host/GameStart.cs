@@ -34,7 +34,7 @@ public static class GameStart
 		new GameObject("GUIBarCamera").AddComponent<Camera>().gameObject.AddComponent<FEGUIBarCam>();
 
 		Scene("SoundManager", true, typeof(SoundMgr));
-		Scene("Managers", true, typeof(IAPManager), typeof(InitSocialFeatures), typeof(RenrivanBackShortcut),
+		Scene("Managers", true, typeof(IAPManager), typeof(InitSocialFeatures), typeof(RenrivanBackShortcut), typeof(UIRegisterDisableInputDuringGoTos),
 			typeof(RenrivanMetricsUnity), typeof(RenrivanMetricsFacebook), typeof(RenrivanMetricsFlurryAndroid), typeof(RenrivanMetricsInsights));
 
 		GameObject popUp = Scene("PopUp", false, typeof(UIPopUp));
