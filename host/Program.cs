@@ -17,8 +17,16 @@ public static class Program
 		while ((line = input.ReadLine()) != null)
 		{
 			Console.WriteLine("> " + line);
-			if (!Commands.Run(line))
-				break;
+			try
+			{
+				if (!Commands.Run(line))
+					break;
+			}
+			catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+			{
+				// A mistyped command is told and skipped, so play goes on.
+				Console.WriteLine("Bad command: " + e.Message);
+			}
 		}
 		// The application goes to the background as it closes, which is when the game saves.
 		EngineLoop.Broadcast("OnApplicationPause", true);
