@@ -140,7 +140,7 @@ public static class Commands
 		collision.relativeVelocity = new Vector2(0, -speed);
 		ContactPoint2D point = new ContactPoint2D();
 		point.point = go.transform.position;
-		point.normal = Vector2.up;
+		point.normal = new Vector2(0, 1);
 		point.collider = collision.collider;
 		point.otherCollider = collision.otherCollider;
 		collision.contacts = new[] { point };

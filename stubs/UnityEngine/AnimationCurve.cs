@@ -5,36 +5,15 @@ namespace UnityEngine
 {
 	public class AnimationCurve
 	{
-		List<Keyframe> m_Keys = new List<Keyframe>();
+		List<Keyframe> m_Keys;
 
 		public AnimationCurve(params Keyframe[] keys)
 		{
-			this.keys = keys;
-		}
-
-		public Keyframe[] keys
-		{
-			get { return m_Keys.ToArray(); }
-			set
-			{
-				m_Keys = new List<Keyframe>(value ?? new Keyframe[0]);
-				m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-			}
+			m_Keys = new List<Keyframe>(keys);
+			m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
 		}
 
 		public int length { get { return m_Keys.Count; } }
-
-		public int AddKey(float time, float value)
-		{
-			Keyframe key = new Keyframe(time, value);
-			int i = 0;
-			while (i < m_Keys.Count && m_Keys[i].time < time)
-				i++;
-			if (i < m_Keys.Count && m_Keys[i].time == time)
-				return -1;
-			m_Keys.Insert(i, key);
-			return i;
-		}
 
 		public float Evaluate(float time)
 		{

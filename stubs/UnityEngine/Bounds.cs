@@ -48,10 +48,5 @@ namespace UnityEngine
 			Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
 			return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
 		}
-
-		public override string ToString()
-		{
-			return "Center: " + m_Center + ", Extents: " + m_Extents;
-		}
 	}
 }

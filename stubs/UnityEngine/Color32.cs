@@ -36,10 +36,5 @@ namespace UnityEngine
 		{
 			return (byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255f);
 		}
-
-		public override string ToString()
-		{
-			return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
-		}
 	}
 }

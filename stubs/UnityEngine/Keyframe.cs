@@ -3,15 +3,10 @@ namespace UnityEngine
 {
 	public struct Keyframe
 	{
-		public float time { get; set; }
-		public float value { get; set; }
-		public float inTangent { get; set; }
-		public float outTangent { get; set; }
-
-		public Keyframe(float time, float value)
-			: this(time, value, 0f, 0f)
-		{
-		}
+		public float time { get; }
+		public float value { get; }
+		public float inTangent { get; }
+		public float outTangent { get; }
 
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{

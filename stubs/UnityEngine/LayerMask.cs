@@ -10,8 +10,6 @@ namespace UnityEngine
 
 		int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
 		static string[] BuildNames()
 		{
 			string[] n = new string[32];
@@ -33,13 +31,6 @@ namespace UnityEngine
 		public static int NameToLayer(string layerName)
 		{
 			return System.Array.IndexOf(names, layerName);
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= names.Length)
-				return "";
-			return names[layer] ?? "";
 		}
 
 		public static int GetMask(params string[] layerNames)

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public struct RaycastHit2D
 	{
-		public Collider2D collider { get; set; }
 		public Vector2 point { get; set; }
 	}
 }

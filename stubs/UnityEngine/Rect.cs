@@ -1,9 +1,7 @@
 // Stand-in for UnityEngine.Rect (Unity engine): 2D rectangle by position and size.
-using System;
-
 namespace UnityEngine
 {
-	public struct Rect : IEquatable<Rect>
+	public struct Rect
 	{
 		float m_XMin;
 		float m_YMin;
@@ -70,8 +68,7 @@ namespace UnityEngine
 		public static bool operator ==(Rect a, Rect b) { return a.m_XMin == b.m_XMin && a.m_YMin == b.m_YMin && a.m_Width == b.m_Width && a.m_Height == b.m_Height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 
-		public bool Equals(Rect other) { return this == other; }
-		public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
+		public override bool Equals(object other) { return other is Rect r && this == r; }
 		public override int GetHashCode() { return m_XMin.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_YMin.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1); }
 	}
 }
