@@ -115,14 +115,6 @@ public class TDQSpriteSplit : TDQuad
 		{
 			return;
 		}
-		Color[] corners = Colors.colors;
-		Color[] cols = new Color[shading.Length];
-		for (int v = 0; v < shading.Length; ++v)
-		{
-			Color topCol = Color.Lerp(corners[0], corners[1], shading[v].x);
-			Color bottomCol = Color.Lerp(corners[2], corners[3], shading[v].x);
-			cols[v] = Color.Lerp(topCol, bottomCol, shading[v].y);
-		}
-		mesh.colors = cols;
+		mesh.colors = TDQStretch.Shade(Colors.colors, shading);
 	}
 }

@@ -178,7 +178,14 @@ public class TDQStretch : TDQuad
 		{
 			return;
 		}
-		Color[] corners = Colors.colors;
+		mesh.colors = Shade(Colors.colors, shading);
+	}
+
+	/// <summary>
+	/// Each vertex's colour from the four corner colours, by its place across and down the quad.
+	/// </summary>
+	internal static Color[] Shade(Color[] corners, Vector2[] shading)
+	{
 		Color[] cols = new Color[shading.Length];
 		for (int v = 0; v < shading.Length; ++v)
 		{
@@ -186,7 +193,7 @@ public class TDQStretch : TDQuad
 			Color bottomCol = Color.Lerp(corners[2], corners[3], shading[v].x);
 			cols[v] = Color.Lerp(topCol, bottomCol, shading[v].y);
 		}
-		mesh.colors = cols;
+		return cols;
 	}
 
 	/// <summary>
