@@ -4,8 +4,15 @@ using System.Collections.Generic;
 public class EKHelmetMgr : UtilsMonoSceneSingleton<EKHelmetMgr>
 {
     // Helmets the code names; ints, because SetHelmetProgress takes the helmet id.
-    public static class ID { public const int Skulls = 3; }
-    public enum SpecialHelmets { Vampire = 5 }
+    public static class ID
+    {
+        public const int Skulls = 3;
+    }
+
+    public enum SpecialHelmets
+    {
+        Vampire = 5
+    }
 
     [NonSerialized]
     public List<EKHelmetDef> helmets;
