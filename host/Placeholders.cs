@@ -50,17 +50,13 @@ public static class Placeholders
 			return Child(parent, name, null).gameObject;
 		if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 			return type == typeof(Transform) ? Child(parent, name, null) : Child(parent, name, type).GetComponent(type);
-		if (type.IsValueType && type.GetCustomAttribute<SerializableAttribute>() != null && !type.IsPrimitive && !type.IsEnum && type.Namespace != "UnityEngine")
+		// A [Serializable] class or struct is kept by value in a scene, so it gets an instance.
+		if (type.GetCustomAttribute<SerializableAttribute>() != null && type.Namespace != "UnityEngine" && !type.IsPrimitive && !type.IsEnum && type != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(type)
+			&& (type.IsValueType || type.GetConstructor(Type.EmptyTypes) != null))
 		{
-			object boxed = value ?? Activator.CreateInstance(type);
-			FillObject(boxed, parent, type, null);
-			return boxed;
-		}
-		if (type.IsClass && type.GetCustomAttribute<SerializableAttribute>() != null && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
-		{
-			object instance = value ?? Activator.CreateInstance(type);
-			FillObject(instance, parent, type, null);
-			return instance;
+			object filled = value ?? Activator.CreateInstance(type);
+			FillObject(filled, parent, type, null);
+			return filled;
 		}
 		return value;
 	}
