@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Builds what the game's scenes hold and sets it going, as the Unity player does when it loads
 /// them: the boot scene (cameras, managers, sound, pop-up frame, dialogs, splash) first, then the
-/// menu screens, then the "AllLoaded" marker that tells the splash that loading is over.
+/// game's content ("GameData") and the menu screens, then the "AllLoaded" marker that tells the
+/// splash that loading is over.
 /// </summary>
 public static class GameStart
 {
@@ -19,6 +20,7 @@ public static class GameStart
 		BootScene();
 		// The menu scenes arrive a frame after the splash, as an additive load would.
 		EngineLoop.Step();
+		GameData.Build();
 		MenuScenes();
 		Scene("AllLoaded", false);
 	}

@@ -1,0 +1,129 @@
+using System.Text.Json;
+using UnityEngine;
+
+/// <summary>
+/// Builds the "GameData" scene: the managers that hold the content, filled from the data files
+/// Items.json (bikes and their upgrades, outfits, helmets, in-app products) and Levels.json, the
+/// bike and rider prefabs that EKIxroTro makes its copies of, and EKGame, which makes the player's
+/// bike and rider once everything reports loaded.
+/// </summary>
+public static class GameData
+{
+	public static void Build()
+	{
+		JsonElement items = Content.Load("Items.json");
+		Content.Fill(UtilsMonoSceneSingleton<IAPManager>.Instance, items);
+
+		GameObject root = new GameObject("GameData");
+		root.SetActive(false);
+		root.AddComponent<UtilsScene>();
+
+		EKBike bikePrefab = BikePrefab();
+		EKBikeMgr bikeMgr = Manager<EKBikeMgr>(root, "BikeMgr");
+		foreach (JsonElement data in items.GetProperty("bikes").EnumerateArray())
+		{
+			EKBikeDef bike = Content.Add<EKBikeDef>(bikeMgr.transform, data);
+			foreach (JsonElement upgrade in data.GetProperty("upgrades").EnumerateArray())
+				Content.Fill(bike.gameObject.AddComponent<EKBikeUpgrade>(), upgrade);
+			bike.prefab = bikePrefab;
+			bikeMgr.bikes.Add(bike);
+		}
+
+		EKMan riderPrefab = RiderPrefab();
+		EKOutfitMgr outfitMgr = Manager<EKOutfitMgr>(root, "OutfitMgr");
+		foreach (JsonElement data in items.GetProperty("outfits").EnumerateArray())
+		{
+			EKOutfitDef outfit = Content.Add<EKOutfitDef>(outfitMgr.transform, data);
+			outfit.manPrefabs = new EKMan[] { riderPrefab };
+			outfitMgr.outfits.Add(outfit);
+		}
+
+		// The helmet and level managers find their content among their children as they wake.
+		Transform helmets = new GameObject("HelmetMgr").transform;
+		helmets.SetParent(root.transform, false);
+		foreach (JsonElement data in items.GetProperty("helmets").EnumerateArray())
+			Content.Add<EKHelmetDef>(helmets, data);
+		helmets.gameObject.AddComponent<EKHelmetMgr>();
+
+		Transform levels = new GameObject("LevelMgr").transform;
+		levels.SetParent(root.transform, false);
+		foreach (JsonElement group in Content.Load("Levels.json").GetProperty("groups").EnumerateArray())
+		{
+			LevelDef first = Content.Add<LevelDef>(levels, group);
+			JsonElement days;
+			if (!group.TryGetProperty("levels", out days))
+				continue;
+			// A later day of a group takes its date and location from the group's first day.
+			foreach (JsonElement data in days.EnumerateArray())
+				Content.Add<LevelDef>(first.transform, data).relativeTo = first;
+		}
+		levels.gameObject.AddComponent<LevelMgr>();
+
+		root.AddComponent<EKGame>();
+		root.SetActive(true);
+	}
+
+	static T Manager<T>(GameObject root, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(root.transform, false);
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// A prefab: an object registered as an asset, so it stays out of the scene and only its
+	/// copies wake.
+	/// </summary>
+	static GameObject Prefab(string path)
+	{
+		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+		Resources.Register(path, go);
+		return go;
+	}
+
+	static Transform Part(Transform parent, string name, params System.Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		go.transform.SetParent(parent, false);
+		return go.transform;
+	}
+
+	/// <summary>
+	/// The bike: a body held on two wheels by wheel joints, as EKBike finds its wheels.
+	/// </summary>
+	static EKBike BikePrefab()
+	{
+		GameObject go = Prefab("Prefabs/Bike");
+		EKBike bike = go.AddComponent<EKBike>();
+		Rigidbody2D body = Part(go.transform, "Body", typeof(Rigidbody2D), typeof(BoxCollider2D)).GetComponent<Rigidbody2D>();
+		foreach (WheelPos position in new[] { WheelPos.Rear, WheelPos.Fore })
+		{
+			Transform wheel = Part(go.transform, position + "Wheel", typeof(Rigidbody2D), typeof(CircleCollider2D));
+			wheel.localPosition = new Vector3(position == WheelPos.Rear ? -0.7f : 0.7f, -0.4f, 0f);
+			wheel.GetComponent<CircleCollider2D>().radius = 0.3f;
+			EKBikeWheel bikeWheel = wheel.gameObject.AddComponent<EKBikeWheel>();
+			bikeWheel.position = position;
+			bikeWheel.wheelJoint = body.gameObject.AddComponent<WheelJoint2D>();
+			bikeWheel.wheelJoint.connectedBody = wheel.GetComponent<Rigidbody2D>();
+			bike.wheelEKBikeWheels[(int)position] = bikeWheel;
+		}
+		Placeholders.Fill(Part(go.transform, "Sounds").gameObject.AddComponent<EKBikeSoundsAndCollisions>());
+		bike.bikeBody = body;
+		bike.coinCollider = Part(go.transform, "CoinCollider", typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
+		return bike;
+	}
+
+	/// <summary>
+	/// The rider: a body and torso held on the bike by a seat joint.
+	/// </summary>
+	static EKMan RiderPrefab()
+	{
+		GameObject go = Prefab("Prefabs/Man");
+		EKMan man = go.AddComponent<EKMan>();
+		man.body = Part(go.transform, "Body", typeof(Rigidbody2D), typeof(HingeJoint2D)).GetComponent<Rigidbody2D>();
+		man.torsoRigidBody = Part(man.body.transform, "Torso", typeof(Rigidbody2D)).GetComponent<Rigidbody2D>();
+		man.helmetRenderer = Part(man.torsoRigidBody.transform, "Helmet", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		man.bikeJoints = new Joint2D[] { man.body.GetComponent<HingeJoint2D>() };
+		return man;
+	}
+}
