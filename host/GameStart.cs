@@ -13,7 +13,7 @@ public static class GameStart
 	/// Screens that no first-commit script drives yet are still built, blank, so the router can
 	/// move through them.
 	/// </summary>
-	public static readonly string[] BlankScreens = { "Setup", "Levels", "SubLevels", "BikeInfo", "Upgrade", "Shop", "Outfits", "Helmets", "Profile", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "GoalsComplete", "Goals", "Results", "Credits" };
+	public static readonly string[] BlankScreens = { "Setup", "Levels", "SubLevels", "BikeInfo", "Upgrade", "Shop", "Outfits", "Helmets", "Profile", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "GoalsComplete", "Goals", "Results" };
 
 	public static void Boot()
 	{
@@ -22,6 +22,7 @@ public static class GameStart
 		EngineLoop.Step();
 		GameData.Build();
 		MenuScenes();
+		ServiceScreens.Build();
 		Scene("AllLoaded", false);
 	}
 

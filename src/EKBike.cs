@@ -323,7 +323,7 @@ public class EKBike : MonoBehaviour, IComparable
 		bindItem.AddChild(BindFloat.Create(0f, 1f, this, "backwardMaxSpeedFactor", string.Empty, false));
 		bindItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "minSpeedToBreak", string.Empty, false));
 		bindItem.AddChild(BindFloat.Create(0f, 100f, this.bikeBody, "mass", string.Empty, false));
-		bindItem.AddChild(BindFloat.Create(0f, 50f, this.bikeParam, "wheelIdleTorque", string.Empty, false));
+		bindItem.AddChild(BindFloat.Create(0f, 50f, this.bikeParam, "wheelIdleTorqueAir", string.Empty, false));
 		bindItem.AddChild(BindFloat.Create(0f, 50f, this.bikeParam, "wheelIdleTorqueGround", string.Empty, false));
 		BindItem bindItem4 = new BindItem("Tilt Control");
 		bindItem.AddChild(bindItem4);

@@ -1,6 +1,6 @@
 // Stand-in for Fabric.EventManager (Fabric audio middleware): plays nothing; logs every posted event as
-// "Fabric: <action> <event>" and remembers which events are playing on which object, and the volumes,
-// pitches and parameters set.
+// "Fabric: <action> <event> [<parameter>]" and remembers which events are playing on which object, the
+// volumes, pitches and parameters set, and the mixer states set and not cleared.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,6 +16,8 @@ namespace Fabric
 		public readonly Dictionary<string, float> pitches = new Dictionary<string, float>();
 		// Keyed "event/parameter".
 		public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+		// Keyed "event/state", such as "DynamicMixer/MuteMusic".
+		public readonly HashSet<string> states = new HashSet<string>();
 
 		// Made on first use and kept across scenes; a reset world makes a new one.
 		public static EventManager Instance
@@ -39,7 +41,7 @@ namespace Fabric
 
 		public bool PostEvent(string eventName, EventAction eventAction, object parameter, GameObject parentGameObject)
 		{
-			Debug.Log("Fabric: " + eventAction + " " + eventName);
+			Debug.Log("Fabric: " + eventAction + " " + eventName + (parameter != null ? " " + System.Convert.ToString(parameter, System.Globalization.CultureInfo.InvariantCulture) : ""));
 			HashSet<GameObject> playingOn;
 			switch(eventAction)
 			{
@@ -62,6 +64,12 @@ namespace Fabric
 					break;
 				case EventAction.SetPitch:
 					pitches[eventName] = System.Convert.ToSingle(parameter);
+					break;
+				case EventAction.SetState:
+					states.Add(eventName + "/" + parameter);
+					break;
+				case EventAction.ClearState:
+					states.Remove(eventName + "/" + parameter);
 					break;
 			}
 			return true;

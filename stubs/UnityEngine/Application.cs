@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine.Application (Unity engine): platform facts, the save folder, Quit/OpenURL logged, level loads through SceneManager.
+// The platform and whether the device is online are settings of the start: the environment variables
+// GAME_PLATFORM (a RuntimePlatform name, else LinuxPlayer) and GAME_ONLINE (set: online, else offline).
 using System;
 using System.IO;
 using UnityEngine.SceneManagement;
@@ -10,7 +12,7 @@ namespace UnityEngine
 		// Set by Quit(); the host stops when it sees it.
 		public static bool quitRequested;
 
-		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		public static RuntimePlatform platform { get; set; } = Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform set) ? set : RuntimePlatform.LinuxPlayer;
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static bool isPlaying
@@ -20,13 +22,10 @@ namespace UnityEngine
 
 		public static bool isMobilePlatform
 		{
-			get { return false; }
+			get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
 		}
 
-		public static NetworkReachability internetReachability
-		{
-			get { return NetworkReachability.NotReachable; }
-		}
+		public static NetworkReachability internetReachability { get; set; } = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_ONLINE")) ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		// GAME_DATA_PATH if set, else ./save under the current folder; created on first use.
 		public static string persistentDataPath

@@ -4,5 +4,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
+		ReachableViaLocalAreaNetwork = 2,
 	}
 }

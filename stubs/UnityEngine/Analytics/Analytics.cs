@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Analytics.Analytics (Unity engine): custom events go nowhere and report Ok.
+// Stand-in for UnityEngine.Analytics.Analytics (Unity engine): custom events go nowhere and report Ok; each is logged with its data.
 using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
@@ -7,6 +7,7 @@ namespace UnityEngine.Analytics
 	{
 		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
 		{
+			Debug.Log("Analytics: CustomEvent " + customEventName + (eventData != null ? " " + string.Join(", ", eventData) : ""));
 			return AnalyticsResult.Ok;
 		}
 	}

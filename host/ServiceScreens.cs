@@ -1,0 +1,81 @@
+using System.Text.Json;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Builds what the game's scenes hold for the services, settings and developer tools: the level
+/// posters as Resources textures (Posters.json), the "Credits" screen with the settings beside the
+/// credits, and the "Debug" overlay with the tuning tree and the tester buttons.
+/// </summary>
+public static class ServiceScreens
+{
+	public static void Build()
+	{
+		foreach (JsonProperty poster in Content.Load("Posters.json").EnumerateObject())
+		{
+			Texture2D texture = new Texture2D(poster.Value[0].GetInt32(), poster.Value[1].GetInt32());
+			texture.name = poster.Name;
+			Resources.Register(poster.Name, texture);
+		}
+		Credits();
+		DebugTools();
+	}
+
+	/// <summary>
+	/// The credits scroll with the settings beside it: no other screen holds the volume rows and
+	/// toggles, and FECredits.OnHelp is the feedback button's handler. The parts wake when the
+	/// screen is first shown.
+	/// </summary>
+	static void Credits()
+	{
+		GameObject credits = GameStart.Scene("Credits", false, typeof(FECredits), typeof(EKHelpShift));
+		FECredits scroll = credits.GetComponent<FECredits>();
+		scroll.wait = 2f;
+		scroll.scrollDuration = 20f;
+		scroll.scrollEase = GoEaseType.Linear;
+		foreach (EKVolumes.Categories category in new[] { EKVolumes.Categories.Music, EKVolumes.Categories.SFX })
+			Part<EKVolumeRow>(credits.transform, category.ToString()).category = category;
+		Part<FERecordVideo>(credits.transform, "RecordVideo");
+		Part<FEFireToggle>(credits.transform, "Fire");
+		Part<FEShareVideoButton>(credits.transform, "Share");
+		Part<FEBtnSound>(credits.transform, "Back")._buttonSound = FEBtnSound.ButtonSound.Back;
+	}
+
+	/// <summary>
+	/// The developer overlay over every screen. FEDebugGUI shows and hides its panel, which holds
+	/// the tuning tree's list (a scroll view with the template row) and the input, frame-rate,
+	/// bound-value and touch readouts; the tester buttons are on the root.
+	/// </summary>
+	static void DebugTools()
+	{
+		GameObject root = GameStart.Scene("Debug", true, typeof(FEEventsDebugGUI), typeof(FEEvenetDebugMenu), typeof(FEUnlockAll), typeof(BindRoot));
+		GameObject panel = new GameObject("Panel");
+		panel.SetActive(false);
+		panel.transform.SetParent(root.transform, false);
+		BindUGUIList list = panel.AddComponent<BindUGUIList>();
+		Part<BindUGUIRow>(Part<ScrollRect>(panel.transform, "Scroll").content, "Row");
+		Part<DebugInput>(panel.transform, "Input");
+		Part<Text>(panel.transform, "FPS").gameObject.AddComponent<UtilsFPS>();
+
+		root.GetComponent<BindRoot>().bindableObjects.Add(new BindRoot.Bindable { gameObject = GameObject.Find("SoundManager"), type = "SoundMgr" });
+		BindTextMesh readout = Part<Text>(panel.transform, "EngineAudio").gameObject.AddComponent<BindTextMesh>();
+		readout.path = "SoundManager.accelerateAudio";
+		readout.format = "Engine audio {0}";
+
+		// The touch recorder draws its markers with the camera on its own object.
+		Renrivan.TouchTest touches = Part<Camera>(panel.transform, "Touches").gameObject.AddComponent<Renrivan.TouchTest>();
+		touches.visualCamera = touches.GetComponent<Camera>();
+		Placeholders.Fill(touches);
+
+		FEDebugGUI gui = root.AddComponent<FEDebugGUI>();
+		gui.visiblilityObject = panel;
+		gui.list = list;
+	}
+
+	static T Part<T>(Transform parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent, false);
+		return Placeholders.Fill(go.AddComponent<T>());
+	}
+}
