@@ -103,6 +103,7 @@ public static class GameData
 			wheel.GetComponent<CircleCollider2D>().radius = 0.3f;
 			EKBikeWheel bikeWheel = wheel.gameObject.AddComponent<EKBikeWheel>();
 			bikeWheel.position = position;
+			bikeWheel.breakVisual = Part(wheel, "BreakVisual", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
 			bikeWheel.wheelJoint = body.gameObject.AddComponent<WheelJoint2D>();
 			bikeWheel.wheelJoint.connectedBody = wheel.GetComponent<Rigidbody2D>();
 			bike.wheelEKBikeWheels[(int)position] = bikeWheel;

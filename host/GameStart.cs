@@ -13,7 +13,7 @@ public static class GameStart
 	/// Screens that no first-commit script drives yet are still built, blank, so the router can
 	/// move through them.
 	/// </summary>
-	public static readonly string[] BlankScreens = { "Setup", "Levels", "SubLevels", "BikeInfo", "Upgrade", "Shop", "Outfits", "Helmets", "Profile", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "GoalsComplete", "Goals", "Results", "Credits" };
+	public static readonly string[] BlankScreens = { "Levels", "SubLevels", "Profile", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "GoalsComplete", "Goals", "Results", "Credits" };
 
 	public static void Boot()
 	{
@@ -63,6 +63,7 @@ public static class GameStart
 	{
 		Scene("Intro", false, typeof(Animator), typeof(FEIntro));
 		Scene("Main", false, typeof(Animator), typeof(FEMain));
+		ShopScreens.Build();
 		foreach (string name in BlankScreens)
 			Scene(name, false);
 	}

@@ -266,6 +266,8 @@ public class EKBike : MonoBehaviour, IComparable
 	private void Awake()
 	{
 		this.shadow = base.GetComponent<EKShadow>();
+		// The sprites Black shades, so a bike that can't be had shows as a silhouette.
+		this.sprites = base.GetComponentsInChildren<SpriteRenderer>(true);
 		this.bikeSound = base.GetComponentInChildren<EKBikeSoundsAndCollisions>();
 		this.ShowShadow = this.showShadow;
 		this.callBacksShouldBeEnabled = true;

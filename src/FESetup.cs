@@ -376,7 +376,7 @@ public class FESetup : MonoBehaviour {
 		// and at crop scale 0 so phase 3 of Update can reveal it.
 		if (forceUpgrade || showUpgrade)
 		{
-			OnUpgrade();
+			UtilsHistory.PopUp("Upgrade");
 		}
 		else if (showUnlockBike)
 		{

@@ -78,11 +78,11 @@ public class FEUpgrade : MonoBehaviour
 				if(duration > 0)
 				{
 					tween = Go.to(this, duration, new GoTweenConfig()
-							.floatProp("stateF", enabled ? 1 : 0));
+							.floatProp("StateF", enabled ? 1 : 0));
 				}
 				else
 				{
-					stateF = enabled ? 1 : 0;
+					StateF = enabled ? 1 : 0;
 				}
 				state = enabled;
 			}

@@ -1,0 +1,196 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Builds the garage and shop screens as the game's scenes hold them: the bike picker "Setup", the
+/// bike's page "BikeInfo", the "Upgrade" pop-up, "Outfits", "Helmets" and "Shop", and the info bar
+/// shown over them with the coins and the XP bar. The store's catalogue is made known here, as the
+/// billing plug-in's configuration lists the game's products.
+/// </summary>
+public static class ShopScreens
+{
+	/// <summary>
+	/// Screens the info bar slides away for: the boot, the main menu and the run.
+	/// </summary>
+	static readonly string[] NoInfoBar = { "Splash", "Intro", "Main", "LoadingLevel", "HUD", "Pause", "Crashed", "Credits" };
+
+	public static void Build()
+	{
+		Catalogue();
+		// The bike picker lines its bikes up with the GUI camera, which the game finds as a
+		// one-of-a-kind prefab.
+		GameObject guiCamera = GameObject.Find("GUICamera");
+		if (guiCamera.GetComponent<UtilsPrefabSingleton>() == null)
+			guiCamera.AddComponent<UtilsPrefabSingleton>();
+		Backdrop();
+		Shared();
+		InfoBar();
+		Setup();
+		BikeInfo();
+		Upgrade();
+		Outfits();
+		Helmets();
+		Shop();
+	}
+
+	/// <summary>
+	/// Every product id the game sells for money: the currency packs and the bikes with an in-app id.
+	/// Videos are not store products.
+	/// </summary>
+	static void Catalogue()
+	{
+		foreach (CurrencyIAP product in UtilsMonoSceneSingleton<IAPManager>.Instance.iap)
+		{
+			if (!product.iapID.StartsWith("video"))
+				Unibiller.GetPurchasableItemById(product.iapID);
+		}
+		foreach (EKBikeDef bike in EKBikeMgr.Instance.bikes)
+			Unibiller.GetPurchasableItemById(bike.iapID);
+	}
+
+	/// <summary>
+	/// A screen root whose components are added and wired while it is off, so they wake with their
+	/// fields set, as a loaded scene's do.
+	/// </summary>
+	static T Screen<T>(string name, bool visible, Action<T> wire) where T : Component
+	{
+		GameObject root = GameStart.Scene(name, false);
+		T screen = Placeholders.Fill(root.AddComponent<T>());
+		wire(screen);
+		root.SetActive(true);
+		root.SetActive(visible);
+		return screen;
+	}
+
+	static T Child<T>(Transform parent, string name, bool fill = true) where T : Component
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent, false);
+		T component = go.AddComponent<T>();
+		return fill ? Placeholders.Fill(component) : component;
+	}
+
+	/// <summary>
+	/// The page objects a carousel reuses as it scrolls, each with the script that fills a page.
+	/// </summary>
+	static T[] Pages<T>(UIPages pages, int count, bool fill = true) where T : Component
+	{
+		T[] made = new T[count];
+		for (int i = 0; i < count; i++)
+			made[i] = Child<T>(pages.transform, "Page" + i, fill);
+		return made;
+	}
+
+	/// <summary>
+	/// The menu backdrop behind the screens: a ring of stars that turns.
+	/// </summary>
+	static void Backdrop()
+	{
+		if (EKBackground.instance != null)
+			return;
+		GameObject root = GameStart.Scene("Background", false);
+		EKBackground background = root.AddComponent<EKBackground>();
+		Transform ring = new GameObject("Stars", typeof(EKRotate)).transform;
+		ring.SetParent(root.transform, false);
+		Transform star = new GameObject("Star", typeof(SpriteRenderer)).transform;
+		star.SetParent(ring, false);
+		background.stars = new[] { star };
+		root.SetActive(true);
+	}
+
+	/// <summary>
+	/// What these screens call on that other areas' scenes hold too: the notices, and the goals the
+	/// info bar asks about. Made here only when not there yet.
+	/// </summary>
+	static void Shared()
+	{
+		if (!UIToast.Exists())
+			GameStart.Scene("Toast", true, typeof(UIToast));
+		if (!ChallengeMgr.Exists())
+			GameStart.Scene("Challenges", true, typeof(ChallengeMgr));
+	}
+
+	static void InfoBar()
+	{
+		Screen<FEInfoBar>("InfoBar", true, bar =>
+		{
+			bar.doNotShowOn.AddRange(NoInfoBar);
+			// The coin sound follows the burst of coins gained, on the same object.
+			UnityEngine.Object.Destroy(bar.gainCoins.gameObject);
+			bar.gainCoins = bar.gainCoinsAudio.gameObject.AddComponent<ParticleSystem>();
+			bar.bikeLevel.bolts = new FEBikeLevel.Bolt[3];
+			Placeholders.Fill(bar.bikeLevel);
+			// The trophies' count sits in a panel of its own, which the bar hides.
+			Transform trophies = new GameObject("Trophies").transform;
+			trophies.SetParent(bar.transform, false);
+			bar.trophiesText.transform.SetParent(trophies, false);
+		});
+	}
+
+	static void Setup()
+	{
+		Screen<FESetup>("Setup", false, setup =>
+		{
+			setup.bikeCamera.gameObject.AddComponent<UIScreenTransitionCamera>();
+			// The bikes are lined up where the example stands; the intro draws them above the rest.
+			Transform bikes = new GameObject("Bikes").transform;
+			bikes.SetParent(setup.transform, false);
+			setup.exampleBike.transform.SetParent(bikes, false);
+			setup.intro.changeSortingOrderOn = bikes;
+			Placeholders.Fill(setup.showHideBar);
+			foreach (FESetupPage page in Pages<FESetupPage>(setup.pages, 3))
+				page.anim = page.gameObject.AddComponent<Animator>();
+		});
+	}
+
+	static void BikeInfo()
+	{
+		Screen<FEBikeInfo>("BikeInfo", false, info => { });
+	}
+
+	static void Upgrade()
+	{
+		Screen<FEUpgrade>("Upgrade", false, upgrade =>
+		{
+			upgrade.bolts = new FEUpgrade.Bolt[3];
+			Placeholders.Fill(upgrade);
+			// The flare ends with an animation event, which only an animated flame plays.
+			upgrade.flames.gameObject.AddComponent<Animator>();
+		});
+	}
+
+	static void Outfits()
+	{
+		Screen<FEOutfits>("Outfits", false, outfits =>
+		{
+			// The buy and choose buttons slide together on a panel of their own.
+			Transform buttons = new GameObject("Buttons", typeof(RectTransform)).transform;
+			buttons.SetParent(outfits.transform, false);
+			outfits.buyButton.transform.SetParent(buttons, false);
+			outfits.chooseButton.transform.SetParent(buttons, false);
+			Pages<FEOutfitPage>(outfits.pages, 3);
+			Pages<FEOutfitHelmetPage>(outfits.helmetPages, 3);
+		});
+	}
+
+	static void Helmets()
+	{
+		Screen<FEHelmets>("Helmets", false, helmets =>
+		{
+			// One helmet a page: the screen reads the page number as the helmet's place.
+			foreach (FEHelmetPage page in Pages<FEHelmetPage>(helmets.pages, 3, false))
+				Child<FEHelmet>(page.transform, "Helmet");
+		});
+	}
+
+	static void Shop()
+	{
+		Screen<FEShop>("Shop", false, shop =>
+		{
+			Pages<FEShopPage>(shop.pages, 3);
+			// The restore button, and the rewarded-video button kept to the ads' availability.
+			Child<FERestorePurchases>(shop.transform, "Restore");
+			Child<VideoAdvert>(shop.transform, "Video");
+		});
+	}
+}
