@@ -35,7 +35,8 @@ public static class Placeholders
 				else
 				{
 					object blank = Blank(value, field.FieldType, parent, field.Name);
-					if (!ReferenceEquals(blank, value))
+					// A struct comes out of the field as a copy, so a filled one is written back.
+					if (!ReferenceEquals(blank, value) || field.FieldType.IsValueType)
 						field.SetValue(target, blank);
 				}
 			}
