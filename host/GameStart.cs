@@ -13,7 +13,7 @@ public static class GameStart
 	/// Screens that no first-commit script drives yet are still built, blank, so the router can
 	/// move through them.
 	/// </summary>
-	public static readonly string[] BlankScreens = { "Setup", "Levels", "SubLevels", "BikeInfo", "Upgrade", "Shop", "Outfits", "Helmets", "Profile", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "GoalsComplete", "Goals", "Results", "Credits" };
+	public static readonly string[] BlankScreens = { "Setup", "Levels", "SubLevels", "BikeInfo", "Upgrade", "Shop", "Outfits", "Helmets", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "Results", "Credits" };
 
 	public static void Boot()
 	{
@@ -21,14 +21,14 @@ public static class GameStart
 		// The menu scenes arrive a frame after the splash, as an additive load would.
 		EngineLoop.Step();
 		GameData.Build();
+		ProgressScreens.Build();
 		MenuScenes();
 		Scene("AllLoaded", false);
 	}
 
 	static void BootScene()
 	{
-		Resources.Register("Achievements", ScriptableObject.CreateInstance<UniSocialAchievements>());
-		Resources.Register("Leaderboards", ScriptableObject.CreateInstance<UniSocialLeaderboardDefs>());
+		ProgressScreens.Assets();
 
 		Camera gameCamera = new GameObject("GameCamera").AddComponent<Camera>();
 		gameCamera.tag = "MainCamera";

@@ -327,9 +327,8 @@ public abstract class ChallengeBase : MonoBehaviour, IComparable {
 			case ChallengeAvailability.Availability.unlockedButNotFullyUpgraded:
 				{
 					EKBikeDef bike = EKBikeMgr.GetBikeByID(availability[i].requiredObjectID);
-					// Unavailable when the bike is missing, not owned, or its level is zero or
-					// higher.
-					if(bike == null || !bike.Owned || bike.level >= 0) {
+					// Unavailable when the bike is missing, not owned, or already at its top level.
+					if(bike == null || !bike.Owned || bike.level >= bike.levelStats.Length - 1) {
 						return false;
 					}
 				}

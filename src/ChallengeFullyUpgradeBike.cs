@@ -20,9 +20,8 @@ public class ChallengeFullyUpgradeBike : ChallengeBase
 
 	private void BikeUpgraded(int currentBikeID)
 	{
-		// Completes only when the upgraded bike matches bikeID and the selected bike's level reads
-		// 0 at that moment.
-		if (!HasBeenCompleted() && currentBikeID == bikeID && EKBikeMgr.SelectedBike.level == 0f)
+		// Completes when the upgraded bike is bikeID and the selected bike has reached its top level.
+		if (!HasBeenCompleted() && currentBikeID == bikeID && EKBikeMgr.SelectedBike.level >= EKBikeMgr.SelectedBike.levelStats.Length - 1)
 			ChallengeCompleted();
 	}
 	

@@ -160,6 +160,10 @@ public abstract class UniSocialLeaderboard
 				Platform.LocalUser.ID, sendScore, metaData,
 				delegate(bool completed)
 				{
+					if (!completed)
+					{
+						return;
+					}
 					Debug.Log("Score confirmed as posted to " + ID + " " + Platform.Name);
 					TDPlayerPrefs.DeleteKey(keyBase + "Scr1");
 					TDPlayerPrefs.DeleteKey(keyBase + "Scr2");

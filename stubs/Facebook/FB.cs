@@ -1,20 +1,49 @@
-// Stand-in for Facebook.Unity.FB (Facebook SDK for Unity): no network. Init finishes at once; sign-in is
-// always cancelled; Graph API calls answer the error "offline"; app events and purchases are only logged.
+// Stand-in for Facebook.Unity.FB (Facebook SDK for Unity): no network; the service is kept in memory.
+// Nobody is signed in unless a test calls SignIn before the game starts, as a session the device already
+// holds, which Init then finds. Graph answers from what is kept: "me", "me/friends", "me/permissions", a
+// POST of "<player>/scores" (the player's one score for the app, as Facebook keeps it) and a GET of
+// "<app>/scores" (every score kept, the friends' included); anything else, or any call while signed out,
+// answers an error. Asking for publishing permissions grants them to a signed-in player and is cancelled
+// otherwise. App events and purchases are only logged.
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 
 namespace Facebook.Unity
 {
 	public static class FB
 	{
+		class User
+		{
+			public string id;
+			public string name;
+			public long score;
+		}
+
+		static User player;
+		static readonly List<User> friends = new List<User>();
+		static readonly List<string> permissions = new List<string>();
+
 		public static bool IsInitialized { get; private set; }
 
 		public static bool IsLoggedIn
 		{
 			get
 			{
-				return false;
+				return player != null;
 			}
+		}
+
+		public static void SignIn(string id, string name)
+		{
+			player = new User { id = id, name = name };
+		}
+
+		// A friend of the player, with the score they posted from their own device.
+		public static void AddFriend(string id, string name, long score)
+		{
+			friends.Add(new User { id = id, name = name, score = score });
 		}
 
 		public static void Init(InitDelegate onInitComplete)
@@ -27,22 +56,56 @@ namespace Facebook.Unity
 			}
 		}
 
-		public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		public static void LogInWithPublishPermissions(IEnumerable<string> permissionsAsked, FacebookDelegate<ILoginResult> callback)
 		{
-			Debug.Log("Facebook: LogInWithPublishPermissions (cancelled)");
+			Debug.Log("Facebook: LogInWithPublishPermissions" + (player == null ? " (cancelled)" : ""));
+			if(player != null)
+			{
+				permissions.AddRange(permissionsAsked);
+			}
 			if(callback != null)
 			{
-				callback(new FBResult(null, true));
+				callback(new FBResult(null, player == null, null));
 			}
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, Dictionary<string, string> formData)
 		{
-			Debug.Log("Facebook: API " + method + " " + query + " (offline)");
+			string path = query.Split('?')[0];
+			string answer = player != null ? Answer(path, method, formData) : null;
+			Debug.Log("Facebook: API " + method + " " + path + (answer == null ? " (error)" : ""));
 			if(callback != null)
 			{
-				callback(new FBResult("offline", false));
+				callback(new FBResult(answer == null ? "refused" : null, false, answer));
 			}
+		}
+
+		static string Answer(string path, HttpMethod method, Dictionary<string, string> formData)
+		{
+			if(method == HttpMethod.POST)
+			{
+				if(path != player.id + "/scores" || !permissions.Contains("publish_actions"))
+				{
+					return null;
+				}
+				player.score = long.Parse(formData["score"]);
+				return "true";
+			}
+			switch(path)
+			{
+				case "me":
+					return JsonSerializer.Serialize(new { player.id, player.name });
+				case "me/friends":
+					return JsonSerializer.Serialize(new { data = friends.Select(f => new { f.id, f.name }) });
+				case "me/permissions":
+					return JsonSerializer.Serialize(new { data = permissions.Select(p => new { permission = p, status = "granted" }) });
+			}
+			if(path.EndsWith("/scores"))
+			{
+				IEnumerable<User> scored = friends.Prepend(player).Where(u => u.score != 0);
+				return JsonSerializer.Serialize(new { data = scored.Select(u => new { u.score, user = new { u.id, u.name } }) });
+			}
+			return null;
 		}
 
 		public static void LogAppEvent(string logEvent, float? valueToSum, Dictionary<string, object> parameters)

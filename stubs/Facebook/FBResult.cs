@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK's result objects (Facebook SDK for Unity): the offline answers FB gives.
+// Stand-in for the Facebook SDK's result objects (Facebook SDK for Unity): what FB answers.
 namespace Facebook.Unity
 {
 	internal class FBResult : IGraphResult, ILoginResult
@@ -7,10 +7,11 @@ namespace Facebook.Unity
 		public string RawResult { get; private set; }
 		public bool Cancelled { get; private set; }
 
-		public FBResult(string error, bool cancelled)
+		public FBResult(string error, bool cancelled, string rawResult)
 		{
 			Error = error;
 			Cancelled = cancelled;
+			RawResult = rawResult;
 		}
 	}
 }

@@ -1,7 +1,8 @@
-// Stand-in for GooglePlayManager (Stan's Assets Google Play plug-in): no service. Connect logs
-// "GooglePlay: Connect" and answers at once that sign-in failed, so there is no player. Achievement calls
-// are remembered on the achievements asked for (made on first ask, standard unless set up otherwise) and
-// logged.
+// Stand-in for GooglePlayManager (Stan's Assets Google Play plug-in): no service. Nobody is signed in
+// until SignIn (a test, or the command "send GooglePlayManager SignIn NAME") plays the player choosing an
+// account; Connect logs "GooglePlay: Connect" and answers at once whether someone is. While signed in,
+// achievement calls change the achievements kept here (made on first ask, standard unless set up as
+// counted in steps) and are logged; signed out, they are logged and dropped, as the service refuses them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,12 +17,23 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 	public string playerId { get; private set; }
 	public string playerName { get; private set; }
 
+	public void SignIn(string name)
+	{
+		playerId = name;
+		playerName = name;
+		Debug.Log("GooglePlay: " + name + " signs in");
+		if(ActionConnectionResult != null)
+		{
+			ActionConnectionResult(new GooglePlayResult(true));
+		}
+	}
+
 	public void Connect()
 	{
 		Debug.Log("GooglePlay: Connect");
 		if(ActionConnectionResult != null)
 		{
-			ActionConnectionResult(new GooglePlayResult(false));
+			ActionConnectionResult(new GooglePlayResult(playerId != null));
 		}
 	}
 
@@ -31,7 +43,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 		Debug.Log("GooglePlay: LoadAchievements");
 		if(ActionAchievementsLoaded != null)
 		{
-			ActionAchievementsLoaded(new GooglePlayResult(true));
+			ActionAchievementsLoaded(new GooglePlayResult(playerId != null));
 		}
 	}
 
@@ -46,15 +58,26 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 		return achievement;
 	}
 
+	bool Accepted(string call)
+	{
+		Debug.Log("GooglePlay: " + call + (playerId == null ? " (not signed in)" : ""));
+		return playerId != null;
+	}
+
 	public void UnlockAchievementById(string achievementId)
 	{
-		Debug.Log("GooglePlay: UnlockAchievement " + achievementId);
-		GetAchievement(achievementId).state = GPAchievementState.STATE_UNLOCKED;
+		if(Accepted("UnlockAchievement " + achievementId))
+		{
+			GetAchievement(achievementId).state = GPAchievementState.STATE_UNLOCKED;
+		}
 	}
 
 	public void IncrementAchievementById(string achievementId, int numsteps)
 	{
-		Debug.Log("GooglePlay: IncrementAchievement " + achievementId + " " + numsteps);
+		if(!Accepted("IncrementAchievement " + achievementId + " " + numsteps))
+		{
+			return;
+		}
 		GPAchievement achievement = GetAchievement(achievementId);
 		achievement.currentSteps = Math.Min(achievement.currentSteps + numsteps, achievement.totalSteps);
 		if(achievement.currentSteps >= achievement.totalSteps)

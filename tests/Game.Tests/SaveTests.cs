@@ -23,6 +23,17 @@ public class SaveTests
 		store.SetInt("Coins", 100, TDPlayerPrefsSyncType.LargestVersioned, 2);
 		Assert.Equal(200, store.GetInt("Coins"));
 		Assert.Equal(2, store.GetVersion("Coins"));
+
+		// MostRecent and Local take the last write, smaller or not; a write under another rule
+		// than the key's is dropped.
+		store.SetInt("Bike", 3, TDPlayerPrefsSyncType.MostRecent);
+		store.SetInt("Bike", 1, TDPlayerPrefsSyncType.MostRecent);
+		Assert.Equal(1, store.GetInt("Bike"));
+		store.SetInt("Seen", 3);
+		store.SetInt("Seen", 1);
+		Assert.Equal(1, store.GetInt("Seen"));
+		store.SetInt("Best", 1, TDPlayerPrefsSyncType.Smallest);
+		Assert.Equal(10, store.GetInt("Best"));
 	}
 
 	[Fact]
@@ -39,5 +50,17 @@ public class SaveTests
 		TDPlayerPrefs.DoLoad();
 		Assert.Equal(4, TDPlayerPrefs.GetInt("Stars"));
 		Assert.Equal(File.ReadAllBytes(TDPlayerPrefs.filename + ".bak"), File.ReadAllBytes(TDPlayerPrefs.filename));
+	}
+
+	[Fact]
+	public void TheSaveChecksRunAsAComponentAndPass()
+	{
+		if (Isolated.Run(this)) return;
+		StringWriter log = Play.CaptureLog();
+		Play.ToMain();
+		Play.Run("send PrefsTest Start");
+		foreach (string type in new[] { "Int32", "Single", "String" })
+			Assert.Contains("All tests for type System." + type + " completed succesfully", log.ToString());
+		Assert.DoesNotContain("Error", log.ToString());
 	}
 }

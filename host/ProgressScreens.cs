@@ -1,0 +1,137 @@
+using System;
+using System.Text.Json;
+using UnityEngine;
+
+/// <summary>
+/// Builds the progress part of the game's scenes from Progress.json: the "Achievements" and
+/// "Leaderboards" assets, the goals under ChallengeMgr and the rider's stats (EKProfileMgr) in
+/// "GameData", the helmets' feats, the goal effect on the rider, the toast, the screens "Goals",
+/// "GoalsComplete" and "Profile", and "PrefsTest", which runs the save checks when sent Start.
+/// </summary>
+public static class ProgressScreens
+{
+	static JsonElement data;
+
+	/// <summary>
+	/// The assets, and the Google Play service's set-up of the achievements, which its stand-in
+	/// answers from. A loaded asset's OnEnable sees its data, so it runs again once filled.
+	/// </summary>
+	public static void Assets()
+	{
+		data = Content.Load("Progress.json");
+		UniSocialAchievements achievements = Content.Fill(ScriptableObject.CreateInstance<UniSocialAchievements>(), data.GetProperty("achievements"));
+		achievements.OnEnable();
+		Resources.Register("Achievements", achievements);
+		UniSocialLeaderboardDefs leaderboards = Content.Fill(ScriptableObject.CreateInstance<UniSocialLeaderboardDefs>(), data.GetProperty("leaderboards"));
+		leaderboards.OnEnable();
+		Resources.Register("Leaderboards", leaderboards);
+		foreach (JsonElement achievement in data.GetProperty("googlePlay").EnumerateArray())
+			Content.Fill(SA_Singleton<GooglePlayManager>.instance.GetAchievement(achievement.GetProperty("id").GetString()), achievement);
+	}
+
+	public static void Build()
+	{
+		Transform gameData = GameObject.Find("GameData").transform;
+		Content.Add<EKProfileMgr>(gameData, data.GetProperty("profile"));
+		Goals(gameData, data.GetProperty("goals"));
+		// A feat is a challenge on a helmet's own object, which makes the helmet its achievement.
+		foreach (JsonElement feat in data.GetProperty("feats").EnumerateArray())
+		{
+			GameObject helmet = EKHelmetMgr.GetHelmet(feat.GetProperty("helmet").GetInt32()).gameObject;
+			helmet.SetActive(false);
+			Content.Fill(helmet.AddComponent(Type(feat)), feat);
+			helmet.SetActive(true);
+		}
+		GoalEffect();
+
+		GameStart.Scene("Toast", true, typeof(UIToast));
+		if (EKBackground.instance == null)
+			new GameObject("Background").AddComponent<EKBackground>();
+		// The info bar (issue 5's) is built here only as far as a level-up needs it, its level
+		// text, and only when no one else has built it: hidden, it never starts following screens.
+		if (!UtilsMonoSceneSingleton<FEInfoBar>.Exists())
+			GameStart.Scene("InfoBar", false, typeof(FEInfoBar));
+		GoalsScreens();
+		Profile();
+		// Off, so it waits to be sent Start: its checks wipe the save.
+		new GameObject("PrefsTest").AddComponent<TDPlayerPrefsTest>().enabled = false;
+	}
+
+	static Type Type(JsonElement data)
+	{
+		return typeof(ChallengeBase).Assembly.GetType(data.GetProperty("type").GetString(), true);
+	}
+
+	/// <summary>
+	/// ChallengeMgr with a ChallengeSubList for each list and the goals under it; all of it wakes
+	/// at once, with its data set.
+	/// </summary>
+	static void Goals(Transform gameData, JsonElement goals)
+	{
+		GameObject mgr = new GameObject("ChallengeMgr");
+		mgr.SetActive(false);
+		mgr.transform.SetParent(gameData, false);
+		Content.Fill(mgr.AddComponent<ChallengeMgr>(), goals);
+		foreach (JsonElement list in goals.GetProperty("lists").EnumerateArray())
+		{
+			Transform subList = Content.Add<ChallengeSubList>(mgr.transform, list).transform;
+			foreach (JsonElement goal in list.GetProperty("goals").EnumerateArray())
+			{
+				GameObject go = new GameObject(goal.GetProperty("name").GetString());
+				go.transform.SetParent(subList, false);
+				Content.Fill(go.AddComponent(Type(goal)), goal);
+				JsonElement availability;
+				if (goal.TryGetProperty("availability", out availability))
+					Content.Fill(go.GetComponent<ChallengeAvailability>(), availability);
+			}
+		}
+		mgr.SetActive(true);
+	}
+
+	/// <summary>
+	/// The rider's goal effect, with the effect it shows a copy of for each progress.
+	/// </summary>
+	static void GoalEffect()
+	{
+		GameObject effect = new GameObject("GoalProgress");
+		Resources.Register("Prefabs/GoalProgress", effect);
+		effect.AddComponent<Animator>();
+		GameObject holder = new GameObject("GoalEffect");
+		holder.transform.SetParent(Resources.Load<EKMan>("Prefabs/Man").transform, false);
+		Placeholders.Fill(holder.AddComponent<EKGoalEffect>()).effectsPrefab = effect;
+	}
+
+	/// <summary>
+	/// "Goals" shows an entry for each goal class; "GoalsComplete" one entry, the goal being
+	/// counted. FEGoals is the older form of "Goals" and is not placed: two scripts entering the
+	/// one screen would hand out the goals twice.
+	/// </summary>
+	static void GoalsScreens()
+	{
+		FEGoalsNew goals = GameStart.Scene("Goals", false, typeof(FEGoalsNew)).GetComponent<FEGoalsNew>();
+		goals.activeChallenges = new FEHUDGoal[(int)ChallengeSubList.ChallengeClass.max];
+		for (int i = 0; i < goals.activeChallenges.Length; i++)
+			goals.activeChallenges[i] = Child<FEHUDGoal>(goals.transform, "Goal" + i);
+		Placeholders.Fill(GameStart.Scene("GoalsComplete", false, typeof(Animator), typeof(FEGoalsComplete)).GetComponent<FEGoalsComplete>().hudGoal);
+	}
+
+	/// <summary>
+	/// A row to spend stars for each stat, and the stats list: a page for every EKStats value.
+	/// </summary>
+	static void Profile()
+	{
+		FEProfile profile = GameStart.Scene("Profile", false, typeof(FEProfile)).GetComponent<FEProfile>();
+		foreach (EKProfileStats stat in Enum.GetValues(typeof(EKProfileStats)))
+			Child<FEProfileStat>(profile.transform, stat.ToString()).statType = stat;
+		profile.statList.autopopulate = EKStats.GetNumStats();
+		profile.statList.autopopulateDelta = new Vector3(0f, -60f, 0f);
+		Child<FEStatPage>(profile.statList.transform, "Stat");
+	}
+
+	static T Child<T>(Transform parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent, false);
+		return Placeholders.Fill(go.AddComponent<T>());
+	}
+}

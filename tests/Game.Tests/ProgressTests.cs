@@ -1,0 +1,209 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class ProgressTests
+{
+	static ChallengeMgr Goals
+	{
+		get { return UtilsMonoSceneSingleton<ChallengeMgr>.Instance; }
+	}
+
+	static void Crash()
+	{
+		EKGameState.onCrash(Vector2.zero, EKBikeMgr.SelectedBikeID);
+	}
+
+	[Fact]
+	public void GoalsAreHandedOutRaisedByTheRunAndPaidInXP()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		// The end of a run with no goal done hands out new ones.
+		FEGoalsComplete.NextEndRunScreen();
+		Play.Run("frames 120");
+		// The first time, the guide explains goals before they slide in.
+		Assert.Equal("QuestionCharacter", Play.Screen);
+		Play.Run("send QuestionCharacter OnAnswer 1", "frames 120");
+		Assert.Equal("Goals", Play.Screen);
+		Assert.Equal("1,3,5", TDPlayerPrefs.GetString("ActiveChallenges"));
+		FEHUDGoal[] entries = Commands.Find("Goals").GetComponent<FEGoalsNew>().activeChallenges;
+		Assert.Equal("Crash 3 times (3\u00A0to\u00A0go)", entries[0].challengeText.Text);
+		Assert.True(entries[0].newBanner.activeSelf);
+
+		Crash();
+		Crash();
+		Assert.Equal(2, TDPlayerPrefs.GetInt("Challenge1Crashed"));
+		Crash();
+		Assert.True(Goals.IsActiveChallengeCompleted(0));
+
+		FEGoalsComplete.NextEndRunScreen();
+		Play.Run("frames 60");
+		Assert.Equal("GoalsComplete", Play.Screen);
+		Assert.Equal("Crash 3 times", Commands.Find("GoalsComplete").GetComponent<FEGoalsComplete>().hudGoal.challengeText.Text);
+		Play.Run("send GoalsComplete GoalCompleteAnimFinished", "frames 200");
+		Assert.Equal(50, CurrencyManager.Amount(Currencies.XP));
+		Assert.Equal("Goals", Play.Screen);
+		Assert.Equal("Ride 1000 metres", entries[2].challengeText.Text);
+		Assert.True(entries[2].newBanner.activeSelf);
+		Assert.Equal(1, ChallengeMgr.GetTimesChallengeAwarded(1));
+	}
+
+	[Fact]
+	public void XPPastALevelLevelsUpAndItsStarsRaiseTheRidersStats()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		CurrencyManager.Reward(Currencies.XP, 80);
+		FEGoalsComplete.NextEndRunScreen();
+		Play.Run("frames 120", "send QuestionCharacter OnAnswer 1", "frames 120");
+		Goals.GetChallenge(0).SetCompletedDebug();
+		int coins = CurrencyManager.Amount(Currencies.Coins);
+
+		FEGoalsComplete.NextEndRunScreen();
+		Play.Run("frames 60", "send GoalsComplete GoalCompleteAnimFinished", "frames 200");
+		Assert.Equal(1, FEInfoBar.GetLevel());
+		Assert.Equal(0, CurrencyManager.Amount(Currencies.XP));
+		Assert.Equal(30, TDPlayerPrefs.GetInt("StoredXP"));
+		Play.Run("send GoalsComplete LevelUpAnimFinished", "frames 10");
+		Assert.Equal(coins + 10000, CurrencyManager.Amount(Currencies.Coins));
+
+		// The first level-up explains the stars first.
+		Play.Run("send GoalsComplete OnContinue", "frames 60", "send QuestionCharacter OnAnswer 1", "frames 60");
+		Assert.Equal("Profile", Play.Screen);
+		Play.Run("send Profile/Strength OnIncrease", "send Profile/Agility OnIncrease", "frames 60");
+		Assert.Equal(1, EKProfileMgr.GetStat(EKProfileStats.Strength).CurValue);
+		Assert.Equal(0, EKProfileMgr.GetStat(EKProfileStats.Agility).CurValue);
+		// What the ride reads: EKBikeWheel's strength and EKBike's tilt scale with it.
+		Assert.Equal(0.1f, EKProfileMgr.GetStat(EKProfileStats.Strength).CurValueAsRatio);
+		Play.Run("send Profile OnContinue", "frames 120");
+		Assert.Equal("Goals", Play.Screen);
+	}
+
+	[Fact]
+	public void TheStatsPageShowsTheCareerStatsWorkedOutFromTheSave()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		TDPlayerPrefs.SetInt("StatGamesPlayed", 12);
+		TDPlayerPrefs.SetFloat("StatPlayTime", 300f);
+		TDPlayerPrefs.SetInt("ChallengesCompletedTotal", 2);
+		TDPlayerPrefs.SetInt("ProfileStatCarisma", 3);
+		Play.Run("goto Profile", "frames 60");
+
+		Dictionary<string, FEStatPage> rows = new Dictionary<string, FEStatPage>();
+		foreach (FEStatPage row in Commands.Find("Profile").GetComponentsInChildren<FEStatPage>())
+			rows[row.nameText.Text] = row;
+		Assert.Equal(EKStats.GetNumStats(), rows.Count);
+		Assert.Equal("12", rows["Games played"].valueText.Text);
+		Assert.Equal("2", rows["Goals completed"].valueText.Text);
+		Assert.EndsWith(" minutes", rows["Total play time"].valueText.Text);
+		Assert.Equal(3, rows["Charisma"].slider.value);
+	}
+
+	[Fact]
+	public void AirTimeUnlocksItsHelmetWithAToastAndReachesGooglePlay()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		EKHelmetDef helmet = EKHelmetMgr.GetHelmet(4);
+		// Progress is told as each whole second is passed, and reads the count before it.
+		EKPridevelStateAndScoring.onUpdateAirTime(4f, 0);
+		EKPridevelStateAndScoring.onUpdateAirTime(4f, 0);
+		Assert.Equal(0.4f, TDPlayerPrefs.GetFloat("AchAirTime"));
+		Assert.True(helmet.IsLocked);
+
+		EKPridevelStateAndScoring.onUpdateAirTime(4f, 0);
+		Assert.False(helmet.IsLocked);
+		Assert.Equal(1f, TDPlayerPrefs.GetFloat("AchAirTime"));
+		UIToast toast = UtilsMonoSceneSingleton<UIToast>.Instance;
+		Assert.True(toast.toast.activeSelf);
+		Assert.Equal("\"" + Language.Get("AchAirTimeName") + "\"", toast.titleText.Text);
+
+		// Signed out, Google Play took nothing; signing in sends it the saved progress.
+		GPAchievement steps = SA_Singleton<GooglePlayManager>.instance.GetAchievement("gp.airtime");
+		Assert.Equal(0, steps.currentSteps);
+		Play.Run("send GooglePlayManager SignIn Rider", "frames 1");
+		Assert.Equal(10, steps.currentSteps);
+		Assert.Equal(GPAchievementState.STATE_UNLOCKED, steps.state);
+	}
+
+	[Fact]
+	public void ATimePostedToTheCombinedLeaderboardIsRankedAmongFriends()
+	{
+		if (Isolated.Run(this)) return;
+		Facebook.Unity.FB.SignIn("100", "Rider");
+		Facebook.Unity.FB.AddFriend("200", "Ann", 41000);
+		Facebook.Unity.FB.AddFriend("300", "Bob", 52000);
+		Play.ToMain();
+		LevelDef level = LevelMgr.GetLevelByID(100);
+		UniSocialLeaderboardCombined board = UniSocialLeaderboardCombined.GetLeaderboard(level.LeaderboardID);
+		board.Post(45500);
+		// Facebook asks the player before the game may post for them.
+		Play.Run("frames 60", "send Question OnAnswer2", "frames 60");
+		Assert.Equal(2, board.OurEntry.Rank);
+		Assert.Equal(45500, board.GetOurScore());
+		Assert.False(TDPlayerPrefs.HasKey("fbCanyon1fb100Scr1"));
+	}
+
+	[Fact]
+	public void TheUpgradeGoalIsOfferedUntilTheBikeIsFullyUpgradedAndCompletesThen()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		FEGoalsComplete.NextEndRunScreen();
+		Play.Run("frames 60");
+		// Handed out while the bike is below its top level, and not once it is there.
+		ChallengeBase goal = Goals.GetChallengeFromID(5);
+		Assert.True(goal.enabled);
+		EKBikeDef bike = EKBikeMgr.GetBikeByID(0);
+		for (int level = 1; level < bike.levelStats.Length; level++)
+		{
+			Assert.False(goal.HasBeenCompleted());
+			bike.UpgradeItem().Give();
+			FEUpgrade.onUpgradeBike(bike.Id);
+		}
+		Assert.True(goal.HasBeenCompleted());
+		Assert.False(goal.IsChallengeAvilable());
+	}
+
+	class Offline : UniSocialPlatform
+	{
+		public Offline() : base("of", "Offline")
+		{
+			localUser = new UniSocialUser(this, "1", "Rider");
+		}
+	}
+
+	class Unsent : UniSocialLeaderboard
+	{
+		public Unsent() : base(UniSocialLeaderboardDefs.GetPlatformID("Canyon1"), new UniSocialLeaderboardDefPlatform())
+		{
+		}
+
+		protected override void DoPost(string userID, long score, long metaData, System.Action<bool> onComplete)
+		{
+			onComplete(false);
+		}
+
+		public override void UpdateFromServer()
+		{
+		}
+
+		static UniSocialPlatform platform = new Offline();
+
+		public override UniSocialPlatform Platform
+		{
+			get { return platform; }
+		}
+	}
+
+	[Fact]
+	public void AScoreWhosePostFailsIsKeptToPostAgain()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		new Unsent().Post(45500);
+		Assert.Equal(45500, TDPlayerPrefs.GetInt("ofCanyon1of1Scr1"));
+	}
+}
