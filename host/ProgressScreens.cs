@@ -45,6 +45,7 @@ public static class ProgressScreens
 		GoalEffect();
 
 		GameStart.Scene("Toast", true, typeof(UIToast));
+		// The menu backdrop the screens ask their looks of, unless the start has one already.
 		if (EKBackground.instance == null)
 			new GameObject("Background").AddComponent<EKBackground>();
 		// The info bar (issue 5's) is built here only as far as a level-up needs it, its level
@@ -103,8 +104,8 @@ public static class ProgressScreens
 
 	/// <summary>
 	/// "Goals" shows an entry for each goal class; "GoalsComplete" one entry, the goal being
-	/// counted. FEGoals is the older form of "Goals" and is not placed: two scripts entering the
-	/// one screen would hand out the goals twice.
+	/// counted. FEGoals, a plainer script for "Goals", is not placed as well: both would enter the
+	/// screen and hand out goals, the second time clearing which ones are new.
 	/// </summary>
 	static void GoalsScreens()
 	{
