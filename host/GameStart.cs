@@ -13,7 +13,7 @@ public static class GameStart
 	/// Screens that no first-commit script drives yet are still built, blank, so the router can
 	/// move through them.
 	/// </summary>
-	public static readonly string[] BlankScreens = { "Levels", "SubLevels", "Profile", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "GoalsComplete", "Goals", "Results" };
+	public static readonly string[] BlankScreens = { "Levels", "SubLevels", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "Results" };
 
 	public static void Boot()
 	{
@@ -21,6 +21,7 @@ public static class GameStart
 		// The menu scenes arrive a frame after the splash, as an additive load would.
 		EngineLoop.Step();
 		GameData.Build();
+		ProgressScreens.Build();
 		MenuScenes();
 		ServiceScreens.Build();
 		Scene("AllLoaded", false);
@@ -28,8 +29,7 @@ public static class GameStart
 
 	static void BootScene()
 	{
-		Resources.Register("Achievements", ScriptableObject.CreateInstance<UniSocialAchievements>());
-		Resources.Register("Leaderboards", ScriptableObject.CreateInstance<UniSocialLeaderboardDefs>());
+		ProgressScreens.Assets();
 
 		Camera gameCamera = new GameObject("GameCamera").AddComponent<Camera>();
 		gameCamera.tag = "MainCamera";

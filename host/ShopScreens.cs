@@ -23,7 +23,6 @@ public static class ShopScreens
 		if (guiCamera.GetComponent<UtilsPrefabSingleton>() == null)
 			guiCamera.AddComponent<UtilsPrefabSingleton>();
 		Backdrop();
-		Shared();
 		InfoBar();
 		Setup();
 		BikeInfo();
@@ -86,8 +85,6 @@ public static class ShopScreens
 	/// </summary>
 	static void Backdrop()
 	{
-		if (EKBackground.instance != null)
-			return;
 		GameObject root = GameStart.Scene("Background", false);
 		EKBackground background = root.AddComponent<EKBackground>();
 		Transform ring = new GameObject("Stars", typeof(EKRotate)).transform;
@@ -96,18 +93,6 @@ public static class ShopScreens
 		star.SetParent(ring, false);
 		background.stars = new[] { star };
 		root.SetActive(true);
-	}
-
-	/// <summary>
-	/// What these screens call on that other areas' scenes hold too: the notices, and the goals the
-	/// info bar asks about. Made here only when not there yet.
-	/// </summary>
-	static void Shared()
-	{
-		if (!UIToast.Exists())
-			GameStart.Scene("Toast", true, typeof(UIToast));
-		if (!ChallengeMgr.Exists())
-			GameStart.Scene("Challenges", true, typeof(ChallengeMgr));
 	}
 
 	static void InfoBar()
