@@ -43,7 +43,11 @@ public static class Commands
 				Input.SetButton(words[1], words[2] == "down");
 				break;
 			case "touch":
-				Touch(new Vector2(Number(words[1]), Number(words[2])));
+				// A tap, or with down/up a finger that stays on the screen until lifted.
+				if (words.Length > 3)
+					Input.SetTouch(new Vector2(Number(words[1]), Number(words[2])), words[3] == "down" ? TouchPhase.Began : TouchPhase.Ended);
+				else
+					Touch(new Vector2(Number(words[1]), Number(words[2])));
 				break;
 			case "place":
 				Place(Find(words[1]), new Vector2(Number(words[2]), Number(words[3])), words.Length > 5 ? new Vector2(Number(words[4]), Number(words[5])) : (Vector2?)null);

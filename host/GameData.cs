@@ -12,13 +12,14 @@ public static class GameData
 	public static void Build()
 	{
 		JsonElement items = Content.Load("Items.json");
+		JsonElement levelData = Content.Load("Levels.json");
 		Content.Fill(UtilsMonoSceneSingleton<IAPManager>.Instance, items);
 
 		GameObject root = new GameObject("GameData");
 		root.SetActive(false);
 		root.AddComponent<UtilsScene>();
 
-		EKBike bikePrefab = BikePrefab();
+		EKBike bikePrefab = BikePrefab(levelData);
 		EKBikeMgr bikeMgr = Manager<EKBikeMgr>(root, "BikeMgr");
 		foreach (JsonElement data in items.GetProperty("bikes").EnumerateArray())
 		{
@@ -29,7 +30,7 @@ public static class GameData
 			bikeMgr.bikes.Add(bike);
 		}
 
-		EKMan riderPrefab = RiderPrefab();
+		EKMan riderPrefab = RiderPrefab(levelData);
 		EKOutfitMgr outfitMgr = Manager<EKOutfitMgr>(root, "OutfitMgr");
 		foreach (JsonElement data in items.GetProperty("outfits").EnumerateArray())
 		{
@@ -47,7 +48,7 @@ public static class GameData
 
 		Transform levels = new GameObject("LevelMgr").transform;
 		levels.SetParent(root.transform, false);
-		foreach (JsonElement group in Content.Load("Levels.json").GetProperty("groups").EnumerateArray())
+		foreach (JsonElement group in levelData.GetProperty("groups").EnumerateArray())
 		{
 			LevelDef first = Content.Add<LevelDef>(levels, group);
 			JsonElement days;
@@ -58,9 +59,20 @@ public static class GameData
 				Content.Add<LevelDef>(first.transform, data).relativeTo = first;
 		}
 		levels.gameObject.AddComponent<LevelMgr>();
+		foreach (LevelDef level in levels.GetComponentsInChildren<LevelDef>(true))
+			LevelContent.Register(level, levelData);
 
-		root.AddComponent<EKGame>();
+		// The run: its state, the controls, and the rider stats the ride reads.
+		root.AddComponent<EKGame>().gameDataGameCanmera = EKGame.LevelCamera;
+		Part(root.transform, "GameState", typeof(EKGameState), typeof(EKGameController), typeof(EKControl), typeof(EKTouch));
+		Manager<ChallengeMgr>(root, "ChallengeMgr");
+		Manager<EKProfileMgr>(root, "ProfileMgr").stats = new[] { Stat(EKProfileStats.Strength), Stat(EKProfileStats.Carisma), Stat(EKProfileStats.Agility) };
 		root.SetActive(true);
+	}
+
+	static EKProfileStat Stat(EKProfileStats type)
+	{
+		return new EKProfileStat { type = type, max = 10 };
 	}
 
 	static T Manager<T>(GameObject root, string name) where T : Component
@@ -74,14 +86,14 @@ public static class GameData
 	/// A prefab: an object registered as an asset, so it stays out of the scene and only its
 	/// copies wake.
 	/// </summary>
-	static GameObject Prefab(string path)
+	internal static GameObject Prefab(string path)
 	{
 		GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 		Resources.Register(path, go);
 		return go;
 	}
 
-	static Transform Part(Transform parent, string name, params System.Type[] components)
+	internal static Transform Part(Transform parent, string name, params System.Type[] components)
 	{
 		GameObject go = new GameObject(name, components);
 		go.transform.SetParent(parent, false);
@@ -89,9 +101,10 @@ public static class GameData
 	}
 
 	/// <summary>
-	/// The bike: a body held on two wheels by wheel joints, as EKBike finds its wheels.
+	/// The bike: a body held on two wheels by wheel joints, as EKBike finds its wheels; the body
+	/// keeps its own ground contacts and engine sound, and the suspension graphics follow the wheels.
 	/// </summary>
-	static EKBike BikePrefab()
+	static EKBike BikePrefab(JsonElement levelData)
 	{
 		GameObject go = Prefab("Prefabs/Bike");
 		EKBike bike = go.AddComponent<EKBike>();
@@ -105,25 +118,41 @@ public static class GameData
 			bikeWheel.position = position;
 			bikeWheel.wheelJoint = body.gameObject.AddComponent<WheelJoint2D>();
 			bikeWheel.wheelJoint.connectedBody = wheel.GetComponent<Rigidbody2D>();
-			bike.wheelEKBikeWheels[(int)position] = bikeWheel;
+			bike.wheelEKBikeWheels[(int)position] = Placeholders.Fill(bikeWheel);
 		}
-		Placeholders.Fill(Part(go.transform, "Sounds").gameObject.AddComponent<EKBikeSoundsAndCollisions>());
+		Placeholders.Fill(Content.Fill(body.gameObject.AddComponent<EKBikeSoundsAndCollisions>(), levelData.GetProperty("bikeSounds")));
+		EKSlideSuspension fore = Part(go.transform, "ForeSuspension").gameObject.AddComponent<EKSlideSuspension>();
+		fore.follow = bike.wheelEKBikeWheels[(int)WheelPos.Fore].transform;
+		fore.position = Part(fore.transform, "Fork");
+		EKSquashSuspension rear = Part(go.transform, "RearSuspension").gameObject.AddComponent<EKSquashSuspension>();
+		rear.transform.localPosition = bike.wheelEKBikeWheels[(int)WheelPos.Rear].transform.localPosition;
+		rear.follow = bike.wheelEKBikeWheels[(int)WheelPos.Rear].transform;
+		rear.lookAt = body.transform;
 		bike.bikeBody = body;
 		bike.coinCollider = Part(go.transform, "CoinCollider", typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
 		return bike;
 	}
 
 	/// <summary>
-	/// The rider: a body and torso held on the bike by a seat joint.
+	/// The rider: a body and torso held on the bike by a seat joint, with ragdoll bones that lean
+	/// with the tilt, and the run's scoring, which also starts the clock.
 	/// </summary>
-	static EKMan RiderPrefab()
+	static EKMan RiderPrefab(JsonElement levelData)
 	{
 		GameObject go = Prefab("Prefabs/Man");
 		EKMan man = go.AddComponent<EKMan>();
+		go.AddComponent<EKPridevelStateAndScoring>();
 		man.body = Part(go.transform, "Body", typeof(Rigidbody2D), typeof(HingeJoint2D)).GetComponent<Rigidbody2D>();
 		man.torsoRigidBody = Part(man.body.transform, "Torso", typeof(Rigidbody2D)).GetComponent<Rigidbody2D>();
 		man.helmetRenderer = Part(man.torsoRigidBody.transform, "Helmet", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
 		man.bikeJoints = new Joint2D[] { man.body.GetComponent<HingeJoint2D>() };
+		foreach (JsonElement data in levelData.GetProperty("riderBones").EnumerateArray())
+		{
+			EKLeanValues bone = Content.Add<EKLeanValues>(man.torsoRigidBody.transform, data);
+			bone.gameObject.AddComponent<Rigidbody2D>();
+			bone.hJoint = bone.gameObject.AddComponent<HingeJoint2D>();
+			bone.hJoint.connectedBody = man.torsoRigidBody;
+		}
 		return man;
 	}
 }

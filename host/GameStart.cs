@@ -13,15 +13,17 @@ public static class GameStart
 	/// Screens that no first-commit script drives yet are still built, blank, so the router can
 	/// move through them.
 	/// </summary>
-	public static readonly string[] BlankScreens = { "Setup", "Levels", "SubLevels", "BikeInfo", "Upgrade", "Shop", "Outfits", "Helmets", "Profile", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "GoalsComplete", "Goals", "Results", "Credits" };
+	public static readonly string[] BlankScreens = { "Setup", "BikeInfo", "Upgrade", "Shop", "Outfits", "Helmets", "Profile", "Crashed", "GoalsComplete", "Goals", "Credits" };
 
 	public static void Boot()
 	{
 		BootScene();
 		// The menu scenes arrive a frame after the splash, as an additive load would.
 		EngineLoop.Step();
+		LevelScreens.Cameras();
 		GameData.Build();
 		MenuScenes();
+		LevelScreens.Build();
 		Scene("AllLoaded", false);
 	}
 

@@ -1,5 +1,5 @@
-// Stand-in for Fabric.EventManager (Fabric audio middleware): plays nothing; logs every posted event as
-// "Fabric: <action> <event>" and remembers which events are playing on which object, and the volumes,
+// Stand-in for Fabric.EventManager (Fabric audio middleware): plays nothing; logs every posted event
+// that changes something as "Fabric: <action> <event>" and remembers which events are playing on which object, and the volumes,
 // pitches and parameters set.
 using System.Collections.Generic;
 using UnityEngine;
@@ -39,8 +39,13 @@ namespace Fabric
 
 		public bool PostEvent(string eventName, EventAction eventAction, object parameter, GameObject parentGameObject)
 		{
-			Debug.Log("Fabric: " + eventAction + " " + eventName);
 			HashSet<GameObject> playingOn;
+			// Stopping what is not playing there changes nothing, so it is not logged.
+			if(eventAction == EventAction.StopSound && !(activeEvents.TryGetValue(eventName, out playingOn) && playingOn.Contains(parentGameObject)))
+			{
+				return true;
+			}
+			Debug.Log("Fabric: " + eventAction + " " + eventName);
 			switch(eventAction)
 			{
 				case EventAction.PlaySound:

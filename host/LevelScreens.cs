@@ -1,0 +1,211 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The screens of choosing and playing a level, as the game's scenes hold them: the level lists
+/// ("Levels", "SubLevels"), "LoadingLevel", the in-game "HUD" with its buttons, "Pause", and the
+/// end of a run ("Trophies", "Success", "Results"); and the two cameras the run is seen through.
+/// The GUI camera looks at the HUD one world unit to a pixel, so a finger on the screen lands on
+/// the HUD button under it, through the game's UIUser.
+/// </summary>
+public static class LevelScreens
+{
+	const int uiLayer = 5;
+
+	/// <summary>
+	/// The level camera follows the rider and leaves the GUI layer to the GUI camera; both slide
+	/// with the screens and are found by name.
+	/// </summary>
+	public static void Cameras()
+	{
+		Camera(GameObject.Find("GameCamera"), ~(1 << uiLayer), typeof(EKFollowMan));
+		Camera(GameObject.Find("GUICamera"), 1 << uiLayer, typeof(UICamera), typeof(UIUser), typeof(TouchToUIUser)).orthographicSize = UnityEngine.Screen.height / 2f;
+	}
+
+	static Camera Camera(GameObject go, int cullingMask, params Type[] components)
+	{
+		go.SetActive(false);
+		Camera camera = go.GetComponent<Camera>();
+		camera.orthographic = true;
+		camera.cullingMask = cullingMask;
+		go.transform.position = new Vector3(0f, 0f, -10f);
+		go.AddComponent<UtilsPrefabSingleton>();
+		go.AddComponent<UIScreenTransitionCamera>();
+		foreach (Type type in components)
+			Placeholders.Fill(go.AddComponent(type));
+		go.SetActive(true);
+		return camera;
+	}
+
+	public static void Build()
+	{
+		LevelList("Levels");
+		LevelList("SubLevels");
+		Wake(Screen("LoadingLevel", typeof(FELoadingLevel), typeof(FELoadGame)));
+		Hud();
+		Pause();
+		Trophies();
+		Wake(Screen("Success", typeof(UIScreenTransition), typeof(FESuccess)));
+		Wake(Screen("Results", typeof(FEResults)));
+		// The end of a run hides the notices, loading waits for the info bar to slide away, and a
+		// quit brings its coins up to date; made here unless their own screens are already built.
+		if (!UtilsMonoSceneSingleton<UIToast>.Exists())
+			GameStart.Scene("Toast", true, typeof(UIToast));
+		if (!UtilsMonoSceneSingleton<FEInfoBar>.Exists())
+		{
+			GameObject bar = Screen("InfoBar", typeof(FEInfoBar));
+			bar.GetComponent<FEInfoBar>().showHide = Child<RectTransform>(bar.transform, "ShowHide");
+			Wake(bar);
+		}
+	}
+
+	/// <summary>
+	/// A screen root, loaded and hidden, with its scripts added but not yet awake, so the caller
+	/// can wire them first.
+	/// </summary>
+	static GameObject Screen(string name, params Type[] components)
+	{
+		GameObject root = GameStart.Scene(name, false);
+		foreach (Type type in components)
+			root.AddComponent(type);
+		return root;
+	}
+
+	/// <summary>
+	/// Fills what the caller left empty and wakes the screen's scripts, as a loaded scene's wake.
+	/// </summary>
+	static void Wake(GameObject root)
+	{
+		foreach (MonoBehaviour script in root.GetComponents<MonoBehaviour>())
+			Placeholders.Fill(script);
+		root.SetActive(true);
+		root.SetActive(false);
+	}
+
+	static T Child<T>(Transform parent, string name) where T : Component
+	{
+		return GameData.Part(parent, name, typeof(RectTransform), typeof(T)).GetComponent<T>();
+	}
+
+	/// <summary>
+	/// The carousel of level posters: three page objects, each with a trophy slot per level of a
+	/// group (the group and its two days).
+	/// </summary>
+	static void LevelList(string name)
+	{
+		GameObject root = Screen(name, typeof(Animator), typeof(FELevels));
+		FELevels levels = Content.Fill(root.GetComponent<FELevels>(), Content.Load("Levels.json").GetProperty("levelsScreen"));
+		levels.pages = Child<UIPages>(root.transform, "Pages");
+		for (int i = 0; i < 3; i++)
+		{
+			FELevelPage page = Child<FELevelPage>(levels.pages.transform, "Page" + i);
+			page.trophyObjects = new GameObject[3];
+			page.trophies = new Image[3];
+			page.trophyiesBG = new Image[1];
+			Placeholders.Fill(page);
+		}
+		levels.pulseSelect = Child<UIPulsateColor>(root.transform, "Select");
+		levels.pulseSelect.gameObject.AddComponent<Button>();
+		levels.showHidePlayButton = Child<RectTransform>(root.transform, "PlayButton").gameObject;
+		levels.showBestTime = Child<RectTransform>(root.transform, "BestTime").gameObject;
+		levels.trophySprites = new Sprite[3];
+		Wake(root);
+	}
+
+	/// <summary>
+	/// The HUD: a full-screen throttle pad under the fingers (right half accelerates, left half
+	/// brakes), brake and accelerate buttons in the bottom corners, and pause, restart and quit at
+	/// the top left, each a box the GUI camera's rays hit. Sizes and places are in pixels from the
+	/// screen's centre.
+	/// </summary>
+	static void Hud()
+	{
+		GameObject root = Screen("HUD", typeof(UIScreenTransition), typeof(FEHUD), typeof(FEEventsHUD));
+		root.layer = uiLayer;
+		FEHUD hud = root.GetComponent<FEHUD>();
+		hud.accelerateButton = Button(root.transform, "Throttle", 0, 0, 1, UnityEngine.Screen.width, UnityEngine.Screen.height, typeof(FEAccelerate)).gameObject;
+		hud.controls = new Transform[] { Child<RectTransform>(root.transform, "LeftControls"), Child<RectTransform>(root.transform, "RightControls") };
+		Button(hud.controls[0], "Brake", -760, -340, 0, 300, 300, typeof(UIButton), typeof(FEDecelerate));
+		Transform accelerate = Button(hud.controls[1], "Accelerate", 760, -340, 0, 300, 300, typeof(UIButton), typeof(FEHUDSendMessageOnPress), typeof(FEHUDSendMessageOnRelease), typeof(FEHUDSendMessageOnCancel));
+		FEHUDSendMessageOnPress press = accelerate.GetComponent<FEHUDSendMessageOnPress>();
+		press.message = "OnAccelerateDown";
+		press.receiver = root;
+		FEHUDSendMessageOnRelease release = accelerate.GetComponent<FEHUDSendMessageOnRelease>();
+		release.message = "OnAccelerateUp";
+		release.receiver = root;
+		FEHUDSendMessageOnCancel cancel = accelerate.GetComponent<FEHUDSendMessageOnCancel>();
+		cancel.message = "OnAccelerateUp";
+		cancel.receiver = root;
+		hud.hudBar = Child<RectTransform>(root.transform, "HudBar");
+		hud.pauseBtn = HudButton(root, "PauseBtn", -860, "OnPause");
+		hud.restartBtn = HudButton(root, "RestartBtn", -700, "OnRestart");
+		hud.quitBtn = HudButton(root, "QuitBtn", -540, "OnQuitBtn");
+		hud.trophySprites = new Sprite[3];
+		hud.time = Placeholders.Fill(GameData.Part(root.transform, "Time", typeof(FEHUDTimer)).GetComponent<FEHUDTimer>());
+		hud.trophyTimer = Placeholders.Fill(GameData.Part(root.transform, "TrophyTime", typeof(FEHUDTimer)).GetComponent<FEHUDTimer>());
+		// The trophy and time are drawn over the tips' pop-ups by their sorting.
+		hud.blueBarTrophyObj = GameData.Part(root.transform, "BlueBarTrophy", typeof(SpriteRenderer)).gameObject;
+		hud.trophyObj = GameData.Part(root.transform, "Trophy", typeof(SpriteRenderer)).gameObject;
+		hud.shadowObj = GameData.Part(root.transform, "Shadow", typeof(SpriteRenderer)).gameObject;
+		hud.timeTextObj = GameData.Part(root.transform, "TimeText", typeof(SpriteRenderer)).gameObject;
+		Wake(root);
+	}
+
+	static Transform Button(Transform parent, string name, float x, float y, float z, float width, float height, params Type[] components)
+	{
+		Transform button = GameData.Part(parent, name, components);
+		button.gameObject.layer = uiLayer;
+		BoxCollider box = button.gameObject.AddComponent<BoxCollider>();
+		box.center = new Vector3(x, y, z);
+		box.size = new Vector3(width, height, 1f);
+		return button;
+	}
+
+	/// <summary>
+	/// A top-left HUD button that tells the HUD's events what was pressed when released.
+	/// </summary>
+	static Transform HudButton(GameObject hud, string name, float x, string message)
+	{
+		FEButton button = Button(hud.transform, name, x, 440, 0, 140, 140, typeof(UIButton), typeof(FEButton)).GetComponent<FEButton>();
+		button.message = message;
+		button.receiver = hud;
+		return Placeholders.Fill(button).transform;
+	}
+
+	/// <summary>
+	/// A panel of the three trophies, each with its time, its coins and a sprite per trophy.
+	/// </summary>
+	static FETrophy Trophy(Transform parent, string name)
+	{
+		FETrophy trophy = GameData.Part(parent, name, typeof(FETrophy)).GetComponent<FETrophy>();
+		trophy.trophyImages = new Sprite[3];
+		return Placeholders.Fill(trophy);
+	}
+
+	static FETrophy[] TrophyPanel(Transform parent)
+	{
+		return new[] { Trophy(parent, "Bronze"), Trophy(parent, "Silver"), Trophy(parent, "Gold") };
+	}
+
+	static void Pause()
+	{
+		GameObject root = Screen("Pause", typeof(Animator), typeof(FEPause));
+		FEPause pause = root.GetComponent<FEPause>();
+		pause.trophyPanels = TrophyPanel(root.transform);
+		pause.activeChallenges = new FEHUDGoal[3];
+		Wake(root);
+	}
+
+	static void Trophies()
+	{
+		GameObject root = Screen("Trophies", typeof(Animator), typeof(UIScreenTransition), typeof(FETrophies));
+		FETrophies trophies = root.GetComponent<FETrophies>();
+		trophies.trophies = TrophyPanel(root.transform);
+		trophies.panels = new Transform[3];
+		for (int i = 0; i < 3; i++)
+			trophies.panels[i] = trophies.trophies[i].transform;
+		trophies.wonFETrophy = Trophy(root.transform, "Won");
+		Wake(root);
+	}
+}
