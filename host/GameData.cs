@@ -93,10 +93,17 @@ public static class GameData
 		return go;
 	}
 
+	/// <summary>
+	/// A child object whose components wake with its parent, not before they are wired.
+	/// </summary>
 	internal static Transform Part(Transform parent, string name, params System.Type[] components)
 	{
-		GameObject go = new GameObject(name, components);
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
 		go.transform.SetParent(parent, false);
+		foreach (System.Type type in components)
+			go.AddComponent(type);
+		go.SetActive(true);
 		return go.transform;
 	}
 

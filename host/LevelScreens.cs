@@ -142,8 +142,8 @@ public static class LevelScreens
 		hud.restartBtn = HudButton(root, "RestartBtn", -700, "OnRestart");
 		hud.quitBtn = HudButton(root, "QuitBtn", -540, "OnQuitBtn");
 		hud.trophySprites = new Sprite[3];
-		hud.time = Placeholders.Fill(GameData.Part(root.transform, "Time", typeof(FEHUDTimer)).GetComponent<FEHUDTimer>());
-		hud.trophyTimer = Placeholders.Fill(GameData.Part(root.transform, "TrophyTime", typeof(FEHUDTimer)).GetComponent<FEHUDTimer>());
+		hud.time = Placeholders.Fill(GameData.Part(root.transform, "Time", typeof(TMPro.TextMeshPro), typeof(FEHUDTimer)).GetComponent<FEHUDTimer>());
+		hud.trophyTimer = Placeholders.Fill(GameData.Part(root.transform, "TrophyTime", typeof(TMPro.TextMeshPro), typeof(FEHUDTimer)).GetComponent<FEHUDTimer>());
 		// The trophy and time are drawn over the tips' pop-ups by their sorting.
 		hud.blueBarTrophyObj = GameData.Part(root.transform, "BlueBarTrophy", typeof(SpriteRenderer)).gameObject;
 		hud.trophyObj = GameData.Part(root.transform, "Trophy", typeof(SpriteRenderer)).gameObject;
