@@ -13,16 +13,18 @@ public static class GameStart
 	/// Screens that no first-commit script drives yet are still built, blank, so the router can
 	/// move through them.
 	/// </summary>
-	public static readonly string[] BlankScreens = { "Levels", "SubLevels", "LoadingLevel", "HUD", "Pause", "Crashed", "Trophies", "Success", "Results" };
+	public static readonly string[] BlankScreens = { "Crashed" };
 
 	public static void Boot()
 	{
 		BootScene();
 		// The menu scenes arrive a frame after the splash, as an additive load would.
 		EngineLoop.Step();
+		LevelScreens.Cameras();
 		GameData.Build();
 		ProgressScreens.Build();
 		MenuScenes();
+		LevelScreens.Build();
 		ServiceScreens.Build();
 		Scene("AllLoaded", false);
 	}

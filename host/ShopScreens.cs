@@ -17,11 +17,6 @@ public static class ShopScreens
 	public static void Build()
 	{
 		Catalogue();
-		// The bike picker lines its bikes up with the GUI camera, which the game finds as a
-		// one-of-a-kind prefab.
-		GameObject guiCamera = GameObject.Find("GUICamera");
-		if (guiCamera.GetComponent<UtilsPrefabSingleton>() == null)
-			guiCamera.AddComponent<UtilsPrefabSingleton>();
 		Backdrop();
 		InfoBar();
 		Setup();

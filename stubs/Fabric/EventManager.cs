@@ -1,6 +1,6 @@
-// Stand-in for Fabric.EventManager (Fabric audio middleware): plays nothing; logs every posted event as
-// "Fabric: <action> <event> [<parameter>]" and remembers which events are playing on which object, the
-// volumes, pitches and parameters set, and the mixer states set and not cleared.
+// Stand-in for Fabric.EventManager (Fabric audio middleware): plays nothing; logs every posted event that
+// changes something as "Fabric: <action> <event> [<parameter>]" and remembers which events are playing on
+// which object, the volumes, pitches and parameters set, and the mixer states set and not cleared.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,8 +41,13 @@ namespace Fabric
 
 		public bool PostEvent(string eventName, EventAction eventAction, object parameter, GameObject parentGameObject)
 		{
-			Debug.Log("Fabric: " + eventAction + " " + eventName + (parameter != null ? " " + System.Convert.ToString(parameter, System.Globalization.CultureInfo.InvariantCulture) : ""));
 			HashSet<GameObject> playingOn;
+			// Stopping what is not playing there changes nothing, so it is not logged.
+			if(eventAction == EventAction.StopSound && !(activeEvents.TryGetValue(eventName, out playingOn) && playingOn.Contains(parentGameObject)))
+			{
+				return true;
+			}
+			Debug.Log("Fabric: " + eventAction + " " + eventName + (parameter != null ? " " + System.Convert.ToString(parameter, System.Globalization.CultureInfo.InvariantCulture) : ""));
 			switch(eventAction)
 			{
 				case EventAction.PlaySound:
