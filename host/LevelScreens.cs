@@ -93,6 +93,10 @@ public static class LevelScreens
 			page.trophyObjects = new GameObject[3];
 			page.trophies = new Image[3];
 			page.trophyiesBG = new Image[1];
+			// Each level's rank sits in a badge of its own, which the page hides or shows.
+			page.leaderboardPos = new UIText[3];
+			for (int j = 0; j < 3; j++)
+				page.leaderboardPos[j] = Child<UIText>(Child<RectTransform>(page.transform, "Rank" + j), "Text");
 			Placeholders.Fill(page);
 		}
 		levels.pulseSelect = Child<UIPulsateColor>(root.transform, "Select");
@@ -183,7 +187,7 @@ public static class LevelScreens
 		GameObject root = Screen("Pause", typeof(Animator), typeof(FEPause));
 		FEPause pause = root.GetComponent<FEPause>();
 		pause.trophyPanels = TrophyPanel(root.transform);
-		pause.activeChallenges = new FEHUDGoal[3];
+		pause.activeChallenges = ProgressScreens.GoalEntries(root.transform);
 		Wake(root);
 	}
 

@@ -92,7 +92,9 @@ public static class ProgressScreens
 		effect.AddComponent<Animator>();
 		GameObject holder = new GameObject("GoalEffect");
 		holder.transform.SetParent(Resources.Load<EKMan>("Prefabs/Man").transform, false);
-		Placeholders.Fill(holder.AddComponent<EKGoalEffect>()).effectsPrefab = effect;
+		EKGoalEffect goalEffect = holder.AddComponent<EKGoalEffect>();
+		goalEffect.effectsPrefab = effect;
+		Placeholders.Fill(goalEffect);
 	}
 
 	/// <summary>
@@ -103,10 +105,19 @@ public static class ProgressScreens
 	static void GoalsScreens()
 	{
 		FEGoalsNew goals = GameStart.Scene("Goals", false, typeof(FEGoalsNew)).GetComponent<FEGoalsNew>();
-		goals.activeChallenges = new FEHUDGoal[(int)ChallengeSubList.ChallengeClass.max];
-		for (int i = 0; i < goals.activeChallenges.Length; i++)
-			goals.activeChallenges[i] = Child<FEHUDGoal>(goals.transform, "Goal" + i);
+		goals.activeChallenges = GoalEntries(goals.transform);
 		Placeholders.Fill(GameStart.Scene("GoalsComplete", false, typeof(Animator), typeof(FEGoalsComplete)).GetComponent<FEGoalsComplete>().hudGoal);
+	}
+
+	/// <summary>
+	/// An entry for each goal class, as "Goals" and the in-run "Pause" list the active goals.
+	/// </summary>
+	public static FEHUDGoal[] GoalEntries(Transform parent)
+	{
+		FEHUDGoal[] entries = new FEHUDGoal[(int)ChallengeSubList.ChallengeClass.max];
+		for (int i = 0; i < entries.Length; i++)
+			entries[i] = Child<FEHUDGoal>(parent, "Goal" + i);
+		return entries;
 	}
 
 	/// <summary>

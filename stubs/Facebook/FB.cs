@@ -1,10 +1,11 @@
 // Stand-in for Facebook.Unity.FB (Facebook SDK for Unity): no network; the service is kept in memory.
-// Nobody is signed in unless a test calls SignIn before the game starts, as a session the device already
-// holds, which Init then finds. Graph answers from what is kept: "me", "me/friends", "me/permissions", a
-// POST of "<player>/scores" (the player's one score for the app, as Facebook keeps it) and a GET of
-// "<app>/scores" (every score kept, the friends' included); anything else, or any call while signed out,
-// answers an error. Asking for publishing permissions grants them to a signed-in player and is cancelled
-// otherwise. App events and purchases are only logged.
+// Nobody is signed in unless a test calls SignIn before the game starts, or the setting GAME_FACEBOOK
+// ("<id> <name>") names the player, as a session the device already holds (the setting's one with
+// publishing allowed before), which Init then finds. Graph answers from what is kept: "me", "me/friends",
+// "me/permissions", a POST of "<player>/scores" (the player's one score for the app, as Facebook keeps it)
+// and a GET of "<app>/scores" (every score kept, the friends' included); anything else, or any call while
+// signed out, answers an error. Asking for publishing permissions grants them to a signed-in player and is
+// cancelled otherwise. App events and purchases are only logged.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -24,6 +25,16 @@ namespace Facebook.Unity
 		static User player;
 		static readonly List<User> friends = new List<User>();
 		static readonly List<string> permissions = new List<string>();
+
+		static FB()
+		{
+			string[] session = (System.Environment.GetEnvironmentVariable("GAME_FACEBOOK") ?? "").Split(' ');
+			if(session.Length == 2)
+			{
+				SignIn(session[0], session[1]);
+				permissions.Add("publish_actions");
+			}
+		}
 
 		public static bool IsInitialized { get; private set; }
 
