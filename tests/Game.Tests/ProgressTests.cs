@@ -9,44 +9,54 @@ public class ProgressTests
 		get { return UtilsMonoSceneSingleton<ChallengeMgr>.Instance; }
 	}
 
-	static void Crash()
+	/// <summary>
+	/// The trophy screen at a run's end awards its coins and goes on to the goals.
+	/// </summary>
+	static readonly string[] TrophiesToGoals = { "frames 300", "send Trophies OnAwardCoins", "frames 240", "send Trophies Continue", "frames 120" };
+
+	static string Coin(int n)
 	{
-		EKGameState.onCrash(Vector2.zero, EKBikeMgr.SelectedBikeID);
+		return "trigger Canyon1(Clone)/Coin" + n + " " + LevelTests.Bike;
 	}
 
 	[Fact]
-	public void GoalsAreHandedOutRaisedByTheRunAndPaidInXP()
+	public void GoalsHandedOutAtARunsEndAreRaisedByTheNextRunAndPaidInXP()
 	{
 		if (Isolated.Run(this)) return;
-		Play.ToMain();
-		// The end of a run with no goal done hands out new ones.
-		FEGoalsComplete.NextEndRunScreen();
-		Play.Run("frames 120");
-		// The first time, the guide explains goals before they slide in.
-		Assert.Equal("QuestionCharacter", Play.Screen);
-		Play.Run("send QuestionCharacter OnAnswer 1", "frames 120");
+		LevelTests.ToRun();
+		LevelTests.RideToTheEnd(60);
+		// The first end of a run explains goals, then hands out one from each list.
+		Play.Run(TrophiesToGoals);
+		Play.Run("send QuestionCharacter OnAnswer 1", "frames 400");
 		Assert.Equal("Goals", Play.Screen);
 		Assert.Equal("1,3,5", TDPlayerPrefs.GetString("ActiveChallenges"));
 		FEHUDGoal[] entries = Commands.Find("Goals").GetComponent<FEGoalsNew>().activeChallenges;
-		Assert.Equal("Crash 3 times (3\u00A0to\u00A0go)", entries[0].challengeText.Text);
-		Assert.True(entries[0].newBanner.activeSelf);
+		Assert.True(entries[1].newBanner.activeSelf);
 
-		Crash();
-		Crash();
-		Assert.Equal(2, TDPlayerPrefs.GetInt("Challenge1Crashed"));
-		Crash();
-		Assert.True(Goals.IsActiveChallengeCompleted(0));
+		// The next run: its coins raise the coin goal, which the pause shows; the last coin
+		// completes it, and the rider's goal effect plays.
+		Play.Run("send Goals Continue", "frames 120", "send Results OnContinue", "frames 300", "send SubLevels/Pages IncDecPage -1", "frames 60", "send SubLevels OnPlay", "frames 500",
+			Coin(1), Coin(2), "touch 100 980", "frames 60");
+		Assert.Equal(2, TDPlayerPrefs.GetInt("Challenge3coins"));
+		Assert.Equal("Collect 3 coins (1\u00A0to\u00A0go)", Commands.Find("Pause").GetComponent<FEPause>().activeChallenges[1].challengeText.Text);
+		EKGoalEffect effect = EKGame.Pridevel.Man.GetComponentInChildren<EKGoalEffect>();
+		Play.Run("send Pause OnResume", "frames 60");
+		int playing = effect.GetComponentsInChildren<Animator>().Length;
+		Play.Run(Coin(3));
+		Assert.Equal(1, ChallengeMgr.GetTimesChallengeCompleted(3));
+		Assert.Equal(playing + 1, effect.GetComponentsInChildren<Animator>().Length);
 
-		FEGoalsComplete.NextEndRunScreen();
-		Play.Run("frames 60");
+		// At the run's end its XP is counted in, then the goals slide in with a new one.
+		LevelTests.RideToTheEnd(60);
+		Play.Run(TrophiesToGoals);
 		Assert.Equal("GoalsComplete", Play.Screen);
-		Assert.Equal("Crash 3 times", Commands.Find("GoalsComplete").GetComponent<FEGoalsComplete>().hudGoal.challengeText.Text);
+		Assert.Equal("Collect 3 coins", Commands.Find("GoalsComplete").GetComponent<FEGoalsComplete>().hudGoal.challengeText.Text);
 		Play.Run("send GoalsComplete GoalCompleteAnimFinished", "frames 200");
 		Assert.Equal(50, CurrencyManager.Amount(Currencies.XP));
 		Assert.Equal("Goals", Play.Screen);
-		Assert.Equal("Ride 1000 metres", entries[2].challengeText.Text);
+		Assert.Equal("Stay in the air for 3 seconds in one jump", entries[2].challengeText.Text);
 		Assert.True(entries[2].newBanner.activeSelf);
-		Assert.Equal(1, ChallengeMgr.GetTimesChallengeAwarded(1));
+		Assert.Equal(1, ChallengeMgr.GetTimesChallengeAwarded(3));
 	}
 
 	[Fact]
@@ -129,21 +139,25 @@ public class ProgressTests
 	}
 
 	[Fact]
-	public void ATimePostedToTheCombinedLeaderboardIsRankedAmongFriends()
+	public void AFinishedRunPostsItsTimeAndTheLevelPageShowsItsRankAmongFriends()
 	{
 		if (Isolated.Run(this)) return;
+		// The device holds a Facebook session on which the player allowed publishing before.
 		Facebook.Unity.FB.SignIn("100", "Rider");
-		Facebook.Unity.FB.AddFriend("200", "Ann", 41000);
+		Facebook.Unity.FB.LogInWithPublishPermissions(new[] { "publish_actions" }, null);
+		Facebook.Unity.FB.AddFriend("200", "Ann", 900);
 		Facebook.Unity.FB.AddFriend("300", "Bob", 52000);
-		Play.ToMain();
-		LevelDef level = LevelMgr.GetLevelByID(100);
-		UniSocialLeaderboardCombined board = UniSocialLeaderboardCombined.GetLeaderboard(level.LeaderboardID);
-		board.Post(45500);
-		// Facebook asks the player before the game may post for them.
-		Play.Run("frames 60", "send Question OnAnswer2", "frames 60");
+		LevelTests.ToRun();
+		LevelTests.RideToTheEnd(60);
+		UniSocialLeaderboardCombined board = UniSocialLeaderboardCombined.GetLeaderboard("Canyon1");
+		Assert.Equal(Mathf.RoundToInt(FEHUD.Instance.GetTime() * 1000f), board.GetOurScore());
 		Assert.Equal(2, board.OurEntry.Rank);
-		Assert.Equal(45500, board.GetOurScore());
 		Assert.False(TDPlayerPrefs.HasKey("fbCanyon1fb100Scr1"));
+
+		Play.Run(TrophiesToGoals);
+		Play.Run("send QuestionCharacter OnAnswer 1", "frames 400", "send Goals Continue", "frames 120", "send Results OnContinue", "frames 300", "back", "frames 120");
+		Assert.Equal("Levels", Play.Screen);
+		Assert.Equal("#2", Commands.Find("Levels/Pages/Page0").GetComponent<FELevelPage>().leaderboardPos[0].Text);
 	}
 
 	[Fact]
