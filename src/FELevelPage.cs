@@ -152,10 +152,10 @@ public class FELevelPage : MonoBehaviour
 							if (lb != null && lb.OurEntry != null)
 								ourRanking = lb.OurEntry.Rank;
 							// A rank of 0 or less, or no leaderboard entry, leaves the previous
-							// text unchanged.
+							// text unchanged and the rank hidden.
 							if (ourRanking > 0)
 								leaderboardPos[i].Text = "#" + ourRanking;
-							leaderboardPos[i].transform.parent.gameObject.SetActive(false);						
+							leaderboardPos[i].transform.parent.gameObject.SetActive(ourRanking > 0);						
 						}
 					}
 					else

@@ -157,7 +157,9 @@ public class ProgressTests
 		Play.Run(TrophiesToGoals);
 		Play.Run("send QuestionCharacter OnAnswer 1", "frames 400", "send Goals Continue", "frames 120", "send Results OnContinue", "frames 300", "back", "frames 120");
 		Assert.Equal("Levels", Play.Screen);
-		Assert.Equal("#2", Commands.Find("Levels/Pages/Page0").GetComponent<FELevelPage>().leaderboardPos[0].Text);
+		UIText rank = Commands.Find("Levels/Pages/Page0").GetComponent<FELevelPage>().leaderboardPos[0];
+		Assert.Equal("#2", rank.Text);
+		Assert.True(rank.transform.parent.gameObject.activeInHierarchy);
 	}
 
 	[Fact]
