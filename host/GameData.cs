@@ -136,7 +136,8 @@ public static class GameData
 
 	/// <summary>
 	/// The rider: a body and torso held on the bike by a seat joint, with ragdoll bones that lean
-	/// with the tilt, and the run's scoring, which also starts the clock.
+	/// with the tilt, the run's scoring, which also starts the clock, and a head that ejects the
+	/// rider on hitting the ground.
 	/// </summary>
 	static EKMan RiderPrefab(JsonElement levelData)
 	{
@@ -145,7 +146,7 @@ public static class GameData
 		go.AddComponent<EKPridevelStateAndScoring>();
 		man.body = Part(go.transform, "Body", typeof(Rigidbody2D), typeof(HingeJoint2D)).GetComponent<Rigidbody2D>();
 		man.torsoRigidBody = Part(man.body.transform, "Torso", typeof(Rigidbody2D)).GetComponent<Rigidbody2D>();
-		man.helmetRenderer = Part(man.torsoRigidBody.transform, "Helmet", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		man.helmetRenderer = Part(man.torsoRigidBody.transform, "Helmet", typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(EKEjectPridevelIfHitsGround)).GetComponent<SpriteRenderer>();
 		man.bikeJoints = new Joint2D[] { man.body.GetComponent<HingeJoint2D>() };
 		foreach (JsonElement data in levelData.GetProperty("riderBones").EnumerateArray())
 		{

@@ -13,7 +13,7 @@ public static class GameStart
 	/// Screens that no first-commit script drives yet are still built, blank, so the router can
 	/// move through them.
 	/// </summary>
-	public static readonly string[] BlankScreens = { "Crashed" };
+	public static readonly string[] BlankScreens = { };
 
 	public static void Boot()
 	{
@@ -25,6 +25,7 @@ public static class GameStart
 		ProgressScreens.Build();
 		MenuScenes();
 		LevelScreens.Build();
+		RunScreens.Build();
 		ServiceScreens.Build();
 		Scene("AllLoaded", false);
 	}

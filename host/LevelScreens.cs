@@ -142,7 +142,7 @@ public static class LevelScreens
 		Wake(root);
 	}
 
-	static Transform Button(Transform parent, string name, float x, float y, float z, float width, float height, params Type[] components)
+	internal static Transform Button(Transform parent, string name, float x, float y, float z, float width, float height, params Type[] components)
 	{
 		Transform button = GameData.Part(parent, name, components);
 		button.gameObject.layer = uiLayer;
@@ -155,7 +155,7 @@ public static class LevelScreens
 	/// <summary>
 	/// A top-left HUD button that tells the HUD's events what was pressed when released.
 	/// </summary>
-	static Transform HudButton(GameObject hud, string name, float x, string message)
+	internal static Transform HudButton(GameObject hud, string name, float x, string message)
 	{
 		FEButton button = Button(hud.transform, name, x, 440, 0, 140, 140, typeof(UIButton), typeof(FEButton)).GetComponent<FEButton>();
 		button.message = message;

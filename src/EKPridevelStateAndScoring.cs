@@ -463,7 +463,7 @@ public class EKPridevelStateAndScoring : MonoBehaviour
 		{
 			return true;
 		}
-		return true;
+		return false;
 	}
 	
 	bool HasRearWheelPassedMarker()
@@ -472,7 +472,7 @@ public class EKPridevelStateAndScoring : MonoBehaviour
 		{
 			return true;
 		}
-		return true;
+		return false;
 	}
 	
 	void UpdateJumpAndRotation(bool frontwheelGrounded, bool backwheelGrounded, Transform bodyTrans)

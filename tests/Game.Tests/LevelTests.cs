@@ -9,7 +9,7 @@ public class LevelTests
 	/// <summary>
 	/// From the main menu into the first level's run, past the first-run tip.
 	/// </summary>
-	static void ToRun()
+	internal static void ToRun()
 	{
 		Play.ToMain();
 		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 500", "send QuestionCharacter OnAnswer 1", "frames 60");
@@ -19,7 +19,7 @@ public class LevelTests
 	/// Throttle on the ground, ride for the frames given, pass the markers, land after the jump,
 	/// and ride off the screen past the level's end.
 	/// </summary>
-	static void RideToTheEnd(int frames)
+	internal static void RideToTheEnd(int frames)
 	{
 		Play.Run("axis Horizontal 1", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "frames " + frames,
 			"place " + Bike + " 21 0", "frames 5", "place " + Bike + " 41 0", "frames 5", "axis Horizontal 0", "place " + Bike + " 61 0",
@@ -31,7 +31,7 @@ public class LevelTests
 	/// <summary>
 	/// Every question is put by the personal assistant, whoever the caller names.
 	/// </summary>
-	static string Asked()
+	internal static string Asked()
 	{
 		return UIQuestionCharacter.Instance.characters[(int)UIQuestionCharacter.Character.personalAssistant].messageText.Text;
 	}

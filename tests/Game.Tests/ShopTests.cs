@@ -137,7 +137,7 @@ public class ShopTests
 		Play.Run("goto Shop", "frames 60");
 		Assert.Equal(2, Commands.Find("Shop").GetComponent<FEShop>().pages.numPages);
 		Play.Run("send Shop/pages/Page0 OnSelect", "frames 60", "send Shop/Restore OnRestorePurchases", "frames 60");
-		IAPManager.InitiatePurchase("pridevel.checkpointpacka");
+		IAPManager.InitiatePurchase("pridevel.checkpointsa");
 		Play.Run("frames 60", "back", "frames 60", "send Setup OnNextPrev 2", "frames 30", "send Setup OnSelect", "frames 60", "send BikeInfo OnBuy", "frames 60");
 		Assert.Equal(0, Coins);
 		Assert.Equal(0, CurrencyManager.Amount(Currencies.Checkpoints));
