@@ -31,7 +31,7 @@ public class LevelTests
 	/// <summary>
 	/// Every question is put by the personal assistant, whoever the caller names.
 	/// </summary>
-	static string Asked()
+	internal static string Asked()
 	{
 		return UIQuestionCharacter.Instance.characters[(int)UIQuestionCharacter.Character.personalAssistant].messageText.Text;
 	}
