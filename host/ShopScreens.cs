@@ -98,6 +98,12 @@ public static class ShopScreens
 			// The coin sound follows the burst of coins gained, on the same object.
 			UnityEngine.Object.Destroy(bar.gainCoins.gameObject);
 			bar.gainCoins = bar.gainCoinsAudio.gameObject.AddComponent<ParticleSystem>();
+			// Both coin effects are bursts, which end by themselves.
+			foreach (ParticleSystem burst in new[] { bar.gainCoins, bar.fromGainCoins })
+			{
+				burst.loop = false;
+				burst.duration = 1f;
+			}
 			bar.bikeLevel.bolts = new FEBikeLevel.Bolt[3];
 			Placeholders.Fill(bar.bikeLevel);
 			// The trophies' count sits in a panel of its own, which the bar hides.

@@ -16,8 +16,8 @@ public class CoinsAudio : MonoBehaviour {
     }
 
     /// <summary>
-    /// While particles emit, the timer counts down and reloads every coinSoundTime seconds; once
-    /// they stop the component disables itself.
+    /// While particles emit, the coin sound plays each time the timer reloads, every coinSoundTime
+    /// seconds; once they stop the component disables itself.
     /// </summary>
     void Update() {
         if (coinsGainedParticles.isPlaying && coinsGainedParticles.emissionRate > 0) {
@@ -26,10 +26,12 @@ public class CoinsAudio : MonoBehaviour {
                 timeToCoinPlay -= Time.deltaTime;
                 if (timeToCoinPlay <= 0) {
                     timeToCoinPlay = coinSoundTime;
+                    SoundMgr.PlaySoundEffect(coinSound, gameObject);
                 }
             }
             else {
                 timeToCoinPlay = coinSoundTime;
+                SoundMgr.PlaySoundEffect(coinSound, gameObject);
             }
         }
         else if (timeToCoinPlay != 0) {

@@ -179,6 +179,7 @@ public class LevelTests
 		Assert.Equal("Results", Play.Screen);
 		Assert.Equal(LevelDef.Trophies.Bronze, level.BestTrophy);
 		Assert.Equal(coins + level.GetTrophyCoins(LevelDef.Trophies.Bronze), CurrencyManager.Amount(Currencies.Coins));
+		Assert.True(Fabric.EventManager.Instance.IsEventActive("GainCoin", FEInfoBar.Instance.gainCoinsAudio.gameObject));
 
 		Play.Run("send Results OnContinue", "frames 300", "send SubLevels/Pages IncDecPage -1", "frames 60", "send SubLevels OnPlay", "frames 500");
 		coins = CurrencyManager.Amount(Currencies.Coins);
