@@ -53,7 +53,8 @@ public static class Commands
 				Place(Find(words[1]), new Vector2(Number(words[2]), Number(words[3])), words.Length > 5 ? new Vector2(Number(words[4]), Number(words[5])) : (Vector2?)null);
 				break;
 			case "trigger":
-				Find(words[1]).SendMessage(words.Length > 3 && words[3] == "exit" ? "OnTriggerExit2D" : "OnTriggerEnter2D", Find(words[2]).GetComponentInChildren<Collider2D>(), SendMessageOptions.DontRequireReceiver);
+				// Enters, or with exit leaves, or with stay is inside for a physics step.
+				Find(words[1]).SendMessage(words.Length < 4 ? "OnTriggerEnter2D" : words[3] == "exit" ? "OnTriggerExit2D" : "OnTriggerStay2D", Find(words[2]).GetComponentInChildren<Collider2D>(), SendMessageOptions.DontRequireReceiver);
 				break;
 			case "contact":
 				Contact(Find(words[1]), Find(words[2]), words.Length > 3 ? Number(words[3]) : 1f);

@@ -131,6 +131,7 @@ public static class GameData
 		rear.lookAt = body.transform;
 		bike.bikeBody = body;
 		bike.coinCollider = Part(go.transform, "CoinCollider", typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
+		LevelObjects.Bike(bike);
 		return bike;
 	}
 
@@ -154,6 +155,7 @@ public static class GameData
 			bone.hJoint = bone.gameObject.AddComponent<HingeJoint2D>();
 			bone.hJoint.connectedBody = man.torsoRigidBody;
 		}
+		LevelObjects.Rider(man);
 		return man;
 	}
 }

@@ -25,6 +25,7 @@ public static class GameStart
 		ProgressScreens.Build();
 		MenuScenes();
 		LevelScreens.Build();
+		LevelObjects.Screens();
 		ServiceScreens.Build();
 		Scene("AllLoaded", false);
 	}

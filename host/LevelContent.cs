@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The level and background prefabs that LevelMgr loads as "Levels/" + fileName and
 /// "Backgrounds/" + backgroundFileName, built from the layout in Levels.json: the start point, the
-/// ground, the JumpStart, JumpEnd, Checkpoint and LevelEnd markers, coins, a ring of fire, a box
-/// and a kill trigger. Every level shares the layout; a background is a blank LevelBackground.
+/// ground, the JumpStart, JumpEnd, Checkpoint and LevelEnd markers, coins, and the level objects
+/// (LevelObjects). Every level shares the layout; a background is a blank LevelBackground.
 /// </summary>
 public static class LevelContent
 {
@@ -56,14 +56,8 @@ public static class LevelContent
 				case "coin":
 					Content.Fill(part.gameObject.AddComponent<LevelPickup>(), data);
 					break;
-				case "ringOfFire":
-					part.gameObject.AddComponent<LevelRingOfFire>();
-					break;
-				case "box":
-					Content.Fill(part.gameObject.AddComponent<LevelObjectBox>(), data);
-					break;
-				case "killTrigger":
-					part.gameObject.AddComponent<LevelKillTrigger>();
+				default:
+					LevelObjects.Build(kind, part, data);
 					break;
 			}
 		}

@@ -83,14 +83,15 @@ public static class ProgressScreens
 	}
 
 	/// <summary>
-	/// The rider's goal effect, with the effect it shows a copy of for each progress.
+	/// The rider's goal effect, with the effect it shows a copy of for each progress; it is no bone
+	/// of the rider, which the tutorial's copy of the rider mimics.
 	/// </summary>
 	static void GoalEffect()
 	{
 		GameObject effect = new GameObject("GoalProgress");
 		Resources.Register("Prefabs/GoalProgress", effect);
 		effect.AddComponent<Animator>();
-		GameObject holder = new GameObject("GoalEffect");
+		GameObject holder = new GameObject("GoalEffect", typeof(EKIgnoreBoneTransform));
 		holder.transform.SetParent(Resources.Load<EKMan>("Prefabs/Man").transform, false);
 		Placeholders.Fill(holder.AddComponent<EKGoalEffect>()).effectsPrefab = effect;
 	}

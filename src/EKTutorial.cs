@@ -63,7 +63,7 @@ public class EKTutorial : MonoBehaviour
 	{
 		get
 		{
-			return false;
+			return TDPlayerPrefs.GetInt("SpeedTutorialWatched", 0) == 1;
 		}
 		set
 		{
@@ -76,7 +76,7 @@ public class EKTutorial : MonoBehaviour
 	{
 		get
 		{
-			return false;
+			return TDPlayerPrefs.GetInt("RotationTutorialWatched", 0) == 1;
 		}
 		set
 		{
@@ -213,7 +213,7 @@ public class EKTutorial : MonoBehaviour
 			rotationSpeed 			= 0.0f;
 			totalRotation 			= 0.0f;
 			// The current time scale is saved so the slowdown in Update lerps from it rather than
-			// from 1.
+			// from 1, and so the end of the tutorial can put it back.
 			startTutorialTimeScale 	= Time.timeScale;
 			
 			RenrivanMetrics.LogEvent("tutorial_rotation_controls");
@@ -506,7 +506,8 @@ public class EKTutorial : MonoBehaviour
 		if(tmpParent != null)
 		{
 			// The hidden real rider is turned by the shortest angle to match the copy, so play
-			// resumes in the pose the player set.
+			// resumes in the pose the player set, at the speed from before the slowdown.
+			Time.timeScale = startTutorialTimeScale;
 			float needRot = Mathf.DeltaAngle(tmpParent.transform.rotation.eulerAngles.z, pridevelCopyParent.transform.rotation.eulerAngles.z);
 			tmpParent.transform.Rotate(new Vector3(0f,0f,1f), needRot);
 			

@@ -128,7 +128,8 @@ namespace UnityEngine
 		// Moving under an inactive parent (or out from under one) sends OnDisable/Awake/OnEnable as in Unity.
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
-			if (parent == parentValue)
+			// A top-level transform put under its own root (itself) stays at the top level.
+			if (parent == parentValue || parent == this && parentValue == null)
 				return;
 			for (Transform t = parent; t != null; t = t.parentValue)
 			{

@@ -19,7 +19,7 @@ public class LevelTests
 	/// Throttle on the ground, ride for the frames given, pass the markers, land after the jump,
 	/// and ride off the screen past the level's end.
 	/// </summary>
-	static void RideToTheEnd(int frames)
+	internal static void RideToTheEnd(int frames)
 	{
 		Play.Run("axis Horizontal 1", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "frames " + frames,
 			"place " + Bike + " 21 0", "frames 5", "place " + Bike + " 41 0", "frames 5", "axis Horizontal 0", "place " + Bike + " 61 0",
@@ -137,6 +137,8 @@ public class LevelTests
 	{
 		if (Isolated.Run(this)) return;
 		ToRun();
+		// The restart's run would start with the speed tutorial.
+		EKTutorial.SpeedTutorialWatched = true;
 		Play.Run("place " + Bike + " 30 0", "touch 100 980", "frames 60");
 		Assert.Equal("Pause", Play.Screen);
 		Assert.True(EKGameState.IsPaused());

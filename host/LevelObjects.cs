@@ -1,0 +1,237 @@
+using System.Text.Json;
+using UnityEngine;
+
+/// <summary>
+/// The level objects as the levels' prefabs hold them, each built with its child parts from its
+/// entry in the layout of Levels.json (LevelContent hands over every kind it does not build
+/// itself): the tutorials, the camera's flash, rings of fire, loop-the-loops, cardboard boxes, a
+/// breakable fence, a cannon, a trampoline, hydraulic and landing ramps, kill triggers, a
+/// collapsing platform, a gate, a support pole and the sound triggers. The stand-in solves no
+/// contacts or joints, so what rests on the ground or hangs on a joint takes no gravity
+/// (gravityScale 0) until the game lets it go; the player moves it with "place".
+/// Also the parts of the bike, the rider and the screens that these objects act on.
+/// </summary>
+public static class LevelObjects
+{
+	public static void Build(string kind, Transform part, JsonElement data)
+	{
+		GameObject go = part.gameObject;
+		Vector2 size = go.GetComponent<BoxCollider2D>() != null ? go.GetComponent<BoxCollider2D>().size : Vector2.one;
+		switch (kind)
+		{
+			case "tutorial":
+				// LevelSetup finds the tutorials on the level's root; this part ends a speed
+				// tutorial that goes on too long.
+				GameObject root = part.parent.gameObject;
+				Content.Fill(root.AddComponent<EKTutorial>(), data).endTutorialPoint = part;
+				Content.Fill(root.AddComponent<EKTutorialFade>(), data);
+				break;
+			case "flashTrigger":
+				Trigger(go).AddComponent<LevelCameraFlashTrigger>();
+				break;
+			case "ringOfFire":
+				// A hoop on its stand: the rider's torso counts a pass through its middle or over
+				// its top, and its burning rim sets alight what it touches.
+				Body(go, 0f);
+				go.AddComponent<LevelRingOfFire>();
+				go.AddComponent<LevelObjectStoreAndRestore>();
+				Child(part, "Middle", 0f, 0f, 0.5f, 1.5f, true).AddComponent<LevelRingOfFireTrigger>().triggerType = LevelRingOfFireTrigger.HoopTriggerType.middle;
+				Child(part, "Top", 0f, 1.6f, 0.5f, 1f, true).AddComponent<LevelRingOfFireTrigger>().triggerType = LevelRingOfFireTrigger.HoopTriggerType.top;
+				GameObject rim = Child(part, "Flames", 0f, 0f, 0.3f, 2.2f, false);
+				rim.AddComponent<LevelRingOfFireFlamable>();
+				Placeholders.Fill(Content.Fill(rim.AddComponent<EKFlame>(), data));
+				break;
+			case "loop":
+				Trigger(go).AddComponent<LevelLoopTheLoopTrigger>();
+				break;
+			case "box":
+				// A cardboard box on the ground that the bike knocks aside; a restart or a rewind
+				// puts it back.
+				go.layer = LayerMask.NameToLayer("HarmlessObstacle");
+				go.AddComponent<LevelObjectBox>().localBounds = new Bounds(Vector3.zero, size);
+				Obstacle(go, 0f, data);
+				go.AddComponent<LevelObjectStoreAndRestore>();
+				break;
+			case "breakable":
+				// A fence that the bike breaks through when fast enough: its panel stops a slower
+				// bike, and a joint holds the panel up.
+				LevelBreakable breakable = Content.Fill(Trigger(go).AddComponent<LevelBreakable>(), data);
+				GameObject panel = Child(part, "Panel", 0f, 0f, 0.2f, size.y, false);
+				Body(panel, 0f);
+				breakable.collideWithMe = panel.GetComponent<Collider2D>();
+				breakable.toggleJoints = new Joint2D[] { panel.AddComponent<HingeJoint2D>() };
+				break;
+			case "cannon":
+				// Its balls that fly back into its mouth go back into the cannon.
+				Content.Fill(Trigger(go).AddComponent<LevelObjectCannon>(), data).objectPrefab = CannonBall(data.GetProperty("ball"));
+				break;
+			case "trampoline":
+				// A frame holding a bed on a spring along its up axis; the bike lands on the bed.
+				GameObject bed = Child(part, "Bed", 0f, 0.5f, size.x, 0.2f, false);
+				Body(bed, 0f);
+				WheelJoint2D spring = go.AddComponent<WheelJoint2D>();
+				spring.connectedBody = bed.GetComponent<Rigidbody2D>();
+				Content.Fill(bed.AddComponent<Trampoline>(), data).joints = new[] { spring };
+				break;
+			case "hydraulicRamp":
+				Content.Fill(go.AddComponent<LevelHydraulicRamp>(), data).ramp = Child(part, "Ramp", 0f, 0f, 4f, 0.3f, false);
+				break;
+			case "landingRamp":
+				Content.Fill(go.AddComponent<PolygonCollider2D>(), data);
+				go.AddComponent<LevelLandingRamp>();
+				break;
+			case "killTrigger":
+				Content.Fill(go.AddComponent<LevelKillTrigger>(), data);
+				break;
+			case "obstacleKill":
+				Content.Fill(Trigger(go).AddComponent<LevelHarmlessObstacleKillTrigger>(), data);
+				break;
+			case "platform":
+				Platform(go, data);
+				break;
+			case "colliderSwitch":
+				// A gate: the bike going through swaps the closed gate and its collider for the
+				// open one until a restart.
+				LevelColliderSwitch gate = Trigger(go).AddComponent<LevelColliderSwitch>();
+				GameObject closed = Child(part, "Closed", 0f, 0f, 0.2f, size.y, false);
+				gate.startVisible = new[] { closed };
+				gate.endVisible = new[] { GameData.Part(part, "Open").gameObject };
+				gate.startEnabled = new Behaviour[] { closed.GetComponent<Collider2D>() };
+				gate.endEnabled = new Behaviour[0];
+				break;
+			case "supportPole":
+				Placeholders.Fill(Content.Fill(go.AddComponent<SupportPole>(), data));
+				break;
+			case "audioTrigger":
+				Content.Fill(Trigger(go).AddComponent<AudioBoxTrigger>(), data);
+				break;
+			case "audioKill":
+				Content.Fill(Trigger(go).AddComponent<AudioBoxTriggerKill>(), data);
+				break;
+			case "propSound":
+				Content.Fill(Trigger(go).AddComponent<AudioPlayPropSound>(), data);
+				break;
+		}
+	}
+
+	static GameObject Trigger(GameObject go)
+	{
+		go.GetComponent<Collider2D>().isTrigger = true;
+		return go;
+	}
+
+	static Rigidbody2D Body(GameObject go, float gravityScale)
+	{
+		Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+		body.gravityScale = gravityScale;
+		return body;
+	}
+
+	static GameObject Child(Transform parent, string name, float x, float y, float width, float height, bool trigger)
+	{
+		Transform child = GameData.Part(parent, name, typeof(BoxCollider2D));
+		child.localPosition = new Vector3(x, y, 0f);
+		BoxCollider2D box = child.GetComponent<BoxCollider2D>();
+		box.size = new Vector2(width, height);
+		box.isTrigger = trigger;
+		return child.gameObject;
+	}
+
+	/// <summary>
+	/// A harmless obstacle: a body on the obstacles' layer with a mesh, which the bike sends off to
+	/// the foreground or the background.
+	/// </summary>
+	static void Obstacle(GameObject go, float gravityScale, JsonElement data)
+	{
+		go.layer = LayerMask.NameToLayer("HarmlessObstacle");
+		Body(go, gravityScale);
+		GameData.Part(go.transform, "Mesh", typeof(MeshFilter), typeof(MeshRenderer));
+		Content.Fill(go.AddComponent<LevelCardboardBox>(), data);
+	}
+
+	/// <summary>
+	/// The ball the cannons fire, a prefab of its own that each cannon makes its copies of.
+	/// </summary>
+	static GameObject CannonBall(JsonElement data)
+	{
+		GameObject ball = Resources.Load("Prefabs/CannonBall") as GameObject;
+		if (ball == null)
+		{
+			ball = GameData.Prefab("Prefabs/CannonBall");
+			ball.AddComponent<CircleCollider2D>().radius = 0.3f;
+			Obstacle(ball, 1f, data);
+		}
+		return ball;
+	}
+
+	/// <summary>
+	/// A platform held up by a hinge: the bike touching it lets it go, it falls and its dust shows;
+	/// a restart puts it back up.
+	/// </summary>
+	static void Platform(GameObject go, JsonElement data)
+	{
+		Rigidbody2D body = Body(go, 1f);
+		body.isKinematic = true;
+		LevelEventTrigger trigger = Content.Fill(go.AddComponent<LevelEventTrigger>(), data);
+		Content.Fill(go.AddComponent<LevelCollapsablePlatform>(), data).toggleJoint = go.AddComponent<HingeJoint2D>();
+		LevelEventEnablePhysics fall = go.AddComponent<LevelEventEnablePhysics>();
+		fall.bodies = new[] { body };
+		LevelEventEnableObject dust = go.AddComponent<LevelEventEnableObject>();
+		dust.objects = new[] { GameData.Part(go.transform, "Dust").gameObject };
+		dust.objects[0].SetActive(false);
+		trigger.events.Add(fall);
+		trigger.events.Add(dust);
+		go.AddComponent<LevelObjectStoreAndRestore>();
+	}
+
+	/// <summary>
+	/// The bike's parts on the layers that the level objects know a bike by.
+	/// </summary>
+	public static void Bike(EKBike bike)
+	{
+		foreach (EKBikeWheel wheel in bike.wheelEKBikeWheels)
+			wheel.gameObject.layer = LayerMask.NameToLayer("BikeWheels");
+		bike.bikeBody.gameObject.layer = LayerMask.NameToLayer("BikeBody");
+		bike.bikeBody.gameObject.AddComponent<EngineRamp>();
+	}
+
+	/// <summary>
+	/// The rider's parts on the rider's layers; the torso has the collider that the hoops and loops
+	/// see pass, and the flames that catch from a burning rim. The bone mover keeps the ragdoll's
+	/// pose.
+	/// </summary>
+	public static void Rider(EKMan man)
+	{
+		man.body.gameObject.layer = LayerMask.NameToLayer("Pridevel");
+		GameObject torso = man.torsoRigidBody.gameObject;
+		torso.layer = LayerMask.NameToLayer("PridevelTorso");
+		torso.AddComponent<BoxCollider2D>();
+		EKFlames flames = GameData.Part(torso.transform, "Flames", typeof(ParticleSystem)).gameObject.AddComponent<EKFlames>();
+		flames.flameParticles = new[] { flames.GetComponent<ParticleSystem>() };
+		torso.AddComponent<EKFlamable>().flames = flames;
+		man.gameObject.AddComponent<RigidBodyMover>();
+	}
+
+	/// <summary>
+	/// What the level objects and tutorials show on the screens: the jump's introduction over the
+	/// HUD, and the level camera's white-out flash, a plane whose colours it fades, with the
+	/// camera that takes the snapshot.
+	/// </summary>
+	public static void Screens()
+	{
+		Transform intro = GameData.Part(Commands.Find("HUD").transform, "JumpIntro", typeof(Animator));
+		Placeholders.Fill(intro.gameObject.AddComponent<FEJumpIntroduction>());
+
+		Camera camera = Commands.Find("GameCamera").GetComponent<Camera>();
+		EKWhiteOut whiteOut = camera.GetComponent<EKFollowMan>().whiteOut;
+		whiteOut.gameObject.AddComponent<MeshFilter>();
+		GameObject shot = new GameObject("ScreenShot");
+		shot.SetActive(false);
+		shot.transform.SetParent(camera.transform, false);
+		shot.AddComponent<Camera>();
+		whiteOut.screenShotCamera = shot.AddComponent<EKScreenshot>();
+		whiteOut.screenShotCamera.material = new Material((Shader)null);
+		whiteOut.screenShotCamera.gameCam = camera;
+		whiteOut.screenShotCamera.size = new Vector2(256f, 256f);
+	}
+}
