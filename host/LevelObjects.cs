@@ -7,8 +7,9 @@ using UnityEngine;
 /// itself): the tutorials, the camera's flash, rings of fire, loop-the-loops, cardboard boxes, a
 /// breakable fence, a cannon, a trampoline, hydraulic and landing ramps, kill triggers, a
 /// collapsing platform, a gate, a support pole and the sound triggers. The stand-in solves no
-/// contacts or joints, so what rests on the ground or hangs on a joint takes no gravity
-/// (gravityScale 0) until the game lets it go; the player moves it with "place".
+/// contacts or joints, so what rests on the ground, a stand or a joint takes no gravity
+/// (gravityScale 0), and a platform that the game lets fall is kinematic until then; the player
+/// moves things with "place".
 /// Also the parts of the bike, the rider and the screens that these objects act on.
 /// </summary>
 public static class LevelObjects
@@ -47,7 +48,6 @@ public static class LevelObjects
 			case "box":
 				// A cardboard box on the ground that the bike knocks aside; a restart or a rewind
 				// puts it back.
-				go.layer = LayerMask.NameToLayer("HarmlessObstacle");
 				go.AddComponent<LevelObjectBox>().localBounds = new Bounds(Vector3.zero, size);
 				Obstacle(go, 0f, data);
 				go.AddComponent<LevelObjectStoreAndRestore>();
@@ -185,7 +185,8 @@ public static class LevelObjects
 	}
 
 	/// <summary>
-	/// The bike's parts on the layers that the level objects know a bike by.
+	/// The bike's parts on the layers that the level objects know a bike by, and the engine's
+	/// sound ramp on its body.
 	/// </summary>
 	public static void Bike(EKBike bike)
 	{

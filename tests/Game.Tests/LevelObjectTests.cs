@@ -139,8 +139,14 @@ public class LevelObjectTests
 		Assert.True(fence.collideWithMe.isTrigger);
 		Play.Run("contact " + Level + "Box " + Bike + "/ForeWheel", "frames 2", "contact " + Level + "Box " + Bike + "/ForeWheel", "frames 10");
 		Assert.NotEqual(boxLayer, box.layer);
-		Play.Run("trigger " + Level + "RingOfFire/Middle " + Torso);
+		// The rider passes through the hoop, and its burning rim sets him alight.
+		ParticleSystem flames = Commands.Find(Torso + "/Flames").GetComponent<ParticleSystem>();
+		Play.Run("trigger " + Level + "RingOfFire/Middle " + Torso, "contact " + Level + "RingOfFire/Flames " + Torso);
 		Assert.Equal(1, LevelRingOfFire.RingsOfFireJumpedThrough);
+		Assert.True(flames.enableEmission);
+		GameObject closedGate = Commands.Find(Level + "Gate/Closed");
+		Play.Run("trigger " + Level + "Gate " + Bike);
+		Assert.False(closedGate.activeSelf);
 		// The trampoline's bed gives under the bike, and its spring stiffens to throw it back.
 		Play.Run("contact " + Level + "Trampoline/Bed " + Bike + "/RearWheel", "frames 2", "place " + Level + "Trampoline/Bed 66 -0.7", "frames 2");
 		Assert.Equal(10f, spring.suspension.frequency);
@@ -158,6 +164,8 @@ public class LevelObjectTests
 		Assert.Equal(boxLayer, box.layer);
 		Assert.Equal(new Vector3(30f, -0.2f, 0f), box.transform.position);
 		Assert.Equal(2f, spring.suspension.frequency);
+		Assert.False(flames.enableEmission);
+		Assert.True(closedGate.activeSelf);
 		Assert.DoesNotContain(balls, ball => ball.name == "CannonBall(Clone)" && ball.gameObject.activeSelf);
 		Play.Run("trigger " + Level + "RingOfFire/Middle " + Torso);
 		Assert.Equal(2, LevelRingOfFire.RingsOfFireJumpedThrough);
@@ -232,7 +240,11 @@ public class LevelObjectTests
 		Play.Run("place " + Bike + "/Body 80 0", "frames 60");
 		Assert.DoesNotContain(cannon.GetComponentsInChildren<Rigidbody2D>(), ball => ball.gameObject.activeSelf);
 		Play.Run("place " + Bike + "/Body 95 0", "frames 60");
-		Assert.Contains(cannon.GetComponentsInChildren<Rigidbody2D>(), ball => ball.velocity.x > 0f);
+		Rigidbody2D ball = Find<Rigidbody2D>("Cannon/CannonBall(Clone)");
+		Assert.True(ball.velocity.x > 0f);
+		// A ball that falls to the canyon's floor is gone.
+		Play.Run("trigger " + Level + "CanyonFloor " + Level + "Cannon/CannonBall(Clone)");
+		Assert.False(ball.gameObject.activeSelf);
 		// An invincible rider rides through the kill trigger.
 		EKGame.Pridevel.Man.IsInvincible = true;
 		Play.Run("trigger " + Level + "KillTrigger " + Torso);
