@@ -26,6 +26,7 @@ public static class GameStart
 		MenuScenes();
 		LevelScreens.Build();
 		RunScreens.Build();
+		LevelObjects.Screens();
 		ServiceScreens.Build();
 		Scene("AllLoaded", false);
 	}

@@ -254,6 +254,12 @@ public class EKMan : MonoBehaviour
 	/// </summary>
 	public void ResetRiderAndBike(Vector3 pos, Quaternion rotation)
 	{
+		// The pose is local and includes the bike's and rider's own roots, so it goes first and
+		// the roots are placed after it, wherever their parent was left (a tutorial turns it).
+		if (bike != null && bike.bonePositions != null)
+		{
+			bike.bonePositions.SetPositions(bike.transform, transform, cape != null ? cape.transform : null);
+		}
 		if (bike != null)
 		{
 			bike.transform.position = pos;
@@ -261,11 +267,6 @@ public class EKMan : MonoBehaviour
 		}
 		transform.position = pos;
 		transform.rotation = rotation;
-
-		if (bike != null && bike.bonePositions != null)
-		{
-			bike.bonePositions.SetPositions(bike.transform, transform, cape != null ? cape.transform : null);
-		}
 
 		Transform root = transform.parent != null ? transform.parent : transform;
 		Rigidbody2D[] bodies = root.GetComponentsInChildren<Rigidbody2D>();

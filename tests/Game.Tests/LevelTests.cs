@@ -7,12 +7,14 @@ public class LevelTests
 	internal const string Bike = "GameData/IxroTro/Bike";
 
 	/// <summary>
-	/// From the main menu into the first level's run, past the first-run tip.
+	/// From the main menu into the first level's run, as a player who has watched the tutorials
+	/// and the trophy tip (LevelObjectTests has those), which would otherwise stop the runs here.
 	/// </summary>
 	internal static void ToRun()
 	{
 		Play.ToMain();
-		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 500", "send QuestionCharacter OnAnswer 1", "frames 60");
+		EKTutorial.SpeedTutorialWatched = EKTutorial.RotationTutorialWatched = EKTutorial.SilverTutorialWatched = true;
+		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 500");
 	}
 
 	/// <summary>
