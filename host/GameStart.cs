@@ -9,12 +9,6 @@ using UnityEngine;
 /// </summary>
 public static class GameStart
 {
-	/// <summary>
-	/// Screens that no first-commit script drives yet are still built, blank, so the router can
-	/// move through them.
-	/// </summary>
-	public static readonly string[] BlankScreens = { };
-
 	public static void Boot()
 	{
 		BootScene();
@@ -69,8 +63,6 @@ public static class GameStart
 		Scene("Intro", false, typeof(Animator), typeof(FEIntro));
 		Scene("Main", false, typeof(Animator), typeof(FEMain));
 		ShopScreens.Build();
-		foreach (string name in BlankScreens)
-			Scene(name, false);
 	}
 
 	/// <summary>
@@ -91,5 +83,17 @@ public static class GameStart
 		root.SetActive(true);
 		root.SetActive(visible);
 		return root;
+	}
+
+	/// <summary>
+	/// A UI child of parent with the script given, its inspector fields filled with blanks unless
+	/// the caller wires them.
+	/// </summary>
+	public static T Child<T>(Transform parent, string name, bool fill = true) where T : Component
+	{
+		GameObject go = new GameObject(name, typeof(RectTransform));
+		go.transform.SetParent(parent, false);
+		T component = go.AddComponent<T>();
+		return fill ? Placeholders.Fill(component) : component;
 	}
 }

@@ -117,7 +117,7 @@ public static class ProgressScreens
 	{
 		FEHUDGoal[] entries = new FEHUDGoal[(int)ChallengeSubList.ChallengeClass.max];
 		for (int i = 0; i < entries.Length; i++)
-			entries[i] = Child<FEHUDGoal>(parent, "Goal" + i);
+			entries[i] = GameStart.Child<FEHUDGoal>(parent, "Goal" + i);
 		return entries;
 	}
 
@@ -128,16 +128,9 @@ public static class ProgressScreens
 	{
 		FEProfile profile = GameStart.Scene("Profile", false, typeof(FEProfile)).GetComponent<FEProfile>();
 		foreach (EKProfileStats stat in Enum.GetValues(typeof(EKProfileStats)))
-			Child<FEProfileStat>(profile.transform, stat.ToString()).statType = stat;
+			GameStart.Child<FEProfileStat>(profile.transform, stat.ToString()).statType = stat;
 		profile.statList.autopopulate = EKStats.GetNumStats();
 		profile.statList.autopopulateDelta = new Vector3(0f, -60f, 0f);
-		Child<FEStatPage>(profile.statList.transform, "Stat");
-	}
-
-	static T Child<T>(Transform parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		go.transform.SetParent(parent, false);
-		return Placeholders.Fill(go.AddComponent<T>());
+		GameStart.Child<FEStatPage>(profile.statList.transform, "Stat");
 	}
 }

@@ -34,11 +34,11 @@ public static class ServiceScreens
 		scroll.scrollDuration = 20f;
 		scroll.scrollEase = GoEaseType.Linear;
 		foreach (EKVolumes.Categories category in new[] { EKVolumes.Categories.Music, EKVolumes.Categories.SFX })
-			Part<EKVolumeRow>(credits.transform, category.ToString()).category = category;
-		Part<FERecordVideo>(credits.transform, "RecordVideo");
-		Part<FEFireToggle>(credits.transform, "Fire");
-		Part<FEShareVideoButton>(credits.transform, "Share");
-		Part<FEBtnSound>(credits.transform, "Back")._buttonSound = FEBtnSound.ButtonSound.Back;
+			GameStart.Child<EKVolumeRow>(credits.transform, category.ToString()).category = category;
+		GameStart.Child<FERecordVideo>(credits.transform, "RecordVideo");
+		GameStart.Child<FEFireToggle>(credits.transform, "Fire");
+		GameStart.Child<FEShareVideoButton>(credits.transform, "Share");
+		GameStart.Child<FEBtnSound>(credits.transform, "Back")._buttonSound = FEBtnSound.ButtonSound.Back;
 	}
 
 	/// <summary>
@@ -53,29 +53,22 @@ public static class ServiceScreens
 		panel.SetActive(false);
 		panel.transform.SetParent(root.transform, false);
 		BindUGUIList list = panel.AddComponent<BindUGUIList>();
-		Part<BindUGUIRow>(Part<ScrollRect>(panel.transform, "Scroll").content, "Row");
-		Part<DebugInput>(panel.transform, "Input");
-		Part<Text>(panel.transform, "FPS").gameObject.AddComponent<UtilsFPS>();
+		GameStart.Child<BindUGUIRow>(GameStart.Child<ScrollRect>(panel.transform, "Scroll").content, "Row");
+		GameStart.Child<DebugInput>(panel.transform, "Input");
+		GameStart.Child<Text>(panel.transform, "FPS").gameObject.AddComponent<UtilsFPS>();
 
 		root.GetComponent<BindRoot>().bindableObjects.Add(new BindRoot.Bindable { gameObject = GameObject.Find("SoundManager"), type = "SoundMgr" });
-		BindTextMesh readout = Part<Text>(panel.transform, "EngineAudio").gameObject.AddComponent<BindTextMesh>();
+		BindTextMesh readout = GameStart.Child<Text>(panel.transform, "EngineAudio").gameObject.AddComponent<BindTextMesh>();
 		readout.path = "SoundManager.accelerateAudio";
 		readout.format = "Engine audio {0}";
 
 		// The touch recorder draws its markers with the camera on its own object.
-		Renrivan.TouchTest touches = Part<Camera>(panel.transform, "Touches").gameObject.AddComponent<Renrivan.TouchTest>();
+		Renrivan.TouchTest touches = GameStart.Child<Camera>(panel.transform, "Touches").gameObject.AddComponent<Renrivan.TouchTest>();
 		touches.visualCamera = touches.GetComponent<Camera>();
 		Placeholders.Fill(touches);
 
 		FEDebugGUI gui = root.AddComponent<FEDebugGUI>();
 		gui.visiblilityObject = panel;
 		gui.list = list;
-	}
-
-	static T Part<T>(Transform parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		go.transform.SetParent(parent, false);
-		return Placeholders.Fill(go.AddComponent<T>());
 	}
 }

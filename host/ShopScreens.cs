@@ -56,14 +56,6 @@ public static class ShopScreens
 		return screen;
 	}
 
-	static T Child<T>(Transform parent, string name, bool fill = true) where T : Component
-	{
-		GameObject go = new GameObject(name, typeof(RectTransform));
-		go.transform.SetParent(parent, false);
-		T component = go.AddComponent<T>();
-		return fill ? Placeholders.Fill(component) : component;
-	}
-
 	/// <summary>
 	/// The page objects a carousel reuses as it scrolls, each with the script that fills a page.
 	/// </summary>
@@ -71,7 +63,7 @@ public static class ShopScreens
 	{
 		T[] made = new T[count];
 		for (int i = 0; i < count; i++)
-			made[i] = Child<T>(pages.transform, "Page" + i, fill);
+			made[i] = GameStart.Child<T>(pages.transform, "Page" + i, fill);
 		return made;
 	}
 
@@ -165,7 +157,7 @@ public static class ShopScreens
 		{
 			// One helmet a page: the screen reads the page number as the helmet's place.
 			foreach (FEHelmetPage page in Pages<FEHelmetPage>(helmets.pages, 3, false))
-				Child<FEHelmet>(page.transform, "Helmet");
+				GameStart.Child<FEHelmet>(page.transform, "Helmet");
 		});
 	}
 
@@ -175,8 +167,8 @@ public static class ShopScreens
 		{
 			Pages<FEShopPage>(shop.pages, 3);
 			// The restore button, and the rewarded-video button kept to the ads' availability.
-			Child<FERestorePurchases>(shop.transform, "Restore");
-			Child<VideoAdvert>(shop.transform, "Video");
+			GameStart.Child<FERestorePurchases>(shop.transform, "Restore");
+			GameStart.Child<VideoAdvert>(shop.transform, "Video");
 		});
 	}
 }
