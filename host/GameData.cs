@@ -20,7 +20,7 @@ public static class GameData
 		root.AddComponent<UtilsScene>();
 
 		EKBike bikePrefab = BikePrefab(levelData);
-		EKBikeMgr bikeMgr = Manager<EKBikeMgr>(root, "BikeMgr");
+		EKBikeMgr bikeMgr = Part(root.transform, "BikeMgr", typeof(EKBikeMgr)).GetComponent<EKBikeMgr>();
 		foreach (JsonElement data in items.GetProperty("bikes").EnumerateArray())
 		{
 			EKBikeDef bike = Content.Add<EKBikeDef>(bikeMgr.transform, data);
@@ -31,7 +31,7 @@ public static class GameData
 		}
 
 		EKMan riderPrefab = RiderPrefab(levelData);
-		EKOutfitMgr outfitMgr = Manager<EKOutfitMgr>(root, "OutfitMgr");
+		EKOutfitMgr outfitMgr = Part(root.transform, "OutfitMgr", typeof(EKOutfitMgr)).GetComponent<EKOutfitMgr>();
 		foreach (JsonElement data in items.GetProperty("outfits").EnumerateArray())
 		{
 			EKOutfitDef outfit = Content.Add<EKOutfitDef>(outfitMgr.transform, data);
@@ -66,13 +66,6 @@ public static class GameData
 		root.AddComponent<EKGame>().gameDataGameCanmera = EKGame.LevelCamera;
 		Part(root.transform, "GameState", typeof(EKGameState), typeof(EKGameController), typeof(EKControl), typeof(EKTouch));
 		root.SetActive(true);
-	}
-
-	static T Manager<T>(GameObject root, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(root.transform, false);
-		return go.AddComponent<T>();
 	}
 
 	/// <summary>
