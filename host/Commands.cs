@@ -57,7 +57,8 @@ public static class Commands
 				Find(words[1]).SendMessage(words.Length < 4 ? "OnTriggerEnter2D" : words[3] == "exit" ? "OnTriggerExit2D" : "OnTriggerStay2D", Find(words[2]).GetComponentInChildren<Collider2D>(), SendMessageOptions.DontRequireReceiver);
 				break;
 			case "contact":
-				Contact(Find(words[1]), Find(words[2]), words.Length > 3 ? Number(words[3]) : 1f);
+				// Touches, at the speed given, or with exit stops touching.
+				Contact(Find(words[1]), Find(words[2]), words.Length > 3 && words[3] != "exit" ? Number(words[3]) : 1f, words.Length > 3 && words[3] == "exit");
 				break;
 			case "show":
 				Show();
@@ -135,7 +136,7 @@ public static class Commands
 		}
 	}
 
-	static void Contact(GameObject go, GameObject other, float speed)
+	static void Contact(GameObject go, GameObject other, float speed, bool exit)
 	{
 		Collision2D collision = new Collision2D();
 		collision.collider = other.GetComponentInChildren<Collider2D>();
@@ -144,12 +145,14 @@ public static class Commands
 		collision.otherRigidbody = go.GetComponentInParent<Rigidbody2D>();
 		collision.relativeVelocity = new Vector2(0, -speed);
 		ContactPoint2D point = new ContactPoint2D();
-		point.point = go.transform.position;
+		// The touch is where the moving one is: a wheel on the ground, or a wheel on a ramp that
+		// has no body of its own.
+		point.point = (go.GetComponentInParent<Rigidbody2D>() != null ? go : other).transform.position;
 		point.normal = new Vector2(0, 1);
 		point.collider = collision.collider;
 		point.otherCollider = collision.otherCollider;
 		collision.contacts = new[] { point };
-		go.SendMessage("OnCollisionEnter2D", collision, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage(exit ? "OnCollisionExit2D" : "OnCollisionEnter2D", collision, SendMessageOptions.DontRequireReceiver);
 	}
 
 	static void Show()

@@ -31,11 +31,13 @@ public static class GameData
 		}
 
 		EKMan riderPrefab = RiderPrefab(levelData);
+		EKCape capePrefab = LevelObjects.Cape();
 		EKOutfitMgr outfitMgr = Part(root.transform, "OutfitMgr", typeof(EKOutfitMgr)).GetComponent<EKOutfitMgr>();
 		foreach (JsonElement data in items.GetProperty("outfits").EnumerateArray())
 		{
 			EKOutfitDef outfit = Content.Add<EKOutfitDef>(outfitMgr.transform, data);
 			outfit.manPrefabs = new EKMan[] { riderPrefab };
+			outfit.capePrefab = capePrefab;
 			outfitMgr.outfits.Add(outfit);
 		}
 

@@ -41,6 +41,7 @@ public static class LevelObjects
 				GameObject rim = Child(part, "Flames", 0f, 0f, 0.3f, 2.2f, false);
 				rim.AddComponent<LevelRingOfFireFlamable>();
 				Placeholders.Fill(Content.Fill(rim.AddComponent<EKFlame>(), data));
+				SpriteFlames(rim.transform, data.GetProperty("spriteFlames"));
 				break;
 			case "loop":
 				Trigger(go).AddComponent<LevelLoopTheLoopTrigger>();
@@ -110,6 +111,44 @@ public static class LevelObjects
 				break;
 			case "propSound":
 				Content.Fill(Trigger(go).AddComponent<AudioPlayPropSound>(), data);
+				break;
+			case "snakeBox":
+				// A box of snakes that springs open when the rider or the bike hits it; a cape that
+				// touches it is hidden. The box counts as a snake box by its lower-case name.
+				go.AddComponent<Animator>();
+				Content.Fill(Child(part, "Trigger", 0f, 0f, size.x, size.y, true).AddComponent<LevelBoxTrigger>(), data);
+				break;
+			case "football":
+				// A ball resting in the air over the jump, for the rider to head.
+				Body(go, 0f);
+				go.AddComponent<CircleCollider2D>().radius = 0.4f;
+				go.AddComponent<LevelFootball>();
+				break;
+			case "loopLayer":
+				// A strip of the backdrop, copied along the run as the camera passes it.
+				Content.Fill(Trigger(go).AddComponent<LevelLoopLayer>(), data);
+				GameData.Part(part, "Cloud", typeof(SpriteRenderer));
+				break;
+			case "forceTrigger":
+				// A boost that throws what passes it forward once, then is switched off until a
+				// restart.
+				Content.Fill(Trigger(go).AddComponent<EKForceTrigger>(), data).disableCollider = go.GetComponent<Collider2D>();
+				break;
+			case "disableObjects":
+				// Past the stands, the crowd and the cannon are switched off for the rest of the
+				// level.
+				LevelDisableObjects disable = Trigger(go).AddComponent<LevelDisableObjects>();
+				disable.dissableGO = new[] { part.parent.Find(data.GetProperty("object").GetString()).gameObject };
+				disable.components = new[] { part.parent.Find(data.GetProperty("script").GetString()).GetComponent<LevelObjectCannon>() };
+				break;
+			case "disableBikeInput":
+				Content.Fill(Trigger(go).AddComponent<LevelDisableBikeInput>(), data);
+				break;
+			case "cameraTarget":
+				go.AddComponent<LevelCameraTarget>();
+				break;
+			case "scenery":
+				Scenery(part, data);
 				break;
 		}
 	}
@@ -185,6 +224,45 @@ public static class LevelObjects
 	}
 
 	/// <summary>
+	/// Flame sprites drawn over a burning rim, each a frame of the flames' cycle; the frames are
+	/// blank placeholders.
+	/// </summary>
+	static void SpriteFlames(Transform parent, JsonElement data)
+	{
+		EKSpriteFlames flames = Content.Fill(GameData.Part(parent, "SpriteFlames").gameObject.AddComponent<EKSpriteFlames>(), data);
+		flames.sprites = new Sprite[data.GetProperty("frames").GetInt32()];
+		for (int i = 0; i < flames.sprites.Length; i++)
+		{
+			flames.sprites[i] = new Sprite();
+			flames.sprites[i].name = "Flame" + i;
+		}
+		flames.images = new SpriteRenderer[flames.offsets.Length];
+		for (int i = 0; i < flames.images.Length; i++)
+			flames.images[i] = GameData.Part(flames.transform, "Image" + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+	}
+
+	/// <summary>
+	/// Scenery past the finish that LevelObjectManager hides while the camera is away: crates,
+	/// sparks that its emit points place, and a flag on a body that it is told to leave alone. Its
+	/// groups are worked out as the level is built, as the editor does before the level is saved.
+	/// </summary>
+	static void Scenery(Transform part, JsonElement data)
+	{
+		foreach (JsonElement crate in data.GetProperty("crates").EnumerateArray())
+		{
+			Transform box = GameData.Part(part, crate.GetProperty("name").GetString(), typeof(SpriteRenderer));
+			box.localPosition = new Vector3(crate.GetProperty("x").GetSingle(), 0f, 0f);
+			box.gameObject.AddComponent<LevelObjectBox>().localBounds = new Bounds(Vector3.zero, Vector3.one);
+		}
+		Transform sparks = GameData.Part(part, "Sparks", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+		Content.Fill(sparks.gameObject.AddComponent<RenrivanEmitParticles>(), data);
+		Transform flag = GameData.Part(part, "Flag", typeof(Rigidbody2D), typeof(SpriteRenderer));
+		flag.gameObject.AddComponent<LevelObjectSettings>().ignoreThis = true;
+		flag.GetComponent<Rigidbody2D>().gravityScale = 0f;
+		Content.Fill(part.gameObject.AddComponent<LevelObjectManager>(), data).Setup();
+	}
+
+	/// <summary>
 	/// The bike's parts on the layers that the level objects know a bike by, and the engine's
 	/// sound ramp on its body.
 	/// </summary>
@@ -211,6 +289,31 @@ public static class LevelObjects
 		flames.flameParticles = new[] { flames.GetComponent<ParticleSystem>() };
 		torso.AddComponent<EKFlamable>().flames = flames;
 		man.gameObject.AddComponent<RigidBodyMover>();
+		// The cape is drawn as a bent sprite from the torso, shaped by the cape's points.
+		man.capeVisual = GameData.Part(torso.transform, "CapeVisual", typeof(TDQBones)).gameObject.AddComponent<EKCapeVisual>();
+	}
+
+	/// <summary>
+	/// The cape an outfit puts on a rider on a bike: a chain of points, each held to the one before
+	/// by a distance joint, on the layer that the snake box hides a cape by.
+	/// </summary>
+	public static EKCape Cape()
+	{
+		EKCape cape = GameData.Prefab("Prefabs/Cape").AddComponent<EKCape>();
+		cape.points = new EKCapePoint[3];
+		for (int i = 0; i < cape.points.Length; i++)
+		{
+			Transform point = GameData.Part(cape.transform, "Point" + i, typeof(Rigidbody2D), typeof(DistanceJoint2D), typeof(CircleCollider2D));
+			point.localPosition = new Vector3(-0.3f * i, 0.8f, 0f);
+			point.gameObject.layer = LayerMask.NameToLayer("Cape");
+			point.GetComponent<Rigidbody2D>().gravityScale = 0f;
+			point.GetComponent<CircleCollider2D>().radius = 0.1f;
+			DistanceJoint2D joint = point.GetComponent<DistanceJoint2D>();
+			joint.distance = 0.3f;
+			joint.connectedBody = i > 0 ? cape.points[i - 1].GetComponent<Rigidbody2D>() : null;
+			cape.points[i] = point.gameObject.AddComponent<EKCapePoint>();
+		}
+		return cape;
 	}
 
 	/// <summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Builds the progress part of the game's scenes from Progress.json: the "Achievements" and
 /// "Leaderboards" assets, the goals under ChallengeMgr and the rider's stats (EKProfileMgr) in
-/// "GameData", the helmets' feats, the goal effect on the rider, the toast, the screens "Goals",
+/// "GameData", the goal effect on the rider, the toast, the screens "Goals",
 /// "GoalsComplete" and "Profile", and "PrefsTest", which runs the save checks when sent Start.
 /// </summary>
 public static class ProgressScreens
@@ -34,14 +34,6 @@ public static class ProgressScreens
 		Transform gameData = GameObject.Find("GameData").transform;
 		Content.Add<EKProfileMgr>(gameData, data.GetProperty("profile"));
 		Goals(gameData, data.GetProperty("goals"));
-		// A feat is a challenge on a helmet's own object, which makes the helmet its achievement.
-		foreach (JsonElement feat in data.GetProperty("feats").EnumerateArray())
-		{
-			GameObject helmet = EKHelmetMgr.GetHelmet(feat.GetProperty("helmet").GetInt32()).gameObject;
-			helmet.SetActive(false);
-			Content.Fill(helmet.AddComponent(Type(feat)), feat);
-			helmet.SetActive(true);
-		}
 		GoalEffect();
 
 		GameStart.Scene("Toast", true, typeof(UIToast));

@@ -43,6 +43,7 @@ public static class RunScreens
 		Transform rider = ((GameObject)Resources.Load("Prefabs/Man")).transform;
 		rider.Find("GoalEffect").gameObject.AddComponent<EKIgnoreBoneTransform>();
 		Pose(rider, bike.bonePositions.pridevelPartPositions);
+		Pose(((GameObject)Resources.Load("Prefabs/Cape")).transform, bike.bonePositions.capePartPositions);
 	}
 
 	/// <summary>

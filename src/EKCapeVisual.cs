@@ -197,7 +197,11 @@ public class EKCapeVisual : MonoBehaviour
 		return 0f - num2 * num;
 	}
 
-	public void OnEnable()
+	/// <summary>
+	/// Awake, not OnEnable: the tutorial's copy of the rider has its visual switched off before it
+	/// is first shown, and then drives it by UpdateCape, which needs the bones all the same.
+	/// </summary>
+	public void Awake()
 	{
 		bones = GetComponent<TDQBones>();
 	}

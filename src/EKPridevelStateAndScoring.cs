@@ -694,6 +694,11 @@ public class EKPridevelStateAndScoring : MonoBehaviour
 			{
 				GreatestHeightReached = topHeight;
 			}			
+			
+			if(newTopHeightReached != null)
+			{
+				newTopHeightReached(topHeight);
+			}
 		}
 		
 		//Started a jump

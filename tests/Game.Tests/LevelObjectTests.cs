@@ -250,4 +250,60 @@ public class LevelObjectTests
 		Play.Run("trigger " + Level + "KillTrigger " + Torso);
 		Assert.True(EKGame.Pridevel.Man.OnBike);
 	}
+
+	[Fact]
+	public void TheSnakeBoxFootballBoostSwitchesCameraTargetAndSceneryReactAndResetOnRestart()
+	{
+		if (Isolated.Run(this)) return;
+		Ride();
+		GameObject cape = EKGame.Pridevel.Man.capeVisual.gameObject;
+		Animator snakes = Find<Animator>("snakeBox");
+		int headers = 0;
+		LevelFootball.onHeader += () => headers++;
+		Rigidbody2D body = EKGame.Pridevel.Bike.bikeBody;
+		GameObject crate = Commands.Find(Level + "Scenery/Crate1");
+		Transform clouds = Commands.Find(Level + "Clouds").transform;
+		SpriteRenderer flame = Find<SpriteRenderer>("RingOfFire/Flames/SpriteFlames/Image0");
+		Sprite frame = flame.sprite;
+		Assert.False(crate.activeSelf);
+
+		// The cape touching the snake box hides it; the rider springs the box and earns its helmet.
+		Play.Run("trigger " + Level + "snakeBox/Trigger GameData/IxroTro/Cape(Clone)", "trigger " + Level + "snakeBox/Trigger " + Torso);
+		Assert.False(cape.activeSelf);
+		Assert.True(snakes.GetBool("Collision"));
+		Assert.False(EKHelmetMgr.GetHelmet(4).IsLocked);
+		// A header counts once a run; the bike does not head.
+		Play.Run("trigger " + Level + "Football " + Bike + "/Body", "trigger " + Level + "Football " + Torso, "trigger " + Level + "Football " + Torso);
+		Assert.Equal(1, headers);
+		// Near the camera target the camera frames it.
+		Vector2 target;
+		Assert.True(LevelSetup.GetHighestTargetInRange(new Vector2(70f, 0f), 15f, out target));
+		Assert.Equal(new Vector2(75f, 9f), target);
+		// Past the stands the crowd and the cannon are off; past the end the rider stands and the
+		// bike's own throttle stops.
+		EKGame.Pridevel.Bike.autoInputEnabled = true;
+		Play.Run("trigger " + Level + "PastTheStands " + Bike + "/Body", "trigger " + Level + "StopInput " + Bike + "/Body");
+		Assert.False(Commands.Find(Level + "CrowdAudio").activeSelf);
+		Assert.False(Find<LevelObjectCannon>("Cannon").enabled);
+		Assert.False(EKGame.Pridevel.Bike.autoInputEnabled);
+		Assert.Equal(EKLeanValues.Leans.StandForwards, EKGame.Pridevel.Man.lean);
+		// The flames cycle their frames; the scenery shows as the camera nears it and the clouds
+		// move ahead of it.
+		Play.Run("place " + Bike + " 112 0", "frames 120");
+		Assert.NotSame(frame, flame.sprite);
+		Assert.True(crate.activeSelf);
+		Assert.True(clouds.position.x > 0f);
+
+		// The booster throws the bike forward once, then is off.
+		Play.Run("place " + Bike + "/Body 38 0 0 0", "trigger " + Level + "Booster " + Bike + "/Body", "trigger " + Level + "Booster " + Bike + "/Body");
+		Assert.Equal(new Vector2(80f, 30f) / body.mass, body.velocity);
+		Assert.False(Find<Collider2D>("Booster").enabled);
+		Play.Run("send HUD OnRestart", "frames 10");
+		Assert.True(cape.activeSelf);
+		Assert.True(snakes.GetBool("Reset"));
+		Assert.True(Find<Collider2D>("Booster").enabled);
+		Assert.Equal(0f, clouds.position.x);
+		Play.Run("trigger " + Level + "Football " + Torso);
+		Assert.Equal(2, headers);
+	}
 }

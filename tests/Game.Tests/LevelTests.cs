@@ -13,20 +13,28 @@ public class LevelTests
 	internal static void ToRun()
 	{
 		Play.ToMain();
+		ToDay(0);
+	}
+
+	/// <summary>
+	/// From the main menu into the run of the first group's day given (0 is the group's own level).
+	/// </summary>
+	internal static void ToDay(int day)
+	{
 		EKTutorial.SpeedTutorialWatched = EKTutorial.RotationTutorialWatched = EKTutorial.SilverTutorialWatched = true;
-		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 500");
+		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels/Pages IncDecPage " + day, "frames 60", "send SubLevels OnPlay", "frames 500");
 	}
 
 	/// <summary>
 	/// Throttle on the ground, ride for the frames given, pass the markers, land after the jump,
 	/// and ride off the screen past the level's end.
 	/// </summary>
-	internal static void RideToTheEnd(int frames)
+	internal static void RideToTheEnd(int frames, string level = "Canyon1")
 	{
-		Play.Run("axis Horizontal 1", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "frames " + frames,
+		Play.Run("axis Horizontal 1", "contact " + Bike + "/RearWheel " + level + "(Clone)/Ground", "frames " + frames,
 			"place " + Bike + " 21 0", "frames 5", "place " + Bike + " 41 0", "frames 5", "axis Horizontal 0", "place " + Bike + " 61 0",
 			"place " + Bike + "/RearWheel 60.3 -0.4 0 0", "place " + Bike + "/ForeWheel 61.7 -0.4 0 0",
-			"contact " + Bike + "/RearWheel Canyon1(Clone)/Landing", "contact " + Bike + "/ForeWheel Canyon1(Clone)/Landing", "frames 5",
+			"contact " + Bike + "/RearWheel " + level + "(Clone)/Landing", "contact " + Bike + "/ForeWheel " + level + "(Clone)/Landing", "frames 5",
 			"place " + Bike + " 91 0", "frames 30", "place " + Bike + " 130 0", "frames 30", "place " + Bike + " 200 0", "frames 60");
 	}
 
@@ -43,7 +51,7 @@ public class LevelTests
 	{
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
-		LevelDef first = LevelMgr.GetLevelByID(100);
+		LevelDef first = LevelMgr.GetLevelByID(1);
 		first.IsCompleted = true;
 		first.BestTime = 12.5f;
 		first.BestTrophy = LevelDef.Trophies.Silver;
@@ -158,7 +166,7 @@ public class LevelTests
 		Assert.Equal("SubLevels", Play.Screen);
 		Assert.False(Commands.Find("Canyon1(Clone)").activeSelf);
 		Assert.False(EKGame.Pridevel.gameObject.activeSelf);
-		Assert.Equal(1, LevelMgr.GetLevelByID(100).QuitCount);
+		Assert.Equal(1, LevelMgr.GetLevelByID(1).QuitCount);
 	}
 
 	[Fact]
@@ -166,7 +174,7 @@ public class LevelTests
 	{
 		if (Isolated.Run(this)) return;
 		ToRun();
-		LevelDef level = LevelMgr.GetLevelByID(100);
+		LevelDef level = LevelMgr.GetLevelByID(1);
 		int coins = CurrencyManager.Amount(Currencies.Coins);
 		RideToTheEnd(60);
 		Assert.Equal("Trophies", Play.Screen);

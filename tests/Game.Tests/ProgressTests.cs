@@ -4,6 +4,10 @@ using Xunit;
 
 public class ProgressTests
 {
+	const string Bike = LevelTests.Bike;
+	const string Torso = "GameData/IxroTro/Man(Clone)/Body/Torso";
+	const string Level = "Canyon1(Clone)/";
+
 	static ChallengeMgr Goals
 	{
 		get { return UtilsMonoSceneSingleton<ChallengeMgr>.Instance; }
@@ -112,30 +116,98 @@ public class ProgressTests
 	}
 
 	[Fact]
-	public void AirTimeUnlocksItsHelmetWithAToastAndReachesGooglePlay()
+	public void ACrashMovesTheCrashHelmetAndARunOnTheStratocycleUnlocksItsHelmetWithAToastAndReachesGooglePlay()
 	{
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
-		EKHelmetDef helmet = EKHelmetMgr.GetHelmet(4);
-		// Progress is told as each whole second is passed, and reads the count before it.
-		EKPridevelStateAndScoring.onUpdateAirTime(4f, 0);
-		EKPridevelStateAndScoring.onUpdateAirTime(4f, 0);
-		Assert.Equal(0.4f, TDPlayerPrefs.GetFloat("AchAirTime"));
-		Assert.True(helmet.IsLocked);
+		EKBikeMgr.GetBikeByID(3).Give(false);
+		EKBikeMgr.SelectedBikeID = 3;
+		LevelTests.ToDay(0);
+		EKHelmetDef helmet = EKHelmetMgr.GetHelmet(10);
+		// Each crash is a step of the 433 that the crash helmet takes.
+		Play.Run("trigger Canyon1(Clone)/KillTrigger " + Torso, "frames 60");
+		Assert.Equal(1 / 433f, TDPlayerPrefs.GetFloat("AchCrashes"));
+		Assert.True(EKHelmetMgr.GetHelmet(8).IsLocked);
 
-		EKPridevelStateAndScoring.onUpdateAirTime(4f, 0);
+		Play.Run("send HUD OnRestart", "frames 200");
+		Assert.True(helmet.IsLocked);
+		LevelTests.RideToTheEnd(60);
 		Assert.False(helmet.IsLocked);
-		Assert.Equal(1f, TDPlayerPrefs.GetFloat("AchAirTime"));
+		Assert.Equal(1f, TDPlayerPrefs.GetFloat("AchStratocycle"));
 		UIToast toast = UtilsMonoSceneSingleton<UIToast>.Instance;
 		Assert.True(toast.toast.activeSelf);
-		Assert.Equal("\"" + Language.Get("AchAirTimeName") + "\"", toast.titleText.Text);
+		Assert.Equal("\"" + Language.Get("AchStratocycleName") + "\"", toast.titleText.Text);
 
 		// Signed out, Google Play took nothing; signing in sends it the saved progress.
-		GPAchievement steps = SA_Singleton<GooglePlayManager>.instance.GetAchievement("gp.airtime");
-		Assert.Equal(0, steps.currentSteps);
+		GPAchievement strato = SA_Singleton<GooglePlayManager>.instance.GetAchievement("gp.stratocycle");
+		GPAchievement crashes = SA_Singleton<GooglePlayManager>.instance.GetAchievement("gp.crashes");
+		Assert.NotEqual(GPAchievementState.STATE_UNLOCKED, strato.state);
 		Play.Run("send GooglePlayManager SignIn Rider", "frames 1");
-		Assert.Equal(10, steps.currentSteps);
-		Assert.Equal(GPAchievementState.STATE_UNLOCKED, steps.state);
+		Assert.Equal(GPAchievementState.STATE_UNLOCKED, strato.state);
+		Assert.Equal(1, crashes.currentSteps);
+	}
+
+	[Fact]
+	public void ATrophyOnTheThirdDayGoesOnToTheResultsAndRaisesTheTrophiesHelmetAndItsGoal()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		// The days before are done, and the bike is upgraded to reach the third.
+		LevelMgr.GetLevelByID(101).IsCompleted = true;
+		LevelMgr.GetLevelByID(102).Give(false);
+		EKBikeDef bike = EKBikeMgr.GetBikeByID(0);
+		bike.UpgradeItem().Give();
+		bike.UpgradeItem().Give();
+		ChallengeBase goal = Goals.GetChallengeFromID(17);
+		goal.enabled = true;
+		LevelTests.ToDay(2);
+		Assert.Equal(102, LevelMgr.CurrentLevel.numericID);
+		LevelTests.RideToTheEnd(60, "Canyon3");
+		Play.Run(TrophiesToGoals);
+		Assert.Equal(LevelDef.Trophies.Bronze, LevelMgr.GetLevelByID(102).BestTrophy);
+		Assert.Equal(1 / 3f, TDPlayerPrefs.GetFloat("AchTrophies"));
+		Assert.True(goal.HasBeenCompleted());
+		// The trophy screen goes on, through the goals, to the results.
+		Play.Run("send QuestionCharacter OnAnswer 1", "frames 400", "send Goals Continue", "frames 120");
+		Assert.Equal("Results", Play.Screen);
+	}
+
+	[Fact]
+	public void EachGoalClassIsRaisedByWhatItCountsAndAGoalForAnotherLevelIsNot()
+	{
+		if (Isolated.Run(this)) return;
+		LevelTests.ToRun();
+		// A goal listens to the run while it is active: here the goals of every class at once, in a
+		// run that has a best time to beat.
+		foreach (ChallengeBase goal in Goals.GetComponentsInChildren<ChallengeBase>(true))
+			goal.enabled = goal.GetID() > 6;
+		LevelMgr.CurrentLevel.BestTime = 100f;
+		Play.Run("send HUD OnRestart", "frames 200");
+
+		Play.Run("contact " + Level + "Box " + Bike + "/ForeWheel", "trigger " + Level + "Football " + Torso, "trigger " + Level + "RingOfFire/Middle " + Torso,
+			"trigger " + Level + "LoopTheLoop " + Torso);
+		Assert.Equal(1, TDPlayerPrefs.GetInt("Challenge7HitBoxes"));
+		Assert.Equal(1, ChallengeMgr.GetTimesChallengeCompleted(8));
+		Assert.Equal(1, TDPlayerPrefs.GetInt("Challenge9Hoops"));
+		Assert.Equal(1, TDPlayerPrefs.GetInt("Challenge10LoopTheLoops"));
+
+		// Up in the jump, down past its end on the landing ramp and along it, then off the screen.
+		Play.Run("axis Horizontal 1", "contact " + Bike + "/RearWheel " + Level + "Ground", "frames 30", "axis Horizontal 0");
+		RunTests.ToTheJump();
+		Play.Run("frames 10");
+		Assert.Equal(1, ChallengeMgr.GetTimesChallengeCompleted(11));
+		RunTests.Land(-0.4f);
+		Play.Run("contact " + Level + "LandingRamp " + Bike + "/RearWheel", "place " + Bike + "/RearWheel 79.5 -0.4", "contact " + Level + "LandingRamp " + Bike + "/RearWheel exit",
+			"place " + Bike + " 91 0", "frames 30", "place " + Bike + " 130 0", "frames 30", "place " + Bike + " 200 0", "frames 60");
+		Assert.Equal(1, TDPlayerPrefs.GetInt("Challenge12MainJump"));
+		Assert.Equal(1, ChallengeMgr.GetTimesChallengeCompleted(13));
+		Assert.Equal(5, TDPlayerPrefs.GetInt("Challenge14ClearObstacles"));
+		Assert.Equal(1, ChallengeMgr.GetTimesChallengeCompleted(15));
+
+		// The gold trophy counts for the trophies goal, not for the one on another level.
+		Play.Run(TrophiesToGoals);
+		Assert.Equal(1, TDPlayerPrefs.GetInt("Challenge16EarnTrophy"));
+		Assert.False(Goals.GetChallengeFromID(17).HasBeenCompleted());
 	}
 
 	[Fact]

@@ -11,7 +11,7 @@ public class RunTests
 	/// <summary>
 	/// Past the checkpoint to the jump's start, both wheels on the ground.
 	/// </summary>
-	static void ToTheJump()
+	internal static void ToTheJump()
 	{
 		Play.Run("place " + Bike + "/Body 21 0", "frames 5", "place " + Bike + "/Body 40.5 0", "place " + Bike + "/RearWheel 39.8 -0.4 0 0", "place " + Bike + "/ForeWheel 41.2 -0.4 0 0",
 			"contact " + Bike + "/RearWheel " + Level + "/Ground", "contact " + Bike + "/ForeWheel " + Level + "/Ground", "frames 5",
@@ -19,11 +19,11 @@ public class RunTests
 	}
 
 	/// <summary>
-	/// Both wheels down past the jump's end, at the height given.
+	/// Past the jump's end, then both wheels down, at the height given.
 	/// </summary>
-	static void Land(float y)
+	internal static void Land(float y)
 	{
-		Play.Run("place " + Bike + "/Body 61 " + (y + 0.4f), "place " + Bike + "/RearWheel 60.3 " + y + " 0 0", "place " + Bike + "/ForeWheel 61.7 " + y + " 0 0",
+		Play.Run("place " + Bike + "/Body 61 " + (y + 0.4f), "place " + Bike + "/RearWheel 60.3 " + y + " 0 0", "place " + Bike + "/ForeWheel 61.7 " + y + " 0 0", "frames 2",
 			"contact " + Bike + "/RearWheel " + Level + "/Landing", "contact " + Bike + "/ForeWheel " + Level + "/Landing", "frames 5");
 	}
 
@@ -114,7 +114,7 @@ public class RunTests
 		Play.Run("send SubLevels OnPlay", "frames 500", coin);
 		LevelTests.RideToTheEnd(60);
 		Play.Run("frames 300", "send Trophies OnAwardCoins", "frames 240", "send Trophies Continue", "frames 120");
-		LevelDef level = LevelMgr.GetLevelByID(100);
+		LevelDef level = LevelMgr.GetLevelByID(1);
 		Assert.Equal(30 + level.GetTrophyCoins(LevelDef.Trophies.Bronze), CurrencyManager.Amount(Currencies.Coins));
 	}
 
@@ -132,7 +132,7 @@ public class RunTests
 		float crashTime = FEHUD.Instance.GetTime();
 		Assert.NotEqual(Vector2.zero, crashedAt);
 		Assert.Equal(1, TDPlayerPrefs.GetInt("StatTotalCrashes"));
-		Assert.Equal(1, LevelMgr.GetLevelByID(100).CrashCount);
+		Assert.Equal(1, LevelMgr.GetLevelByID(1).CrashCount);
 		Assert.True(TDPlayerPrefs.GetFloat("StatLongestCrashedDistance") > 0f);
 		Assert.Equal(Language.Get("CheckpointHelp"), LevelTests.Asked());
 		Assert.Equal(1, CurrencyManager.Amount(Currencies.Checkpoints));

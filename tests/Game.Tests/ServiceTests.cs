@@ -103,7 +103,7 @@ public class ServiceTests
 	{
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
-		string name = Commands.Find("GameData/LevelMgr/Level100").GetComponent<LevelDef>().posterFileName;
+		string name = Commands.Find("GameData/LevelMgr/Level1").GetComponent<LevelDef>().posterFileName;
 		RenrivanImage poster = RenrivanImage.Get(name);
 		Play.Run("frames 60");
 		Assert.Equal(RenrivanImage.States.Loaded, poster.State);
