@@ -99,7 +99,9 @@ public abstract class UniSocialLeaderboard
 		Entry oldEntry = OurEntry as EntryProtected;
 		string keyBase = Platform.ID + id + Platform.LocalUser.ID;
 		// A cached score under keyBase means an earlier post was never confirmed. It is reposted
-		// when it beats the new score, so a better unconfirmed score is not lost.
+		// when it beats the new score, so a better unconfirmed score is not lost; it stays cached
+		// until a post of it is confirmed.
+		bool repost = false;
 		if (TDPlayerPrefs.HasKey(keyBase + "Scr1"))
 		{
 			int deleteMe1 = TDPlayerPrefs.GetInt(keyBase + "Scr1");
@@ -113,17 +115,14 @@ public abstract class UniSocialLeaderboard
 				deleteMe1 = TDPlayerPrefs.GetInt(keyBase + "Met1");
 				deleteMe2 = TDPlayerPrefs.GetInt(keyBase + "Met2");
 				metaData = DoubleIntTolong(deleteMe1, deleteMe2);
-
-				TDPlayerPrefs.DeleteKey(keyBase + "Scr1");
-				TDPlayerPrefs.DeleteKey(keyBase + "Scr2");
-				TDPlayerPrefs.DeleteKey(keyBase + "Met1");
-				TDPlayerPrefs.DeleteKey(keyBase + "Met2");
+				repost = true;
 			}
 		}			
 
 		// A score of 0 counts as "no score". It is posted only when there is no entry yet and the
-		// score is nonzero, or when it beats the current entry under IsScore1Best.
-		if ((oldEntry == null && score != 0) || (oldEntry != null && IsScore1Best(score, oldEntry.Score)))
+		// score is nonzero, or when it beats the current entry under IsScore1Best, or when it is a
+		// repost that the entry already holds from the failed try.
+		if ((oldEntry == null && score != 0) || (oldEntry != null && (IsScore1Best(score, oldEntry.Score) || (repost && score == oldEntry.Score))))
 		{
 			lastPostTime = Time.realtimeSinceStartup;
 			if (oldEntry == null)

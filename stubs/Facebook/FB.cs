@@ -4,8 +4,9 @@
 // publishing allowed before), which Init then finds. Graph answers from what is kept: "me", "me/friends",
 // "me/permissions", a POST of "<player>/scores" (the player's one score for the app, as Facebook keeps it)
 // and a GET of "<app>/scores" (every score kept, the friends' included); anything else, or any call while
-// signed out, answers an error. Asking for publishing permissions grants them to a signed-in player and is
-// cancelled otherwise. App events and purchases are only logged.
+// signed out or offline (Application.internetReachability), answers an error. Asking for publishing
+// permissions grants them to a signed-in player and is cancelled otherwise. App events and purchases are
+// only logged.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -83,7 +84,7 @@ namespace Facebook.Unity
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, Dictionary<string, string> formData)
 		{
 			string path = query.Split('?')[0];
-			string answer = player != null ? Answer(path, method, formData) : null;
+			string answer = player != null && Application.internetReachability != NetworkReachability.NotReachable ? Answer(path, method, formData) : null;
 			Debug.Log("Facebook: API " + method + " " + path + (answer == null ? " (error)" : ""));
 			if(callback != null)
 			{

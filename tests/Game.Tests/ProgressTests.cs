@@ -142,7 +142,8 @@ public class ProgressTests
 	public void AFinishedRunPostsItsTimeAndTheLevelPageShowsItsRankAmongFriends()
 	{
 		if (Isolated.Run(this)) return;
-		// The device holds a Facebook session on which the player allowed publishing before.
+		// The device is online and holds a Facebook session on which the player allowed publishing before.
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Facebook.Unity.FB.SignIn("100", "Rider");
 		Facebook.Unity.FB.LogInWithPublishPermissions(new[] { "publish_actions" }, null);
 		Facebook.Unity.FB.AddFriend("200", "Ann", 900);
@@ -193,13 +194,17 @@ public class ProgressTests
 
 	class Unsent : UniSocialLeaderboard
 	{
+		public readonly List<long> sent = new List<long>();
+		public bool confirm;
+
 		public Unsent() : base(UniSocialLeaderboardDefs.GetPlatformID("Canyon1"), new UniSocialLeaderboardDefPlatform())
 		{
 		}
 
 		protected override void DoPost(string userID, long score, long metaData, System.Action<bool> onComplete)
 		{
-			onComplete(false);
+			sent.Add(score);
+			onComplete(confirm);
 		}
 
 		public override void UpdateFromServer()
@@ -215,11 +220,20 @@ public class ProgressTests
 	}
 
 	[Fact]
-	public void AScoreWhosePostFailsIsKeptToPostAgain()
+	public void AScoreWhosePostFailsIsPostedAgainAndKeptUntilConfirmed()
 	{
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
-		new Unsent().Post(45500);
+		Unsent board = new Unsent();
+		board.Post(45500);
 		Assert.Equal(45500, TDPlayerPrefs.GetInt("ofCanyon1of1Scr1"));
+
+		// Slower runs post the kept score again, until a post of it is confirmed.
+		board.Post(52000);
+		Assert.Equal(45500, TDPlayerPrefs.GetInt("ofCanyon1of1Scr1"));
+		board.confirm = true;
+		board.Post(60000);
+		Assert.Equal(new long[] { 45500, 45500, 45500 }, board.sent);
+		Assert.False(TDPlayerPrefs.HasKey("ofCanyon1of1Scr1"));
 	}
 }
