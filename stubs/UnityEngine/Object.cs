@@ -134,9 +134,12 @@ namespace UnityEngine
 			Destroy(obj, 0f);
 		}
 
+		// An asset that Resources holds is refused, as Unity refuses it, so it can be loaded again.
 		public static void Destroy(Object obj, float t)
 		{
-			if (!IsNull(obj))
+			if (Resources.Holds(obj))
+				Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+			else if (!IsNull(obj))
 				EngineLoop.ScheduleDestroy(obj, Time.time + t);
 		}
 

@@ -72,6 +72,11 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
+		internal static bool Holds(Object obj)
+		{
+			return (object)obj != null && assets.ContainsValue(obj);
+		}
+
 		internal static void Clear()
 		{
 			assets.Clear();

@@ -99,7 +99,7 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void ALevelPosterIsLoadedOnceCachedAndEvictedWhenLongUnused()
+	public void ALevelPosterIsLoadedOnceCachedEvictedWhenLongUnusedAndLoadedAgain()
 	{
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
@@ -123,6 +123,12 @@ public class ServiceTests
 		Assert.Equal(RenrivanImage.States.Unloaded, poster.State);
 		Assert.Null(poster.Texture);
 		Assert.Equal(RenrivanImage.States.Failed, missing.State);
+
+		// Resources still holds the evicted poster's texture, so it loads again.
+		RenrivanImage.Get(name);
+		Play.Run("frames 60");
+		Assert.Equal(RenrivanImage.States.Loaded, poster.State);
+		Assert.Same(texture, poster.Texture);
 	}
 
 	[Fact]
