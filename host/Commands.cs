@@ -62,6 +62,9 @@ public static class Commands
 			case "show":
 				Show();
 				break;
+			case "read":
+				Read(Find(words[1]));
+				break;
 			case "prefs":
 				Prefs(words.Length > 1 ? words[1] : "");
 				break;
@@ -163,6 +166,21 @@ public static class Commands
 				output.Write(" " + root.name);
 		}
 		output.WriteLine();
+	}
+
+	/// <summary>
+	/// What a player sees of an object: whether it is active, where it is, and the texts under it
+	/// (a UIText's, or a text component's that no UIText drives), those not shown marked hidden.
+	/// </summary>
+	static void Read(GameObject go)
+	{
+		output.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "active under an inactive parent" : "inactive") + ", at " + go.transform.position);
+		foreach (Component c in go.GetComponentsInChildren<Component>(true))
+		{
+			string text = c is UIText ui ? ui.Text : c.GetComponent<UIText>() != null ? null : c is TMPro.TMP_Text tmp ? tmp.text : c is UnityEngine.UI.Text ugui ? ugui.text : c is TextMesh mesh ? mesh.text : null;
+			if (!string.IsNullOrEmpty(text))
+				output.WriteLine("  " + c.name + (c.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text);
+		}
 	}
 
 	static void Prefs(string prefix)

@@ -136,6 +136,8 @@ public static class LevelScreens
 		hud.restartBtn = HudButton(root, "RestartBtn", -700, "OnRestart");
 		hud.quitBtn = HudButton(root, "QuitBtn", -540, "OnQuitBtn");
 		hud.trophySprites = new Sprite[3];
+		// The coins show their count through a UIText over a TextMeshPro, as FEHUDCoins finds it.
+		hud.coins = GameData.Part(root.transform, "Coins", typeof(TMPro.TextMeshPro), typeof(UIText), typeof(FEHUDCoins)).GetComponent<FEHUDCoins>();
 		hud.time = Placeholders.Fill(GameData.Part(root.transform, "Time", typeof(TMPro.TextMeshPro), typeof(FEHUDTimer)).GetComponent<FEHUDTimer>());
 		hud.trophyTimer = Placeholders.Fill(GameData.Part(root.transform, "TrophyTime", typeof(TMPro.TextMeshPro), typeof(FEHUDTimer)).GetComponent<FEHUDTimer>());
 		// The trophy and time are drawn over the tips' pop-ups by their sorting.
