@@ -34,6 +34,10 @@ public static class GameStart
 		new GameObject("GUICamera").AddComponent<Camera>();
 		new GameObject("GUIBarCamera").AddComponent<Camera>().gameObject.AddComponent<FEGUIBarCam>();
 
+		// Fabric's configuration: the events set to loop, the ones the game stops (music pieces, the
+		// engine and throttle, flames, the coin counter, skid, the ramp's drama and the crowd).
+		Fabric.EventManager.Instance.loops.UnionWith(new[] { "MenuMusic", "Menu2Loop", "Menu3Loop", "TrophyMusic", "LevelUpMusic", "PreEventSplash",
+			"Engine", "ThrottleUp", "ThrottleDown", "ThrottleMax", "FlameLoop", "CounterLoop1", "Skid", "PreRampDrama", "Crowd" });
 		Scene("SoundManager", true, typeof(SoundMgr));
 		Scene("Managers", true, typeof(IAPManager), typeof(InitSocialFeatures), typeof(RenrivanBackShortcut), typeof(UIRegisterDisableInputDuringGoTos),
 			typeof(RenrivanMetricsUnity), typeof(RenrivanMetricsFacebook), typeof(RenrivanMetricsFlurryAndroid), typeof(RenrivanMetricsInsights));

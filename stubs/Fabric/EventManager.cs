@@ -1,6 +1,8 @@
 // Stand-in for Fabric.EventManager (Fabric audio middleware): plays nothing; logs every posted event that
 // changes something as "Fabric: <action> <event> [<parameter>]" and remembers which events are playing on
-// which object, the volumes, pitches and parameters set, and the mixer states set and not cleared.
+// which object, the volumes, pitches and parameters set, and the mixer states set and not cleared. An event
+// its configuration sets to loop (loops, which the start fills) plays until stopped; any other is a one-shot,
+// and as nothing is heard it has no length: it is over once posted.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +20,7 @@ namespace Fabric
 		public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
 		// Keyed "event/state", such as "DynamicMixer/MuteMusic".
 		public readonly HashSet<string> states = new HashSet<string>();
+		public readonly HashSet<string> loops = new HashSet<string>();
 
 		// Made on first use and kept across scenes; a reset world makes a new one.
 		public static EventManager Instance
@@ -51,6 +54,10 @@ namespace Fabric
 			switch(eventAction)
 			{
 				case EventAction.PlaySound:
+					if(!loops.Contains(eventName))
+					{
+						break;
+					}
 					if(!activeEvents.TryGetValue(eventName, out playingOn))
 					{
 						playingOn = new HashSet<GameObject>();

@@ -165,6 +165,7 @@ public class LevelTests
 	public void FinishingSavesTheRunUnlocksTheNextLevelAndGivesTheTrophyASlowerFinishKeepsTheBestTime()
 	{
 		if (Isolated.Run(this)) return;
+		System.IO.StringWriter log = Play.CaptureLog();
 		ToRun();
 		LevelDef level = LevelMgr.GetLevelByID(100);
 		int coins = CurrencyManager.Amount(Currencies.Coins);
@@ -181,7 +182,7 @@ public class LevelTests
 		Assert.Equal("Results", Play.Screen);
 		Assert.Equal(LevelDef.Trophies.Bronze, level.BestTrophy);
 		Assert.Equal(coins + level.GetTrophyCoins(LevelDef.Trophies.Bronze), CurrencyManager.Amount(Currencies.Coins));
-		Assert.True(Fabric.EventManager.Instance.IsEventActive("GainCoin", FEInfoBar.Instance.gainCoinsAudio.gameObject));
+		Assert.Contains("Fabric: PlaySound GainCoin", log.ToString());
 
 		Play.Run("send Results OnContinue", "frames 300", "send SubLevels/Pages IncDecPage -1", "frames 60", "send SubLevels OnPlay", "frames 500");
 		coins = CurrencyManager.Amount(Currencies.Coins);

@@ -29,6 +29,7 @@ public class ServiceTests
 	public void AVolumeRowSavesItsValueAndTheNextLaunchAppliesIt()
 	{
 		if (Isolated.Run(this)) return;
+		StringWriter log = Play.CaptureLog();
 		Play.ToMain();
 		Play.Run("goto Credits", "frames 60");
 		Assert.Equal(0.5f, Commands.Find("Credits/Music").GetComponent<EKVolumeRow>().slider.value);
@@ -36,7 +37,7 @@ public class ServiceTests
 		Fabric.EventManager sound = Fabric.EventManager.Instance;
 		Assert.Equal(0.25f, sound.volumes["MusicVolume"]);
 		Assert.Contains("DynamicMixer/MuteSFX", sound.states);
-		Assert.True(sound.IsEventActive("BackButton", GameObject.Find("SoundManager")));
+		Assert.Contains("Fabric: PlaySound BackButton", log.ToString());
 
 		// The next launch: the game saves as it goes to the background, a new boot reads the file.
 		EngineLoop.Broadcast("OnApplicationPause", true);
