@@ -82,16 +82,19 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// A path starts at a root object, active or not, and goes down by child names.
+	/// A path starts at a root object, active or not, and goes down by child names; a step [N] is
+	/// the child at index N among its siblings, for names that repeat or hold spaces.
 	/// </summary>
 	public static GameObject Find(string path)
 	{
-		string[] names = path.Split(new[] { '/' }, 2);
+		string[] names = path.Split('/');
 		foreach (GameObject root in EngineLoop.rootObjects)
 		{
 			if (root.name != names[0])
 				continue;
-			Transform found = names.Length > 1 ? root.transform.Find(names[1]) : root.transform;
+			Transform found = root.transform;
+			for (int i = 1; i < names.Length && found != null; i++)
+				found = names[i].StartsWith("[") ? found.GetChild(int.Parse(names[i].Trim('[', ']'))) : found.Find(names[i]);
 			if (found != null)
 				return found.gameObject;
 		}

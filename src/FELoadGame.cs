@@ -1,5 +1,6 @@
 /*
- * Starts play by passing a level scene and its background scene to LevelMgr.PlayLevel.
+ * Starts play by passing a level scene and its background scene to LevelMgr.PlayLevel, and chooses
+ * the outfit and bike the debug menu picks.
  */
 using UnityEngine;
 
@@ -9,7 +10,9 @@ public class FELoadGame : MonoBehaviour {
 	}
 	
 	public void SetPridevel(int pridevelNum) {
+		EKOutfitMgr.CurSelectedOutfitID = pridevelNum;
 	}
 	public void SetBike(int bikeNum) {
+		EKBikeMgr.SelectedBikeID = bikeNum;
 	}
 }

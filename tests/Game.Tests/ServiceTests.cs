@@ -158,7 +158,8 @@ public class ServiceTests
 		// Every slider finds the member it names.
 		Assert.DoesNotContain(rows, row => row.Bind is BindFloat && row.Bind.bind.GetValue() == null);
 
-		braking.OnValueChange(35f);
+		// Rows share their names, so the command picks the row by its index.
+		Play.Run("send Debug/Panel/Scroll/content/[" + Array.IndexOf(rows, braking) + "] OnValueChange 35");
 		Assert.Equal(35f, bike.brakingForce);
 		Play.Run("send Debug OnSave");
 		braking.OnValueChange(5f);
@@ -168,6 +169,11 @@ public class ServiceTests
 		Play.Run("send Debug OnUnlockAll");
 		Assert.All(CurrencyItem.allItems, item => Assert.True(item.Owned, item.name));
 		Assert.True(EKHelmetMgr.UnlockedAllHelmetsDebug);
+
+		// The debug menu's choices choose the outfit and bike.
+		Play.Run("send Debug OnOutfitSelected 2", "send Debug OnBikeSelected 3");
+		Assert.Equal(2, EKOutfitMgr.CurSelectedOutfitID);
+		Assert.Equal(3, EKBikeMgr.SelectedBikeID);
 	}
 
 	[Fact]
