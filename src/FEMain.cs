@@ -41,6 +41,7 @@ public class FEMain : MonoBehaviour {
 		SoundMgr.PlayStinger("SplashLogoHit", true);
 		
 		SoundMgr.MusicPlayer("MenuMusic", false);
+		RenrivanAskRate.AskForRatings();
 	}
 	
 	void OnScreenTransitionEnterComplete()

@@ -1,5 +1,6 @@
 /*
- * Decides whether a rate prompt may be shown and stores the player's answer in TDPlayerPrefs.
+ * Decides whether a rate prompt may be shown, puts it to the player and stores the answer in
+ * TDPlayerPrefs.
  */
 using UnityEngine;
 
@@ -26,6 +27,13 @@ public class RenrivanAskRate
 		if (ratedVersion.CompareTo(versionID) == 0)
 			return false;
 
+		// The question comes every AskEvery times the game asks, and the count starts again.
+		int asked = TDPlayerPrefs.GetInt("AskedToRate", 0) + 1;
+		asking = asked >= TDPlayerPrefs.GetInt("AskEvery", 50);
+		TDPlayerPrefs.SetInt("AskedToRate", asking ? 0 : asked, TDPlayerPrefsSyncType.MostRecent);
+		if (asking)
+			UIQuestionCharacter.Ask(Language.Get("RateThisApp"), Language.Get("ButtonNever"), UIQuestionCharacter.ButtonIcon.none, Language.Get("ButtonRate"), UIQuestionCharacter.ButtonIcon.none,
+				Language.Get("ButtonLater"), UIQuestionCharacter.ButtonIcon.none, delegate(int answer) { RateThisAppAnswer(answer, null); });
 		return asking;
 	}
 

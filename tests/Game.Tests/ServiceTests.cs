@@ -177,7 +177,7 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void AskToRateSaysNoOfflineNeverAskedOrRatedAndRatingOpensTheStorePage()
+	public void AskToRateSaysNoOfflineOrNeverAskedTheMenuAsksAtAskEveryAndRatingOpensTheStorePage()
 	{
 		if (Isolated.Run(this)) return;
 		StringWriter log = Play.CaptureLog();
@@ -187,8 +187,15 @@ public class ServiceTests
 		TDPlayerPrefs.SetInt("NeverAskToRateAgain", 1);
 		Assert.False(RenrivanAskRate.AskForRatings());
 
+		// Each entry of the main menu counts; the AskEvery'th asks, and rating resets AskEvery.
 		TDPlayerPrefs.DeleteKey("NeverAskToRateAgain");
-		RenrivanAskRate.DoRate();
+		TDPlayerPrefs.SetInt("AskEvery", 2);
+		Play.Run("goto Main", "frames 60");
+		Assert.Equal("Main", Play.Screen);
+		Play.Run("goto Main", "frames 60");
+		Assert.Equal("QuestionCharacter", Play.Screen);
+		Play.Run("send QuestionCharacter OnAnswer 2", "frames 60");
+		Assert.Equal(50, TDPlayerPrefs.GetInt("AskEvery"));
 		Assert.False(RenrivanAskRate.AskForRatings());
 		Assert.Equal("0", TDPlayerPrefs.GetString("RatedVersion"));
 		Assert.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=", log.ToString());
