@@ -63,6 +63,9 @@ public static class Commands
 			case "show":
 				Show();
 				break;
+			case "read":
+				Read(Find(words[1]));
+				break;
 			case "prefs":
 				Prefs(words.Length > 1 ? words[1] : "");
 				break;
@@ -80,16 +83,19 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// A path starts at a root object, active or not, and goes down by child names.
+	/// A path starts at a root object, active or not, and goes down by child names; a step [N] is
+	/// the child at index N among its siblings, for names that repeat or hold spaces.
 	/// </summary>
 	public static GameObject Find(string path)
 	{
-		string[] names = path.Split(new[] { '/' }, 2);
+		string[] names = path.Split('/');
 		foreach (GameObject root in EngineLoop.rootObjects)
 		{
 			if (root.name != names[0])
 				continue;
-			Transform found = names.Length > 1 ? root.transform.Find(names[1]) : root.transform;
+			Transform found = root.transform;
+			for (int i = 1; i < names.Length && found != null; i++)
+				found = names[i].StartsWith("[") ? found.GetChild(int.Parse(names[i].Trim('[', ']'))) : found.Find(names[i]);
 			if (found != null)
 				return found.gameObject;
 		}
@@ -166,6 +172,21 @@ public static class Commands
 				output.Write(" " + root.name);
 		}
 		output.WriteLine();
+	}
+
+	/// <summary>
+	/// What a player sees of an object: whether it is active, where it is, and the texts under it
+	/// (a UIText's, or a text component's that no UIText drives), those not shown marked hidden.
+	/// </summary>
+	static void Read(GameObject go)
+	{
+		output.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "active under an inactive parent" : "inactive") + ", at " + go.transform.position);
+		foreach (Component c in go.GetComponentsInChildren<Component>(true))
+		{
+			string text = c is UIText ui ? ui.Text : c.GetComponent<UIText>() != null ? null : c is TMPro.TMP_Text tmp ? tmp.text : c is UnityEngine.UI.Text ugui ? ugui.text : c is TextMesh mesh ? mesh.text : null;
+			if (!string.IsNullOrEmpty(text))
+				output.WriteLine("  " + c.name + (c.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text);
+		}
 	}
 
 	static void Prefs(string prefix)

@@ -29,6 +29,7 @@ public class ServiceTests
 	public void AVolumeRowSavesItsValueAndTheNextLaunchAppliesIt()
 	{
 		if (Isolated.Run(this)) return;
+		StringWriter log = Play.CaptureLog();
 		Play.ToMain();
 		Play.Run("goto Credits", "frames 60");
 		Assert.Equal(0.5f, Commands.Find("Credits/Music").GetComponent<EKVolumeRow>().slider.value);
@@ -36,7 +37,7 @@ public class ServiceTests
 		Fabric.EventManager sound = Fabric.EventManager.Instance;
 		Assert.Equal(0.25f, sound.volumes["MusicVolume"]);
 		Assert.Contains("DynamicMixer/MuteSFX", sound.states);
-		Assert.True(sound.IsEventActive("BackButton", GameObject.Find("SoundManager")));
+		Assert.Contains("Fabric: PlaySound BackButton", log.ToString());
 
 		// The next launch: the game saves as it goes to the background, a new boot reads the file.
 		EngineLoop.Broadcast("OnApplicationPause", true);
@@ -99,7 +100,7 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void ALevelPosterIsLoadedOnceCachedAndEvictedWhenLongUnused()
+	public void ALevelPosterIsLoadedOnceCachedEvictedWhenLongUnusedAndLoadedAgain()
 	{
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
@@ -123,6 +124,12 @@ public class ServiceTests
 		Assert.Equal(RenrivanImage.States.Unloaded, poster.State);
 		Assert.Null(poster.Texture);
 		Assert.Equal(RenrivanImage.States.Failed, missing.State);
+
+		// Resources still holds the evicted poster's texture, so it loads again.
+		RenrivanImage.Get(name);
+		Play.Run("frames 60");
+		Assert.Equal(RenrivanImage.States.Loaded, poster.State);
+		Assert.Same(texture, poster.Texture);
 	}
 
 	[Fact]
@@ -151,7 +158,8 @@ public class ServiceTests
 		// Every slider finds the member it names.
 		Assert.DoesNotContain(rows, row => row.Bind is BindFloat && row.Bind.bind.GetValue() == null);
 
-		braking.OnValueChange(35f);
+		// Rows share their names, so the command picks the row by its index.
+		Play.Run("send Debug/Panel/Scroll/content/[" + Array.IndexOf(rows, braking) + "] OnValueChange 35");
 		Assert.Equal(35f, bike.brakingForce);
 		Play.Run("send Debug OnSave");
 		braking.OnValueChange(5f);
@@ -161,10 +169,15 @@ public class ServiceTests
 		Play.Run("send Debug OnUnlockAll");
 		Assert.All(CurrencyItem.allItems, item => Assert.True(item.Owned, item.name));
 		Assert.True(EKHelmetMgr.UnlockedAllHelmetsDebug);
+
+		// The debug menu's choices choose the outfit and bike.
+		Play.Run("send Debug OnOutfitSelected 2", "send Debug OnBikeSelected 3");
+		Assert.Equal(2, EKOutfitMgr.CurSelectedOutfitID);
+		Assert.Equal(3, EKBikeMgr.SelectedBikeID);
 	}
 
 	[Fact]
-	public void AskToRateSaysNoOfflineNeverAskedOrRatedAndRatingOpensTheStorePage()
+	public void AskToRateSaysNoOfflineOrNeverAskedTheMenuAsksAtAskEveryAndRatingOpensTheStorePage()
 	{
 		if (Isolated.Run(this)) return;
 		StringWriter log = Play.CaptureLog();
@@ -174,8 +187,15 @@ public class ServiceTests
 		TDPlayerPrefs.SetInt("NeverAskToRateAgain", 1);
 		Assert.False(RenrivanAskRate.AskForRatings());
 
+		// Each entry of the main menu counts; the AskEvery'th asks, and rating resets AskEvery.
 		TDPlayerPrefs.DeleteKey("NeverAskToRateAgain");
-		RenrivanAskRate.DoRate();
+		TDPlayerPrefs.SetInt("AskEvery", 2);
+		Play.Run("goto Main", "frames 60");
+		Assert.Equal("Main", Play.Screen);
+		Play.Run("goto Main", "frames 60");
+		Assert.Equal("QuestionCharacter", Play.Screen);
+		Play.Run("send QuestionCharacter OnAnswer 2", "frames 60");
+		Assert.Equal(50, TDPlayerPrefs.GetInt("AskEvery"));
 		Assert.False(RenrivanAskRate.AskForRatings());
 		Assert.Equal("0", TDPlayerPrefs.GetString("RatedVersion"));
 		Assert.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=", log.ToString());
