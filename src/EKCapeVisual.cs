@@ -51,6 +51,9 @@ public class EKCapeVisual : MonoBehaviour
 		{
 			return;
 		}
+		// Looked up here as well: a rider made under a hidden parent (a new outfit on the garage's
+		// bikes, the tutorial's copy) is laid out by this before it has ever been enabled.
+		bones = GetComponent<TDQBones>();
 		Vector2 vector4 = Vector2.one;
 		EKCapePoint[] array = cape.points;
 		// Buffers are resized to the point count; at least two points are needed or the averaging
@@ -197,11 +200,7 @@ public class EKCapeVisual : MonoBehaviour
 		return 0f - num2 * num;
 	}
 
-	/// <summary>
-	/// Awake, not OnEnable: the tutorial's copy of the rider has its visual switched off before it
-	/// is first shown, and then drives it by UpdateCape, which needs the bones all the same.
-	/// </summary>
-	public void Awake()
+	public void OnEnable()
 	{
 		bones = GetComponent<TDQBones>();
 	}
