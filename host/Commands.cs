@@ -60,7 +60,10 @@ public static class Commands
 				Contact(Find(words[1]), Find(words[2]), words.Length > 3 ? Number(words[3]) : 1f);
 				break;
 			case "show":
-				Show();
+				if (words.Length > 1)
+					Show(Find(words[1]));
+				else
+					Show();
 				break;
 			case "prefs":
 				Prefs(words.Length > 1 ? words[1] : "");
@@ -162,6 +165,21 @@ public static class Commands
 			if (root.activeSelf && root.GetComponent<UtilsScene>() != null)
 				output.Write(" " + root.name);
 		}
+		output.WriteLine();
+	}
+
+	/// <summary>
+	/// What one object shows: whether it is shown, its text and colour, whether its sprite is drawn.
+	/// </summary>
+	static void Show(GameObject go)
+	{
+		output.Write(go.name + (go.activeInHierarchy ? " shown" : " hidden"));
+		UIText text = go.GetComponent<UIText>();
+		if (text != null)
+			output.Write(", \"" + text.Text + "\" " + text.Color);
+		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+		if (sprite != null)
+			output.Write(sprite.enabled ? ", sprite drawn" : ", sprite not drawn");
 		output.WriteLine();
 	}
 
