@@ -28,6 +28,9 @@ public static class GameData
 				Content.Fill(bike.gameObject.AddComponent<EKBikeUpgrade>(), upgrade);
 			bike.prefab = bikePrefab;
 			bikeMgr.bikes.Add(bike);
+			// The engine's sounds are art the start lacks: a blank prefab, which choosing a level
+			// copies and the run's end destroys.
+			Prefab(bike.engineAudio);
 		}
 
 		EKMan riderPrefab = RiderPrefab(levelData);
@@ -130,8 +133,8 @@ public static class GameData
 
 	/// <summary>
 	/// The rider: a body and torso held on the bike by a seat joint, with ragdoll bones that lean
-	/// with the tilt, the run's scoring, which also starts the clock, and a head that ejects the
-	/// rider on hitting the ground.
+	/// with the tilt and sound on contact, the run's scoring, which also starts the clock, and a
+	/// head that ejects the rider on hitting the ground.
 	/// </summary>
 	static EKMan RiderPrefab(JsonElement levelData)
 	{
@@ -148,6 +151,8 @@ public static class GameData
 			bone.gameObject.AddComponent<Rigidbody2D>();
 			bone.hJoint = bone.gameObject.AddComponent<HingeJoint2D>();
 			bone.hJoint.connectedBody = man.torsoRigidBody;
+			// A bone's contact plays the ragdoll sound, as loud as the impact is fast.
+			bone.gameObject.AddComponent<EKRagdollSound>();
 		}
 		LevelObjects.Rider(man);
 		return man;

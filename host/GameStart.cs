@@ -60,7 +60,8 @@ public static class GameStart
 
 	static void MenuScenes()
 	{
-		Scene("Intro", false, typeof(Animator), typeof(FEIntro));
+		// The intro's animation events play its engine, music and stingers through FEIntroSound.
+		Scene("Intro", false, typeof(Animator), typeof(FEIntro), typeof(FEIntroSound));
 		Scene("Main", false, typeof(Animator), typeof(FEMain));
 		ShopScreens.Build();
 	}
