@@ -122,7 +122,8 @@ public static class ProgressScreens
 	}
 
 	/// <summary>
-	/// A row to spend stars for each stat, and the stats list: a page for every EKStats value.
+	/// A row to spend stars for each stat, the stats list: a page for every EKStats value, and the
+	/// achievements buttons.
 	/// </summary>
 	static void Profile()
 	{
@@ -132,5 +133,9 @@ public static class ProgressScreens
 		profile.statList.autopopulate = EKStats.GetNumStats();
 		profile.statList.autopopulateDelta = new Vector3(0f, -60f, 0f);
 		GameStart.Child<FEStatPage>(profile.statList.transform, "Stat");
+		// Each achievements button shows the platform's list, and hides itself while no platform
+		// can show it (nobody signed in).
+		foreach (GameObject button in new[] { profile.achievementsLeftButton, profile.achievementsTopButton })
+			button.AddComponent<UniSocialAchievementsShow>().hideIfCantShow = button;
 	}
 }
