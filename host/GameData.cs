@@ -98,7 +98,8 @@ public static class GameData
 
 	/// <summary>
 	/// The bike: a body held on two wheels by wheel joints, as EKBike finds its wheels; the body
-	/// keeps its own ground contacts and engine sound, and the suspension graphics follow the wheels.
+	/// keeps its own ground contacts and engine sound, the suspension graphics follow the wheels, and
+	/// each wheel has the developer's grounded marker.
 	/// </summary>
 	static EKBike BikePrefab(JsonElement levelData)
 	{
@@ -116,6 +117,10 @@ public static class GameData
 			bikeWheel.wheelJoint = body.gameObject.AddComponent<WheelJoint2D>();
 			bikeWheel.wheelJoint.connectedBody = wheel.GetComponent<Rigidbody2D>();
 			bike.wheelEKBikeWheels[(int)position] = Placeholders.Fill(bikeWheel);
+			// The developer's marker on the wheel, a sprite drawn while the wheel is on the ground.
+			EKWheelGroundedDebug grounded = wheel.gameObject.AddComponent<EKWheelGroundedDebug>();
+			grounded.wheel = bikeWheel;
+			grounded.spriteRenderer = Part(wheel, "Grounded", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
 		}
 		Placeholders.Fill(Content.Fill(body.gameObject.AddComponent<EKBikeSoundsAndCollisions>(), levelData.GetProperty("bikeSounds")));
 		EKSlideSuspension fore = Part(go.transform, "ForeSuspension").gameObject.AddComponent<EKSlideSuspension>();

@@ -44,7 +44,7 @@ public static class ServiceScreens
 	/// <summary>
 	/// The developer overlay over every screen. FEDebugGUI shows and hides its panel, which holds
 	/// the tuning tree's list (a scroll view with the template row) and the input, frame-rate,
-	/// bound-value and touch readouts; the tester buttons are on the root.
+	/// bound-value, speed and touch readouts; the tester buttons are on the root.
 	/// </summary>
 	static void DebugTools()
 	{
@@ -61,6 +61,13 @@ public static class ServiceScreens
 		BindTextMesh readout = GameStart.Child<Text>(panel.transform, "EngineAudio").gameObject.AddComponent<BindTextMesh>();
 		readout.path = "SoundManager.accelerateAudio";
 		readout.format = "Engine audio {0}";
+
+		// The bike's speed, coloured while EKBike holds it at its top speed.
+		UIText speed = GameStart.Child<Text>(panel.transform, "Speed").gameObject.AddComponent<UIText>();
+		FEHUDDebugVisuals visuals = speed.gameObject.AddComponent<FEHUDDebugVisuals>();
+		visuals.speed = speed;
+		visuals.normalSpeedCol = Color.white;
+		visuals.limitSpeedCol = Color.red;
 
 		// The touch recorder draws its markers with the camera on its own object.
 		Renrivan.TouchTest touches = GameStart.Child<Camera>(panel.transform, "Touches").gameObject.AddComponent<Renrivan.TouchTest>();

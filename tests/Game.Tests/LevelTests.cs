@@ -121,6 +121,9 @@ public class LevelTests
 		// The brake button at the bottom left, then the throttle pad's right half.
 		Play.Run("axis Horizontal 0", "place " + Bike + "/RearWheel 0 0 0 0", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "touch 200 200 down", "frames 5");
 		Assert.True(bike.currentEngineAcceleration < 0f);
+		// The developer's grounded markers: drawn on the rear wheel, not on the fore wheel in the air.
+		Assert.True(Commands.Find(Bike + "/RearWheel/Grounded").GetComponent<SpriteRenderer>().enabled);
+		Assert.False(Commands.Find(Bike + "/ForeWheel/Grounded").GetComponent<SpriteRenderer>().enabled);
 		Play.Run("touch 200 200 up", "frames 2", "place " + Bike + "/RearWheel 0 0 0 0", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "touch 1500 500 down", "frames 5");
 		Assert.True(bike.currentEngineAcceleration > 0f);
 
