@@ -175,15 +175,18 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// What a player sees of an object: whether it is active, where it is, and the texts under it
-	/// (a UIText's, or a text component's that no UIText drives), those not shown marked hidden.
+	/// What a player sees of an object: whether it is active, where it is, whether its sprite is
+	/// drawn, and the texts under it (a UIText's with its colour, or a text component's that no
+	/// UIText drives), those not shown marked hidden.
 	/// </summary>
 	static void Read(GameObject go)
 	{
-		output.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "active under an inactive parent" : "inactive") + ", at " + go.transform.position);
+		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+		output.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "active under an inactive parent" : "inactive") + ", at " + go.transform.position
+			+ (sprite == null ? "" : sprite.enabled ? ", sprite drawn" : ", sprite not drawn"));
 		foreach (Component c in go.GetComponentsInChildren<Component>(true))
 		{
-			string text = c is UIText ui ? ui.Text : c.GetComponent<UIText>() != null ? null : c is TMPro.TMP_Text tmp ? tmp.text : c is UnityEngine.UI.Text ugui ? ugui.text : c is TextMesh mesh ? mesh.text : null;
+			string text = c is UIText ui ? (string.IsNullOrEmpty(ui.Text) ? null : ui.Text + " (" + ui.Color + ")") : c.GetComponent<UIText>() != null ? null : c is TMPro.TMP_Text tmp ? tmp.text : c is UnityEngine.UI.Text ugui ? ugui.text : c is TextMesh mesh ? mesh.text : null;
 			if (!string.IsNullOrEmpty(text))
 				output.WriteLine("  " + c.name + (c.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text);
 		}

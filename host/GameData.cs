@@ -28,6 +28,9 @@ public static class GameData
 				Content.Fill(bike.gameObject.AddComponent<EKBikeUpgrade>(), upgrade);
 			bike.prefab = bikePrefab;
 			bikeMgr.bikes.Add(bike);
+			// The engine's sounds are art the start lacks: a blank prefab, which choosing a level
+			// copies and the run's end destroys.
+			Prefab(bike.engineAudio);
 		}
 
 		EKMan riderPrefab = RiderPrefab(levelData);
@@ -97,7 +100,8 @@ public static class GameData
 
 	/// <summary>
 	/// The bike: a body held on two wheels by wheel joints, as EKBike finds its wheels; the body
-	/// keeps its own ground contacts and engine sound, and the suspension graphics follow the wheels.
+	/// keeps its own ground contacts and engine sound, the suspension graphics follow the wheels, and
+	/// each wheel has the developer's grounded marker.
 	/// </summary>
 	static EKBike BikePrefab(JsonElement levelData)
 	{
@@ -115,6 +119,10 @@ public static class GameData
 			bikeWheel.wheelJoint = body.gameObject.AddComponent<WheelJoint2D>();
 			bikeWheel.wheelJoint.connectedBody = wheel.GetComponent<Rigidbody2D>();
 			bike.wheelEKBikeWheels[(int)position] = Placeholders.Fill(bikeWheel);
+			// The developer's marker on the wheel, a sprite drawn while the wheel is on the ground.
+			EKWheelGroundedDebug grounded = wheel.gameObject.AddComponent<EKWheelGroundedDebug>();
+			grounded.wheel = bikeWheel;
+			grounded.spriteRenderer = Part(wheel, "Grounded", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
 		}
 		Placeholders.Fill(Content.Fill(body.gameObject.AddComponent<EKBikeSoundsAndCollisions>(), levelData.GetProperty("bikeSounds")));
 		EKSlideSuspension fore = Part(go.transform, "ForeSuspension").gameObject.AddComponent<EKSlideSuspension>();
@@ -132,8 +140,8 @@ public static class GameData
 
 	/// <summary>
 	/// The rider: a body and torso held on the bike by a seat joint, with ragdoll bones that lean
-	/// with the tilt, the run's scoring, which also starts the clock, and a head that ejects the
-	/// rider on hitting the ground.
+	/// with the tilt and sound on contact, the run's scoring, which also starts the clock, and a
+	/// head that ejects the rider on hitting the ground.
 	/// </summary>
 	static EKMan RiderPrefab(JsonElement levelData)
 	{
@@ -150,6 +158,8 @@ public static class GameData
 			bone.gameObject.AddComponent<Rigidbody2D>();
 			bone.hJoint = bone.gameObject.AddComponent<HingeJoint2D>();
 			bone.hJoint.connectedBody = man.torsoRigidBody;
+			// A bone's contact plays the ragdoll sound, as loud as the impact is fast.
+			bone.gameObject.AddComponent<EKRagdollSound>();
 		}
 		LevelObjects.Rider(man);
 		return man;
