@@ -600,6 +600,9 @@ public class FELevels : MonoBehaviour {
 			} else {
 				SoundMgr.MusicPlayer("StopMusic", false);
 				SoundMgr.PlayStinger("StingerLoad", true);
+				// At top level scrolling leaves the selection alone, so playing a group without days
+				// selects it here.
+				LevelMgr.CurSelectedLevelID = level.numericID;
 				EKBikeMgr.UsedBikeID = EKBikeMgr.SelectedBikeID;
 				UtilsHistory.GoTo("LoadingLevel");
 				SoundMgr.currentEngineAudio = SoundMgr.LoadAudioPrefab(EKBikeMgr.SelectedBike.engineAudio);

@@ -109,6 +109,19 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void AGroupWithoutDaysPlaysItsOwnLevel()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		LevelMgr.GetLevelByID(150).Give(false);
+		EKBikeMgr.GetBikeByID(3).Give(false);
+		EKBikeMgr.SelectedBikeID = 3;
+		Play.Run("goto Levels", "frames 90", "send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
+		Assert.Equal(150, LevelMgr.CurSelectedLevelID);
+		Assert.True(UtilsScene.IsSceneLoaded("Arena1"));
+	}
+
+	[Fact]
 	public void AxesHudButtonsAndTouchesDriveTheBikeAndTheClockStartsOnFirstThrottle()
 	{
 		if (Isolated.Run(this)) return;
