@@ -6,11 +6,14 @@ using UnityEngine;
 /// entry in the layout of Levels.json (LevelContent hands over every kind it does not build
 /// itself): the tutorials, the camera's flash, rings of fire, loop-the-loops, cardboard boxes, a
 /// breakable fence, a cannon, a trampoline, hydraulic and landing ramps, kill triggers, a
-/// collapsing platform, a gate, a support pole and the sound triggers. The stand-in solves no
+/// collapsing platform, a gate, a support pole, the sound triggers, a snake box, a football, a
+/// booster, switches that turn objects or the bike's own throttle off, a camera target, scenery that
+/// LevelObjectManager hides and a looping strip of clouds. The stand-in solves no
 /// contacts or joints, so what rests on the ground, a stand or a joint takes no gravity
 /// (gravityScale 0), and a platform that the game lets fall is kinematic until then; the player
 /// moves things with "place".
-/// Also the parts of the bike, the rider and the screens that these objects act on.
+/// Also the parts of the bike, the rider (and the cape an outfit puts on it) and the screens that
+/// these objects act on.
 /// </summary>
 public static class LevelObjects
 {
