@@ -58,7 +58,8 @@ public static class Commands
 				break;
 			case "contact":
 				// Touches, at the speed given, or with exit stops touching.
-				Contact(Find(words[1]), Find(words[2]), words.Length > 3 && words[3] != "exit" ? Number(words[3]) : 1f, words.Length > 3 && words[3] == "exit");
+				bool exit = words.Length > 3 && words[3] == "exit";
+				Contact(Find(words[1]), Find(words[2]), words.Length > 3 && !exit ? Number(words[3]) : 1f, exit);
 				break;
 			case "show":
 				Show();

@@ -34,9 +34,14 @@ public class LevelTests
 		Play.Run("axis Horizontal 1", "contact " + Bike + "/RearWheel " + level + "(Clone)/Ground", "frames " + frames,
 			"place " + Bike + " 21 0", "frames 5", "place " + Bike + " 41 0", "frames 5", "axis Horizontal 0", "place " + Bike + " 61 0",
 			"place " + Bike + "/RearWheel 60.3 -0.4 0 0", "place " + Bike + "/ForeWheel 61.7 -0.4 0 0",
-			"contact " + Bike + "/RearWheel " + level + "(Clone)/Landing", "contact " + Bike + "/ForeWheel " + level + "(Clone)/Landing", "frames 5",
-			"place " + Bike + " 91 0", "frames 30", "place " + Bike + " 130 0", "frames 30", "place " + Bike + " 200 0", "frames 60");
+			"contact " + Bike + "/RearWheel " + level + "(Clone)/Landing", "contact " + Bike + "/ForeWheel " + level + "(Clone)/Landing", "frames 5");
+		Play.Run(OffTheScreen);
 	}
+
+	/// <summary>
+	/// Past the level's end, then off the screen, which finishes the run.
+	/// </summary>
+	internal static readonly string[] OffTheScreen = { "place " + Bike + " 91 0", "frames 30", "place " + Bike + " 130 0", "frames 30", "place " + Bike + " 200 0", "frames 60" };
 
 	/// <summary>
 	/// Every question is put by the personal assistant, whoever the caller names.

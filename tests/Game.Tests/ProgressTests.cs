@@ -197,8 +197,8 @@ public class ProgressTests
 		Play.Run("frames 10");
 		Assert.Equal(1, ChallengeMgr.GetTimesChallengeCompleted(11));
 		RunTests.Land(-0.4f);
-		Play.Run("contact " + Level + "LandingRamp " + Bike + "/RearWheel", "place " + Bike + "/RearWheel 79.5 -0.4", "contact " + Level + "LandingRamp " + Bike + "/RearWheel exit",
-			"place " + Bike + " 91 0", "frames 30", "place " + Bike + " 130 0", "frames 30", "place " + Bike + " 200 0", "frames 60");
+		Play.Run("contact " + Level + "LandingRamp " + Bike + "/RearWheel", "place " + Bike + "/RearWheel 79.5 -0.4", "contact " + Level + "LandingRamp " + Bike + "/RearWheel exit");
+		Play.Run(LevelTests.OffTheScreen);
 		Assert.Equal(1, TDPlayerPrefs.GetInt("Challenge12MainJump"));
 		Assert.Equal(1, ChallengeMgr.GetTimesChallengeCompleted(13));
 		Assert.Equal(5, TDPlayerPrefs.GetInt("Challenge14ClearObstacles"));
