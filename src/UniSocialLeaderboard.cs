@@ -20,7 +20,7 @@ public abstract class UniSocialLeaderboard
 	public Func<long, string> formatScoreFunc = null;
 	public Action<UniSocialLeaderboard> leaderboardUpdated = null;
 
-	private float lastPostTime = 0.0f;
+	protected float lastPostTime = 0.0f;
 
 	protected UniSocialLeaderboardDef definition = null;
 	protected UniSocialLeaderboardDefPlatform definitionPlatform = null;
@@ -172,6 +172,14 @@ public abstract class UniSocialLeaderboard
 		}
 		else
 		{
+			// A cached score that the entry already beats has nothing left to send.
+			if (repost)
+			{
+				TDPlayerPrefs.DeleteKey(keyBase + "Scr1");
+				TDPlayerPrefs.DeleteKey(keyBase + "Scr2");
+				TDPlayerPrefs.DeleteKey(keyBase + "Met1");
+				TDPlayerPrefs.DeleteKey(keyBase + "Met2");
+			}
 			Debug.Log("Skip post of " + score + " to " + ID + " " + Platform.Name);
 		}
 	}

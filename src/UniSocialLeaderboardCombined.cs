@@ -359,10 +359,12 @@ public class UniSocialLeaderboardCombined : UniSocialLeaderboard
 
 	/// <summary>
 	/// The post goes to every component board. The combined board never stores or posts a score
-	/// itself.
+	/// itself. Its post time is kept, so the updates its boards report while posting do not post
+	/// again.
 	/// </summary>
 	public override void Post(long score, long metaData = 0)
 	{
+		lastPostTime = Time.realtimeSinceStartup;
 		for (int i = leaderboards.Count - 1; i >= 0; i--)
 		{
 			leaderboards[i].Post(score, metaData);

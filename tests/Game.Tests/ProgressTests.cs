@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -279,8 +281,13 @@ public class ProgressTests
 			onComplete(confirm);
 		}
 
+		// The server's entry for the player, when it holds one.
+		public long server;
+
 		public override void UpdateFromServer()
 		{
+			if (server != 0)
+				AddEntry(Platform.LocalUser, server);
 		}
 
 		static UniSocialPlatform platform = new Offline();
@@ -307,5 +314,35 @@ public class ProgressTests
 		board.Post(60000);
 		Assert.Equal(new long[] { 45500, 45500, 45500 }, board.sent);
 		Assert.False(TDPlayerPrefs.HasKey("ofCanyon1of1Scr1"));
+
+		// A kept score that the server's entry beats has nothing left to send, and is dropped.
+		board.confirm = false;
+		board.Post(45000);
+		board = new Unsent { server = 40000 };
+		board.UpdateFromServer();
+		board.Post(52000);
+		Assert.Empty(board.sent);
+		Assert.False(TDPlayerPrefs.HasKey("ofCanyon1of1Scr1"));
+	}
+
+	[Fact]
+	public void AnUnconfirmedTimeIsRepostedOncePerPost()
+	{
+		if (Isolated.Run(this)) return;
+		// A Facebook id that the Graph path refuses: every post fails.
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Facebook.Unity.FB.SignIn("1?x", "Rider");
+		Facebook.Unity.FB.LogInWithPublishPermissions(new[] { "publish_actions" }, null);
+		LevelTests.ToRun();
+		LevelTests.RideToTheEnd(60);
+		int time = TDPlayerPrefs.GetInt("fbCanyon1fb1?xScr1");
+		Assert.NotEqual(0, time);
+
+		// Over 30 seconds later a slower time reposts the kept one once, which stays kept.
+		Play.Run("frames 1900");
+		StringWriter log = Play.CaptureLog();
+		UniSocialLeaderboardCombined.GetLeaderboard("Canyon1").Post(time + 5000);
+		Assert.Single(Regex.Matches(log.ToString(), "Repost cached score " + time));
+		Assert.Equal(time, TDPlayerPrefs.GetInt("fbCanyon1fb1?xScr1"));
 	}
 }
