@@ -100,36 +100,34 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void ALevelPosterIsLoadedOnceCachedEvictedWhenLongUnusedAndLoadedAgain()
+	public void ALevelPosterIsLoadedOnceEvictedWhenLongUnusedAndLoadedAgainWhenPagedTo()
 	{
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
-		string name = Commands.Find("GameData/LevelMgr/Level1").GetComponent<LevelDef>().posterFileName;
-		RenrivanImage poster = RenrivanImage.Get(name);
-		Play.Run("frames 60");
-		Assert.Equal(RenrivanImage.States.Loaded, poster.State);
-		Assert.Equal(512, poster.Sprite.texture.width);
-		Texture2D texture = poster.Texture;
-		poster.DecRef();
-		Assert.Equal(RenrivanImage.States.LoadedAndUnused, poster.State);
-		Assert.Same(poster, RenrivanImage.Get(name));
-		Assert.Equal(RenrivanImage.States.Loaded, poster.State);
-		Assert.Same(texture, poster.Texture);
+		Play.Run("goto Levels", "frames 90");
+		Transform groups = Commands.Find("GameData/LevelMgr").transform;
+		RenrivanImage first = RenrivanImage.Get(groups.GetChild(0).GetComponent<LevelDef>().posterFileName);
+		Assert.Same(first.Sprite, Commands.Find("Levels/Pages/Page0").GetComponent<FELevelPage>().uiImage.sprite);
+		Assert.Equal(512, first.Sprite.texture.width);
 
-		// Ten seconds unused, the next request collects it; a poster nobody registered fails.
-		poster.DecRef();
-		Play.Run("frames 660");
+		// The fourth group's poster, paged to and away from, is unused; ten seconds on, the next
+		// request (the group's days) collects it, and a poster nobody registered fails.
+		Play.Run("send Levels/Pages IncDecPage 1", "frames 60", "send Levels/Pages IncDecPage 1", "frames 60");
+		RenrivanImage far = RenrivanImage.Get(groups.GetChild(3).GetComponent<LevelDef>().posterFileName);
+		far.DecRef();
+		Play.Run("send Levels/Pages IncDecPage -1", "frames 60", "send Levels/Pages IncDecPage -1", "frames 600");
+		Assert.Equal(RenrivanImage.States.LoadedAndUnused, far.State);
+		Play.Run("send Levels OnPlay", "frames 90");
+		Assert.Equal(RenrivanImage.States.Unloaded, far.State);
+		Assert.Null(far.Texture);
 		RenrivanImage missing = RenrivanImage.Get("PosterNone");
 		Play.Run("frames 60");
-		Assert.Equal(RenrivanImage.States.Unloaded, poster.State);
-		Assert.Null(poster.Texture);
 		Assert.Equal(RenrivanImage.States.Failed, missing.State);
 
-		// Resources still holds the evicted poster's texture, so it loads again.
-		RenrivanImage.Get(name);
-		Play.Run("frames 60");
-		Assert.Equal(RenrivanImage.States.Loaded, poster.State);
-		Assert.Same(texture, poster.Texture);
+		// Paged to again, it loads again and its page shows it.
+		Play.Run("back", "frames 90", "send Levels/Pages IncDecPage 1", "frames 60", "send Levels/Pages IncDecPage 1", "frames 60");
+		Assert.Equal(RenrivanImage.States.Loaded, far.State);
+		Assert.Contains(Commands.Find("Levels/Pages").GetComponentsInChildren<FELevelPage>(), page => page.uiImage.sprite == far.Sprite && far.Sprite != null);
 	}
 
 	[Fact]
@@ -170,10 +168,12 @@ public class ServiceTests
 		Assert.All(CurrencyItem.allItems, item => Assert.True(item.Owned, item.name));
 		Assert.True(EKHelmetMgr.UnlockedAllHelmetsDebug);
 
-		// The debug menu's choices choose the outfit and bike.
+		// The debug menu's choices are the outfit and bike of the next run.
 		Play.Run("send Debug OnOutfitSelected 2", "send Debug OnBikeSelected 3");
-		Assert.Equal(2, EKOutfitMgr.CurSelectedOutfitID);
-		Assert.Equal(3, EKBikeMgr.SelectedBikeID);
+		LevelTests.ToDay(0);
+		Assert.Equal("HUD", Play.Screen);
+		Assert.Equal(2, EKGame.Pridevel.CurrentLoadedOutfitID);
+		Assert.Equal(3, EKGame.Pridevel.Bike.bikeDef.Id);
 	}
 
 	[Fact]
