@@ -176,21 +176,52 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// What a player sees of an object: whether it is active, where it is, whether its sprite is
-	/// drawn, and the texts under it (a UIText's with its colour, or a text component's that no
-	/// UIText drives), those not shown marked hidden.
+	/// What a player sees of an object: whether it is active, where it is, how it is drawn (Looks),
+	/// and the texts under it (a UIText's with its colour, or a text component's that no UIText
+	/// drives), those not shown marked hidden.
 	/// </summary>
 	static void Read(GameObject go)
 	{
-		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
-		output.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "active under an inactive parent" : "inactive") + ", at " + go.transform.position
-			+ (sprite == null ? "" : sprite.enabled ? ", sprite drawn" : ", sprite not drawn"));
+		output.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "active under an inactive parent" : "inactive") + ", at " + go.transform.position + Looks(go));
 		foreach (Component c in go.GetComponentsInChildren<Component>(true))
 		{
 			string text = c is UIText ui ? (string.IsNullOrEmpty(ui.Text) ? null : ui.Text + " (" + ui.Color + ")") : c.GetComponent<UIText>() != null ? null : c is TMPro.TMP_Text tmp ? tmp.text : c is UnityEngine.UI.Text ugui ? ugui.text : c is TextMesh mesh ? mesh.text : null;
 			if (!string.IsNullOrEmpty(text))
 				output.WriteLine("  " + c.name + (c.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text);
 		}
+	}
+
+	/// <summary>
+	/// How an object is drawn: turned or scaled, whether its sprite is drawn and its tint, its mesh
+	/// (drawn or not, its vertices and the first one's colour) and material (its tint, or the
+	/// _Modulate colour that the game's animated materials step through), a camera's background.
+	/// </summary>
+	static string Looks(GameObject go)
+	{
+		string looks = "";
+		if (go.transform.localEulerAngles != Vector3.zero)
+			looks += ", turned " + go.transform.localEulerAngles;
+		if (go.transform.localScale != Vector3.one)
+			looks += ", scaled " + go.transform.localScale;
+		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+		if (sprite != null)
+			looks += (sprite.enabled ? ", sprite drawn" : ", sprite not drawn") + (sprite.color != Color.white ? " " + sprite.color : "");
+		MeshFilter filter = go.GetComponent<MeshFilter>();
+		MeshRenderer renderer = go.GetComponent<MeshRenderer>();
+		if (filter != null && filter.sharedMesh != null)
+		{
+			Color[] colors = filter.sharedMesh.colors;
+			looks += (renderer != null && renderer.enabled ? ", mesh drawn (" : ", mesh not drawn (") + filter.sharedMesh.vertexCount + " vertices" + (colors.Length > 0 ? " " + colors[0] : "") + ")";
+		}
+		if (renderer != null && renderer.sharedMaterial != null)
+		{
+			Material material = renderer.sharedMaterial;
+			looks += ", material " + material.name + " " + (material.HasProperty("_Modulate") ? material.GetColor("_Modulate") : material.color);
+		}
+		Camera camera = go.GetComponent<Camera>();
+		if (camera != null)
+			looks += ", background " + camera.backgroundColor;
+		return looks;
 	}
 
 	static void Prefs(string prefix)

@@ -64,8 +64,9 @@ public static class GameStart
 
 	static void MenuScenes()
 	{
-		// The intro's animation events play its engine, music and stingers through FEIntroSound.
-		Scene("Intro", false, typeof(Animator), typeof(FEIntro), typeof(FEIntroSound));
+		// The intro's animation events play its engine, music and stingers through FEIntroSound;
+		// its sun fades into the menu backdrop.
+		Scenery.IntroSun(Scene("Intro", false, typeof(Animator), typeof(FEIntro), typeof(FEIntroSound)).GetComponent<FEIntro>());
 		Scene("Main", false, typeof(Animator), typeof(FEMain));
 		ShopScreens.Build();
 	}

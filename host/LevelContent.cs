@@ -5,7 +5,8 @@ using UnityEngine;
 /// The level and background prefabs that LevelMgr loads as "Levels/" + fileName and
 /// "Backgrounds/" + backgroundFileName, built from the layout in Levels.json: the start point, the
 /// ground, the JumpStart, JumpEnd, Checkpoint and LevelEnd markers, coins, and the level objects
-/// (LevelObjects). Every level shares the layout; a background is a blank LevelBackground.
+/// (LevelObjects). Every level shares the layout; every background is a LevelBackground holding
+/// the same scenery (Scenery).
 /// </summary>
 public static class LevelContent
 {
@@ -14,7 +15,11 @@ public static class LevelContent
 		if (Resources.Load("Levels/" + level.fileName) == null)
 			Level(level.fileName, levels);
 		if (!string.IsNullOrEmpty(level.backgroundFileName) && Resources.Load("Backgrounds/" + level.backgroundFileName) == null)
-			GameData.Prefab("Backgrounds/" + level.backgroundFileName).AddComponent<LevelBackground>().levelName = level.backgroundFileName;
+		{
+			GameObject background = GameData.Prefab("Backgrounds/" + level.backgroundFileName);
+			background.AddComponent<LevelBackground>().levelName = level.backgroundFileName;
+			Scenery.Build(background.transform, levels.GetProperty("background"));
+		}
 	}
 
 	static void Level(string fileName, JsonElement levels)

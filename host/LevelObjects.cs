@@ -8,7 +8,8 @@ using UnityEngine;
 /// breakable fence, a cannon, a trampoline, hydraulic and landing ramps, kill triggers, a
 /// collapsing platform, a gate, a support pole, the sound triggers, a snake box, a football, a
 /// booster, switches that turn objects or the bike's own throttle off, a camera target, scenery that
-/// LevelObjectManager hides and a looping strip of clouds. The stand-in solves no
+/// LevelObjectManager hides, a looping strip of clouds, a car that a hard hit dents, a train and
+/// sharks under the jump and a rolling tumbleweed. The stand-in solves no
 /// contacts or joints, so what rests on the ground, a stand or a joint takes no gravity
 /// (gravityScale 0), and a platform that the game lets fall is kinematic until then; the player
 /// moves things with "place".
@@ -153,7 +154,62 @@ public static class LevelObjects
 			case "scenery":
 				Scenery(part, data);
 				break;
+			case "damage":
+				Damage(part, data);
+				break;
+			case "train":
+				// A train running to and fro along the canyon's floor under the jump, back at its
+				// start on a restart.
+				Content.Fill(go.AddComponent<EKTrain>(), data);
+				break;
+			case "sharks":
+				Sharks(part, data);
+				break;
+			case "tumbleWeed":
+				TumbleWeed(part, data);
+				break;
 		}
+	}
+
+	/// <summary>
+	/// A car parked in the jump that a hard enough hit dents: its intact look is swapped for the
+	/// damaged one until a restart.
+	/// </summary>
+	static void Damage(Transform part, JsonElement data)
+	{
+		EKDamage damage = Content.Fill(part.gameObject.AddComponent<EKDamage>(), data);
+		damage.notDamaged = new[] { GameData.Part(part, "Intact", typeof(SpriteRenderer)).gameObject };
+		damage.damaged = new[] { GameData.Part(part, "Damaged", typeof(SpriteRenderer)).gameObject };
+		damage.damaged[0].SetActive(false);
+	}
+
+	/// <summary>
+	/// Sharks swimming to and fro in the water under the jump, each a sprite that turns to face
+	/// its way, between the pool's start and its end marker.
+	/// </summary>
+	static void Sharks(Transform part, JsonElement data)
+	{
+		EKSharks sharks = Content.Fill(part.gameObject.AddComponent<EKSharks>(), data);
+		sharks.end = GameData.Part(part, "End");
+		sharks.end.localPosition = new Vector3(data.GetProperty("end").GetSingle(), 0f, 0f);
+		sharks.sharks = new Transform[data.GetProperty("sharks").GetArrayLength()];
+		for (int i = 0; i < sharks.sharks.Length; i++)
+		{
+			sharks.sharks[i] = GameData.Part(part, "Shark" + i, typeof(TDQSprite9));
+			sharks.sharks[i].localPosition = new Vector3(data.GetProperty("sharks")[i].GetSingle(), 0f, 0f);
+		}
+	}
+
+	/// <summary>
+	/// A tumbleweed rolling along the ground from here to its wrap point, then back to the start.
+	/// </summary>
+	static void TumbleWeed(Transform part, JsonElement data)
+	{
+		EKTumbleWeed weed = GameData.Part(part, "TumbleWeed", typeof(SpriteRenderer)).gameObject.AddComponent<EKTumbleWeed>();
+		// It rolls with its centre a radius above the ground line.
+		weed.transform.localPosition = new Vector3(0f, weed.radius, 0f);
+		weed.wrapPos = GameData.Part(part, "Wrap");
+		weed.wrapPos.localPosition = new Vector3(data.GetProperty("wrap").GetSingle(), 0f, 0f);
 	}
 
 	static GameObject Trigger(GameObject go)

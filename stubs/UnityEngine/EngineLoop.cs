@@ -47,7 +47,7 @@ namespace UnityEngine
 		}
 
 		// One frame: async loads finish, Start, FixedUpdate (+ Physics2D.Simulate) as time allows, Update,
-		// coroutines, Invokes, LateUpdate, end-of-frame coroutines, pending Destroys.
+		// coroutines, Invokes, LateUpdate, OnWillRenderObject, end-of-frame coroutines, pending Destroys.
 		public static void Step(float deltaTime = 1f / 60f)
 		{
 			frameCount++;
@@ -70,6 +70,7 @@ namespace UnityEngine
 				RunCoroutines(false);
 				RunInvokes();
 				SendToStarted("LateUpdate");
+				SendToStarted("OnWillRenderObject", true);
 				inEndOfFrame = true;
 				RunCoroutines(true);
 				inEndOfFrame = false;
@@ -137,7 +138,9 @@ namespace UnityEngine
 			}
 		}
 
-		static void SendToStarted(string message)
+		// With drawnOnly, only to objects that a camera draws: here every object with an enabled renderer,
+		// seen once a frame.
+		static void SendToStarted(string message, bool drawnOnly = false)
 		{
 			foreach (Component c in components.ToArray())
 			{
@@ -146,6 +149,8 @@ namespace UnityEngine
 					continue;
 				MethodInfo m = Messages.FindNoArgs(b.GetType(), message);
 				if (m == null || !b.started || b.destroyed || !b.enabledValue || !b.go.live)
+					continue;
+				if (drawnOnly && !b.go.components.Exists(r => r is Renderer && ((Renderer)r).enabled))
 					continue;
 				Messages.Invoke(m, b, null);
 			}

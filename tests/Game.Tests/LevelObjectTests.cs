@@ -172,6 +172,24 @@ public class LevelObjectTests
 	}
 
 	[Fact]
+	public void AHardEnoughHitDentsTheCarUntilARestart()
+	{
+		if (Isolated.Run(this)) return;
+		Ride();
+		GameObject intact = Commands.Find(Level + "Car/Intact");
+		GameObject damaged = Commands.Find(Level + "Car/Damaged");
+		Play.Run("contact " + Level + "Car " + Bike + "/Body 2");
+		Assert.True(intact.activeSelf);
+		Assert.False(damaged.activeSelf);
+		Play.Run("contact " + Level + "Car " + Bike + "/Body 5");
+		Assert.False(intact.activeSelf);
+		Assert.True(damaged.activeSelf);
+		Play.Run("send HUD OnRestart", "frames 10");
+		Assert.True(intact.activeSelf);
+		Assert.False(damaged.activeSelf);
+	}
+
+	[Fact]
 	public void TheSoundTriggersPlayAndStopTheirEventsAsTheBikePasses()
 	{
 		if (Isolated.Run(this)) return;
