@@ -109,6 +109,8 @@ public static class ShopScreens
 	{
 		Screen<FESetup>("Setup", false, setup =>
 		{
+			// The rider the intro shows on bike 32, as the scene sets it.
+			Content.Fill(setup, Content.Load("Items.json").GetProperty("setupScreen"));
 			setup.bikeCamera.gameObject.AddComponent<UIScreenTransitionCamera>();
 			// The bikes are lined up where the example stands; the intro draws them above the rest.
 			Transform bikes = new GameObject("Bikes").transform;

@@ -148,6 +148,28 @@ public class ProgressTests
 	}
 
 	[Fact]
+	public void TheCameraFlashOverSkyHighOnBike32InOutfit4AndTheSkyHighHelmetEarnsTheFlashHelmet()
+	{
+		if (Isolated.Run(this)) return;
+		Play.ToMain();
+		// A player who owns the bike and the outfit, has earned the Sky High helmet and reached Sky
+		// High, and rides in all three.
+		EKBikeMgr.GetBikeByID(32).Give(false);
+		EKOutfitMgr.GetOutfitByID(4).Give(false);
+		EKHelmetMgr.UnlockHelmet(20);
+		LevelMgr.GetLevelByID(950).Give(false);
+		LevelMgr.GetLevelByID(950).NewState = LevelDef.NewStates.Rewarded;
+		EKBikeMgr.SelectedBikeID = 32;
+		EKOutfitMgr.CurSelectedOutfitID = 4;
+		EKHelmetMgr.CurSelectedHelmetID = 20;
+		Play.Run("goto Levels", "frames 90", "send Levels/Pages IncDecPage 3", "frames 60", "send Levels OnPlay", "frames 500", "send QuestionCharacter OnAnswer 1", "frames 60");
+		Assert.Equal(950, LevelMgr.CurrentLevel.numericID);
+		Assert.True(EKHelmetMgr.GetHelmet(7).IsLocked);
+		Play.Run("trigger Sky1(Clone)/Flash " + Bike, "frames 5");
+		Assert.False(EKHelmetMgr.GetHelmet(7).IsLocked);
+	}
+
+	[Fact]
 	public void ATrophyOnTheThirdDayGoesOnToTheResultsAndRaisesTheTrophiesHelmetAndItsGoal()
 	{
 		if (Isolated.Run(this)) return;
