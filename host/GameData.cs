@@ -101,7 +101,7 @@ public static class GameData
 	/// <summary>
 	/// The bike: a body held on two wheels by wheel joints, as EKBike finds its wheels; the body
 	/// keeps its own ground contacts and engine sound, the suspension graphics follow the wheels, and
-	/// each wheel has the developer's grounded marker.
+	/// each wheel has the developer's grounded marker and a brake drawn on it that does not turn.
 	/// </summary>
 	static EKBike BikePrefab(JsonElement levelData)
 	{
@@ -116,6 +116,8 @@ public static class GameData
 			EKBikeWheel bikeWheel = wheel.gameObject.AddComponent<EKBikeWheel>();
 			bikeWheel.position = position;
 			bikeWheel.breakVisual = Part(wheel, "BreakVisual", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+			// The brake is drawn at the wheel but does not turn with it.
+			bikeWheel.breakVisual.gameObject.AddComponent<EKDontRoll>();
 			bikeWheel.wheelJoint = body.gameObject.AddComponent<WheelJoint2D>();
 			bikeWheel.wheelJoint.connectedBody = wheel.GetComponent<Rigidbody2D>();
 			bike.wheelEKBikeWheels[(int)position] = Placeholders.Fill(bikeWheel);
@@ -140,8 +142,9 @@ public static class GameData
 
 	/// <summary>
 	/// The rider: a body and torso held on the bike by a seat joint, with ragdoll bones that lean
-	/// with the tilt and sound on contact, the run's scoring, which also starts the clock, and a
-	/// head that ejects the rider on hitting the ground.
+	/// with the tilt, sound on contact and count their ground contacts, the run's scoring, which
+	/// also starts the clock, and a head that ejects the rider on hitting the ground. The torso is
+	/// drawn as a mesh; the helmet's and the cape's sprites are the outfit's parts to swap.
 	/// </summary>
 	static EKMan RiderPrefab(JsonElement levelData)
 	{
@@ -158,10 +161,27 @@ public static class GameData
 			bone.gameObject.AddComponent<Rigidbody2D>();
 			bone.hJoint = bone.gameObject.AddComponent<HingeJoint2D>();
 			bone.hJoint.connectedBody = man.torsoRigidBody;
-			// A bone's contact plays the ragdoll sound, as loud as the impact is fast.
+			// A bone's contact plays the ragdoll sound, as loud as the impact is fast; the bone
+			// counts its ground contacts, and a bone that stays on the ground throws off even an
+			// invincible rider.
+			bone.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.6f);
 			bone.gameObject.AddComponent<EKRagdollSound>();
+			bone.gameObject.AddComponent<EKRagdollBone>();
 		}
 		LevelObjects.Rider(man);
+
+		// The torso's sprite, drawn as a mesh cut into a grid.
+		SpriteBoned sprite = man.torsoRigidBody.gameObject.AddComponent<SpriteBoned>();
+		sprite.meshMaterial = new Material((Shader)null);
+		sprite.meshMaterial.name = "Rider";
+		sprite.meshWidth = 0.5f;
+		sprite.meshHeight = 0.8f;
+		sprite.matColour = Color.white;
+		sprite.sprite = new Sprite();
+		sprite.sprite.name = "Torso";
+		// The outfit's parts that have a sprite of their own to swap: the helmet and the cape.
+		man.helmetRenderer.gameObject.AddComponent<EKSpriteChanger>().part = EKSpriteChanger.Parts.Helmet;
+		man.capeVisual.gameObject.AddComponent<EKSpriteChanger>().part = EKSpriteChanger.Parts.Cape;
 		return man;
 	}
 }

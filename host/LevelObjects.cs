@@ -336,11 +336,14 @@ public static class LevelObjects
 	/// <summary>
 	/// The rider's parts on the rider's layers; the torso has the collider that the hoops and loops
 	/// see pass, and the flames that catch from a burning rim. The bone mover keeps the ragdoll's
-	/// pose.
+	/// pose. The cape's first point is tied to the torso's neck by a distance joint, drawn as a
+	/// strap stretched along it.
 	/// </summary>
 	public static void Rider(EKMan man)
 	{
 		man.body.gameObject.layer = LayerMask.NameToLayer("Pridevel");
+		foreach (EKRagdollBone bone in man.GetComponentsInChildren<EKRagdollBone>(true))
+			bone.gameObject.layer = LayerMask.NameToLayer("Pridevel");
 		GameObject torso = man.torsoRigidBody.gameObject;
 		torso.layer = LayerMask.NameToLayer("PridevelTorso");
 		torso.AddComponent<BoxCollider2D>();
@@ -350,11 +353,22 @@ public static class LevelObjects
 		man.gameObject.AddComponent<RigidBodyMover>();
 		// The cape is drawn as a bent sprite from the torso, shaped by the cape's points.
 		man.capeVisual = GameData.Part(torso.transform, "CapeVisual", typeof(TDQBones)).gameObject.AddComponent<EKCapeVisual>();
+		// EKMan ties the cape's first point to the neck with this joint when it puts the cape on;
+		// the point hangs a joint's length above the neck, and the strap drawn along the joint is
+		// where the cape is seen joined to the rider.
+		DistanceJoint2D tie = torso.AddComponent<DistanceJoint2D>();
+		tie.anchor = new Vector2(0f, 0.5f);
+		tie.distance = 0.3f;
+		EKCapeAttachments attachments = man.gameObject.AddComponent<EKCapeAttachments>();
+		attachments.attachments = new[] { new EKCapeAttachments.Attacher { boneIndex = 0, joint = tie } };
+		EKSquashJoint strap = GameData.Part(torso.transform, "CapeJoint", typeof(SpriteRenderer), typeof(EKCapeVisualJoint)).gameObject.AddComponent<EKSquashJoint>();
+		strap.joint = tie;
 	}
 
 	/// <summary>
 	/// The cape an outfit puts on a rider on a bike: a chain of points, each held to the one before
-	/// by a distance joint, on the layer that the snake box hides a cape by.
+	/// by a distance joint, on the layer that the snake box hides a cape by; the points are kept from
+	/// spinning.
 	/// </summary>
 	public static EKCape Cape()
 	{
@@ -371,6 +385,7 @@ public static class LevelObjects
 			joint.distance = 0.3f;
 			joint.connectedBody = i > 0 ? cape.points[i - 1].GetComponent<Rigidbody2D>() : null;
 			cape.points[i] = point.gameObject.AddComponent<EKCapePoint>();
+			point.gameObject.AddComponent<FreezeRigidBodyRotation>();
 		}
 		return cape;
 	}

@@ -6,6 +6,7 @@ public class RunTests
 {
 	const string Bike = "GameData/IxroTro/Bike";
 	const string Head = "GameData/IxroTro/Man(Clone)/Body/Torso/Helmet";
+	const string Arm = "GameData/IxroTro/Man(Clone)/Body/Torso/Arm";
 	const string Level = "Canyon1(Clone)";
 
 	/// <summary>
@@ -197,6 +198,14 @@ public class RunTests
 		Play.Run("touch 580 980", "frames 60");
 		Assert.True(EKGame.Pridevel.Man.IsInvincible);
 		Assert.Equal(1, CurrencyManager.Amount(Currencies.Coins));
+
+		// But an arm kept on the ground for a second throws him off: he is stuck. The stand-in
+		// lets him fall, so the contact is delivered again each frame.
+		for (int i = 0; i < 70; i++)
+			Play.Run("contact " + Arm + " " + Level + "/Ground", "frames 1");
+		Assert.False(EKGame.Pridevel.Man.OnBike);
+		Play.Run("touch 960 540", "frames 60");
+		Assert.Equal("Crashed", Play.Screen);
 	}
 
 	[Fact]
