@@ -176,20 +176,28 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// What a player sees of an object: whether it is active, where it is, whether its sprite is
-	/// drawn, and the texts under it (a UIText's with its colour, or a text component's that no
-	/// UIText drives), those not shown marked hidden.
+	/// What a player sees of an object: whether it is active, where it is, its scale when not one,
+	/// a UI object's size, whether its sprite or UI image is drawn, its group's alpha when faded,
+	/// and the texts under it (a UIText's with its colour, or a text component's that no UIText
+	/// drives, with a TextMeshPro's font size), those not shown marked hidden.
 	/// </summary>
 	static void Read(GameObject go)
 	{
 		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
+		UnityEngine.UI.Image image = go.GetComponent<UnityEngine.UI.Image>();
+		CanvasGroup group = go.GetComponent<CanvasGroup>();
 		output.WriteLine(go.name + ": " + (go.activeInHierarchy ? "active" : go.activeSelf ? "active under an inactive parent" : "inactive") + ", at " + go.transform.position
-			+ (sprite == null ? "" : sprite.enabled ? ", sprite drawn" : ", sprite not drawn"));
+			+ (go.transform.localScale == Vector3.one ? "" : ", scale " + go.transform.localScale)
+			+ (go.transform is RectTransform rect ? ", size " + rect.rect.width.ToString(CultureInfo.InvariantCulture) + " x " + rect.rect.height.ToString(CultureInfo.InvariantCulture) : "")
+			+ (sprite == null ? "" : sprite.enabled ? ", sprite drawn" : ", sprite not drawn")
+			+ (image == null ? "" : image.enabled ? ", image drawn" : ", image not drawn")
+			+ (group == null || group.alpha == 1f ? "" : ", alpha " + group.alpha.ToString(CultureInfo.InvariantCulture)));
 		foreach (Component c in go.GetComponentsInChildren<Component>(true))
 		{
 			string text = c is UIText ui ? (string.IsNullOrEmpty(ui.Text) ? null : ui.Text + " (" + ui.Color + ")") : c.GetComponent<UIText>() != null ? null : c is TMPro.TMP_Text tmp ? tmp.text : c is UnityEngine.UI.Text ugui ? ugui.text : c is TextMesh mesh ? mesh.text : null;
+			TMPro.TMP_Text font = c is UIText ? c.GetComponent<TMPro.TMP_Text>() : c as TMPro.TMP_Text;
 			if (!string.IsNullOrEmpty(text))
-				output.WriteLine("  " + c.name + (c.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text);
+				output.WriteLine("  " + c.name + (c.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text + (font == null ? "" : ", size " + font.fontSize.ToString(CultureInfo.InvariantCulture)));
 		}
 	}
 

@@ -46,7 +46,7 @@ public static class LevelScreens
 		Hud();
 		Pause();
 		Trophies();
-		Wake(Screen("Success", typeof(UIScreenTransition), typeof(FESuccess)));
+		Success();
 		Wake(Screen("Results", typeof(FEResults)));
 	}
 
@@ -84,8 +84,11 @@ public static class LevelScreens
 	/// </summary>
 	static void LevelList(string name)
 	{
-		GameObject root = Screen(name, typeof(Animator), typeof(FELevels));
+		GameObject root = Screen(name, typeof(Animator), typeof(FELevels), typeof(FEBackgroundState));
 		FELevels levels = Content.Fill(root.GetComponent<FELevels>(), Content.Load("Levels.json").GetProperty("levelsScreen"));
+		// The list lowers the backdrop's bar as it comes to the front.
+		root.GetComponent<FEBackgroundState>().barState = GameData.Part(root.transform, "Bars", typeof(EKBackgroundBarState)).GetComponent<EKBackgroundBarState>();
+		root.GetComponent<FEBackgroundState>().barState.positions = new[] { new Vector2(0f, -440f) };
 		levels.pages = Child<UIPages>(root.transform, "Pages");
 		for (int i = 0; i < 3; i++)
 		{
@@ -97,7 +100,14 @@ public static class LevelScreens
 			page.leaderboardPos = new UIText[3];
 			for (int j = 0; j < 3; j++)
 				page.leaderboardPos[j] = Child<UIText>(Child<RectTransform>(page.transform, "Rank" + j), "Text");
+			Title(page);
 			Placeholders.Fill(page);
+			// The poster, at its size in pixels, is scaled down to fit the page.
+			RectTransform poster = (RectTransform)page.uiImage.transform;
+			poster.sizeDelta = new Vector2(512f, 256f);
+			UIRectScaleToFit fit = page.gameObject.AddComponent<UIRectScaleToFit>();
+			fit.fitThis = poster;
+			fit.keepAspect = true;
 		}
 		levels.pulseSelect = Child<UIPulsateColor>(root.transform, "Select");
 		levels.pulseSelect.gameObject.AddComponent<Button>();
@@ -105,6 +115,44 @@ public static class LevelScreens
 		levels.showBestTime = Child<RectTransform>(root.transform, "BestTime").gameObject;
 		levels.trophySprites = new Sprite[3];
 		Wake(root);
+	}
+
+	/// <summary>
+	/// A page's level name, a title on a backing fitted to its text, and the day under it, a
+	/// subtitle sized from the title, with a backing of its own, and centred on the title's backing.
+	/// </summary>
+	static void Title(FELevelPage page)
+	{
+		page.levelNameText = Text(page.transform, "Name");
+		page.levelDayText = Text(page.transform, "Day");
+		TextBacking(page.transform, "NameBacking", page.levelNameText);
+		EKSubTextScale subtitle = page.levelDayText.gameObject.AddComponent<EKSubTextScale>();
+		subtitle.percent = 50f;
+		subtitle.dependOn = page.levelNameText;
+		page.levelDayText.gameObject.AddComponent<EKCenterMeOnBackground>().background = TextBacking(page.transform, "DayBacking", page.levelDayText);
+	}
+
+	static UIText Text(Transform parent, string name)
+	{
+		return GameData.Part(parent, name, typeof(TMPro.TextMeshPro), typeof(UIText)).GetComponent<UIText>();
+	}
+
+	/// <summary>
+	/// A backing whose edges follow a text's first and last letters (the font's outline offsets
+	/// are an asset with none set, so each edge is the letter's corner), shaded in two bands.
+	/// </summary>
+	static EKTextBackground TextBacking(Transform parent, string name, UIText text)
+	{
+		EKTextBackground backing = Placeholders.Fill(GameData.Part(parent, name, typeof(EKTextBackground), typeof(EKTextBackgroundLinkToText)).GetComponent<EKTextBackground>());
+		backing.colors = new Color32[] { new Color32(0, 0, 0, 255), new Color32(0, 0, 0, 0) };
+		backing.horizontalSections = new[] { new EKTextBackground.Section { pos = 0f, color = new Color32(0, 0, 0, 255) }, new EKTextBackground.Section { pos = 1f, color = new Color32(0, 0, 0, 128) } };
+		backing.distOffset = new[] { new Vector2(0.5f, -0.5f) };
+		EKTextBackgroundLinkToText link = backing.GetComponent<EKTextBackgroundLinkToText>();
+		link.offsets = ScriptableObject.CreateInstance<UIFontOffsets>();
+		link.textMesh = text.GetComponent<TMPro.TextMeshPro>();
+		link.uiText = text;
+		link.height = 100f;
+		return backing;
 	}
 
 	/// <summary>
@@ -120,8 +168,12 @@ public static class LevelScreens
 		FEHUD hud = root.GetComponent<FEHUD>();
 		hud.accelerateButton = Button(root.transform, "Throttle", 0, 0, 1, UnityEngine.Screen.width, UnityEngine.Screen.height, typeof(FEAccelerate)).gameObject;
 		hud.controls = new Transform[] { Child<RectTransform>(root.transform, "LeftControls"), Child<RectTransform>(root.transform, "RightControls") };
-		Button(hud.controls[0], "Brake", -760, -340, 0, 300, 300, typeof(UIButton), typeof(FEDecelerate));
-		Transform accelerate = Button(hud.controls[1], "Accelerate", 760, -340, 0, 300, 300, typeof(UIButton), typeof(FEHUDSendMessageOnPress), typeof(FEHUDSendMessageOnRelease), typeof(FEHUDSendMessageOnCancel));
+		Button(hud.controls[0], "Brake", -760, -340, 0, 300, 300, typeof(Image), typeof(UIButton), typeof(FEDecelerate));
+		Transform accelerate = Button(hud.controls[1], "Accelerate", 760, -340, 0, 300, 300, typeof(Image), typeof(UIButton), typeof(FEHUDSendMessageOnPress), typeof(FEHUDSendMessageOnRelease), typeof(FEHUDSendMessageOnCancel));
+		// The on-screen buttons are drawn once the player has touched the screen (not with a pad);
+		// their images are switched, so the controls keep watching.
+		foreach (Transform controls in hud.controls)
+			controls.gameObject.AddComponent<RenrivanControllerHide>().useActiveState = false;
 		FEHUDSendMessageOnPress press = accelerate.GetComponent<FEHUDSendMessageOnPress>();
 		press.message = "OnAccelerateDown";
 		press.receiver = root;
@@ -176,6 +228,12 @@ public static class LevelScreens
 	{
 		FETrophy trophy = GameData.Part(parent, name, typeof(FETrophy)).GetComponent<FETrophy>();
 		trophy.trophyImages = new Sprite[3];
+		// The coin icon sits on the coins' blank first letter, and hides when the text has none
+		// (a trophy already rewarded).
+		trophy.coinText = Text(trophy.transform, "coinText");
+		UIEmbedInText coin = trophy.coinText.gameObject.AddComponent<UIEmbedInText>();
+		coin.replaceChar = "_";
+		coin.embedThis = GameData.Part(trophy.coinText.transform, "Coin", typeof(SpriteRenderer)).gameObject;
 		return Placeholders.Fill(trophy);
 	}
 
@@ -193,6 +251,19 @@ public static class LevelScreens
 		Wake(root);
 	}
 
+	/// <summary>
+	/// "Success": its animation's curves write one alpha, which fades the texts and the
+	/// "completed in" panel together as the animation applies it.
+	/// </summary>
+	static void Success()
+	{
+		GameObject root = Screen("Success", typeof(UIScreenTransition), typeof(FESuccess));
+		Wake(root);
+		FESuccess success = root.GetComponent<FESuccess>();
+		success.animator.gameObject.AddComponent<FEAnimImageAlpha>().texts = new[] { success.successText, success.timeText, success.completedInText };
+		success.animator.gameObject.AddComponent<FEAnimCanvasAlphas>().groups = new[] { success.completedInVisible.AddComponent<CanvasGroup>() };
+	}
+
 	static void Trophies()
 	{
 		GameObject root = Screen("Trophies", typeof(Animator), typeof(UIScreenTransition), typeof(FETrophies));
@@ -202,6 +273,9 @@ public static class LevelScreens
 		for (int i = 0; i < 3; i++)
 			trophies.panels[i] = trophies.trophies[i].transform;
 		trophies.wonFETrophy = Trophy(root.transform, "Won");
+		// The won trophy's time flashes before the coins are counted, and the leaving screen slides
+		// the HUD and the level camera away; it finds the screen above it.
+		trophies.trophiesUpdate = GameData.Part(root.transform, "Flash", typeof(FETrophiesUpdate)).GetComponent<FETrophiesUpdate>();
 		Wake(root);
 	}
 }

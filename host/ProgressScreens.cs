@@ -114,8 +114,8 @@ public static class ProgressScreens
 	}
 
 	/// <summary>
-	/// A row to spend stars for each stat, the stats list: a page for every EKStats value, and the
-	/// achievements buttons.
+	/// A row to spend stars for each stat, the stats list: a page for every EKStats value, the
+	/// achievements buttons, and the canvas with the title banner.
 	/// </summary>
 	static void Profile()
 	{
@@ -129,5 +129,15 @@ public static class ProgressScreens
 		// can show it (nobody signed in).
 		foreach (GameObject button in new[] { profile.achievementsLeftButton, profile.achievementsTopButton })
 			button.AddComponent<UniSocialAchievementsShow>().hideIfCantShow = button;
+		// The canvas is a screen high and as wide as the GUI camera's aspect makes it, which picks
+		// the achievements button; the title banner keeps its shape and spans the screen.
+		profile.canvasTransform.sizeDelta = new Vector2(0f, UnityEngine.Screen.height);
+		profile.canvasTransform.gameObject.AddComponent<Canvas>().worldCamera = GameObject.Find("GUICamera").GetComponent<Camera>();
+		profile.canvasTransform.gameObject.AddComponent<UIScaleCanvas>();
+		RectTransform title = profile.title.AddComponent<RectTransform>();
+		title.SetParent(profile.canvasTransform, false);
+		title.sizeDelta = new Vector2(960f, 0f);
+		title.gameObject.AddComponent<UIRectAspect>().aspect = new Vector2(8f, 1f);
+		title.gameObject.AddComponent<UIRectScaleToFitScreen>();
 	}
 }

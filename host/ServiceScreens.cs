@@ -44,7 +44,8 @@ public static class ServiceScreens
 	/// <summary>
 	/// The developer overlay over every screen. FEDebugGUI shows and hides its panel, which holds
 	/// the tuning tree's list (a scroll view with the template row) and the input, frame-rate,
-	/// bound-value, speed and touch readouts; the tester buttons are on the root.
+	/// bound-value, speed and touch readouts; the tester buttons are on the root, and the game
+	/// settings, whose rows come first in the tree, beneath it.
 	/// </summary>
 	static void DebugTools()
 	{
@@ -55,7 +56,10 @@ public static class ServiceScreens
 		BindUGUIList list = panel.AddComponent<BindUGUIList>();
 		GameStart.Child<BindUGUIRow>(GameStart.Child<ScrollRect>(panel.transform, "Scroll").content, "Row");
 		GameStart.Child<DebugInput>(panel.transform, "Input");
-		GameStart.Child<Text>(panel.transform, "FPS").gameObject.AddComponent<UtilsFPS>();
+		// The frame rate sits in the screen's top right corner, placed by the GUI camera.
+		GameObject fps = GameStart.Child<Text>(panel.transform, "FPS").gameObject;
+		fps.AddComponent<UtilsFPS>();
+		fps.AddComponent<UIAnchor>().anchorViewPortPos = new Vector2(1f, 1f);
 
 		root.GetComponent<BindRoot>().bindableObjects.Add(new BindRoot.Bindable { gameObject = GameObject.Find("SoundManager"), type = "SoundMgr" });
 		BindTextMesh readout = GameStart.Child<Text>(panel.transform, "EngineAudio").gameObject.AddComponent<BindTextMesh>();
@@ -77,5 +81,15 @@ public static class ServiceScreens
 		FEDebugGUI gui = root.AddComponent<FEDebugGUI>();
 		gui.visiblilityObject = panel;
 		gui.list = list;
+
+		// The game's physics and time settings add their rows to the tree as they wake; the bounce
+		// and friction rows change the ground's and the wheels' materials.
+		GameObject settings = new GameObject("GameSettings");
+		settings.SetActive(false);
+		settings.transform.SetParent(root.transform, false);
+		EKGameSettings gameSettings = settings.AddComponent<EKGameSettings>();
+		gameSettings.groundMaterials = new[] { new PhysicsMaterial2D("Ground") };
+		gameSettings.wheelMaterials = new[] { new PhysicsMaterial2D("Wheel") };
+		settings.SetActive(true);
 	}
 }

@@ -68,17 +68,22 @@ public static class ShopScreens
 	}
 
 	/// <summary>
-	/// The menu backdrop behind the screens: a ring of stars that turns.
+	/// The menu backdrop behind the screens: a ring of stars that turns and a bar that screens
+	/// move, made for a 4:3 screen and scaled to a wider one.
 	/// </summary>
 	static void Backdrop()
 	{
 		GameObject root = GameStart.Scene("Background", false);
 		EKBackground background = root.AddComponent<EKBackground>();
+		root.AddComponent<FEAspectScale>();
 		Transform ring = new GameObject("Stars", typeof(EKRotate)).transform;
 		ring.SetParent(root.transform, false);
 		Transform star = new GameObject("Star", typeof(SpriteRenderer)).transform;
 		star.SetParent(ring, false);
 		background.stars = new[] { star };
+		Transform bar = new GameObject("Bar", typeof(SpriteRenderer)).transform;
+		bar.SetParent(root.transform, false);
+		background.bars = new[] { bar };
 		root.SetActive(true);
 	}
 
@@ -110,6 +115,9 @@ public static class ShopScreens
 		Screen<FESetup>("Setup", false, setup =>
 		{
 			setup.bikeCamera.gameObject.AddComponent<UIScreenTransitionCamera>();
+			// The screen's canvas is in the world, so its raycaster sorts by an order of its own.
+			UnityEngine.Object.Destroy(setup.graphicRaycaster.gameObject);
+			setup.graphicRaycaster = setup.canvas.gameObject.AddComponent<WorldRaycaster>();
 			// The bikes are lined up where the example stands; the intro draws them above the rest.
 			Transform bikes = new GameObject("Bikes").transform;
 			bikes.SetParent(setup.transform, false);

@@ -174,6 +174,12 @@ public class ServiceTests
 		Play.Run("send Debug OnOutfitSelected 2", "send Debug OnBikeSelected 3");
 		Assert.Equal(2, EKOutfitMgr.CurSelectedOutfitID);
 		Assert.Equal(3, EKBikeMgr.SelectedBikeID);
+
+		// The game settings' rows set the engine's gravity and time scale.
+		Play.Run("send Debug/Panel/Scroll/content/[" + Array.FindIndex(rows, row => row.Bind.label == "Gravity") + "] OnValueChange 5");
+		Play.Run("send Debug/Panel/Scroll/content/[" + Array.FindIndex(rows, row => row.Bind.label == "TimeScale") + "] OnValueChange 0.5");
+		Assert.Equal(-5f, Physics2D.gravity.y);
+		Assert.Equal(0.5f, Time.timeScale);
 	}
 
 	[Fact]
