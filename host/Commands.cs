@@ -178,7 +178,7 @@ public static class Commands
 	/// <summary>
 	/// What a player sees of an object: whether it is active, where it is, how it is drawn (Looks),
 	/// and the texts under it (a UIText's with its colour, or a text component's that no UIText
-	/// drives), those not shown marked hidden.
+	/// drives, with a TextMeshPro's font size), those not shown marked hidden.
 	/// </summary>
 	static void Read(GameObject go)
 	{
@@ -186,15 +186,17 @@ public static class Commands
 		foreach (Component c in go.GetComponentsInChildren<Component>(true))
 		{
 			string text = c is UIText ui ? (string.IsNullOrEmpty(ui.Text) ? null : ui.Text + " (" + ui.Color + ")") : c.GetComponent<UIText>() != null ? null : c is TMPro.TMP_Text tmp ? tmp.text : c is UnityEngine.UI.Text ugui ? ugui.text : c is TextMesh mesh ? mesh.text : null;
+			TMPro.TMP_Text font = c is UIText ? c.GetComponent<TMPro.TMP_Text>() : c as TMPro.TMP_Text;
 			if (!string.IsNullOrEmpty(text))
-				output.WriteLine("  " + c.name + (c.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text);
+				output.WriteLine("  " + c.name + (c.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + text + (font == null ? "" : ", size " + font.fontSize.ToString(CultureInfo.InvariantCulture)));
 		}
 	}
 
 	/// <summary>
-	/// How an object is drawn: turned or scaled, whether its sprite is drawn and its tint, its mesh
-	/// (drawn or not, its vertices and the first one's colour) and material (its tint, or the
-	/// _Modulate colour that the game's animated materials step through), a camera's background.
+	/// How an object is drawn: turned or scaled, a UI object's size, whether its sprite is drawn and
+	/// its tint, whether its UI image is drawn, its group's alpha when faded, its mesh (drawn or not,
+	/// its vertices and the first one's colour) and material (its tint, or the _Modulate colour that
+	/// the game's animated materials step through), a camera's background.
 	/// </summary>
 	static string Looks(GameObject go)
 	{
@@ -203,9 +205,17 @@ public static class Commands
 			looks += ", turned " + go.transform.localEulerAngles;
 		if (go.transform.localScale != Vector3.one)
 			looks += ", scaled " + go.transform.localScale;
+		if (go.transform is RectTransform rect)
+			looks += ", size " + rect.rect.width.ToString(CultureInfo.InvariantCulture) + " x " + rect.rect.height.ToString(CultureInfo.InvariantCulture);
 		SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
 		if (sprite != null)
 			looks += (sprite.enabled ? ", sprite drawn" : ", sprite not drawn") + (sprite.color != Color.white ? " " + sprite.color : "");
+		UnityEngine.UI.Image image = go.GetComponent<UnityEngine.UI.Image>();
+		if (image != null)
+			looks += image.enabled ? ", image drawn" : ", image not drawn";
+		CanvasGroup group = go.GetComponent<CanvasGroup>();
+		if (group != null && group.alpha != 1f)
+			looks += ", alpha " + group.alpha.ToString(CultureInfo.InvariantCulture);
 		MeshFilter filter = go.GetComponent<MeshFilter>();
 		MeshRenderer renderer = go.GetComponent<MeshRenderer>();
 		if (filter != null && filter.sharedMesh != null)

@@ -174,6 +174,13 @@ public class ServiceTests
 		Assert.Equal("HUD", Play.Screen);
 		Assert.Equal(2, EKGame.Pridevel.CurrentLoadedOutfitID);
 		Assert.Equal(3, EKGame.Pridevel.Bike.bikeDef.Id);
+
+		// The game settings' rows set the engine's gravity and time scale.
+		rows = Commands.Find("Debug").GetComponentsInChildren<BindUGUIRow>();
+		Play.Run("send Debug/Panel/Scroll/content/[" + Array.FindIndex(rows, row => row.Bind.label == "Gravity") + "] OnValueChange 5");
+		Play.Run("send Debug/Panel/Scroll/content/[" + Array.FindIndex(rows, row => row.Bind.label == "TimeScale") + "] OnValueChange 0.5");
+		Assert.Equal(-5f, Physics2D.gravity.y);
+		Assert.Equal(0.5f, Time.timeScale);
 	}
 
 	[Fact]
