@@ -196,7 +196,8 @@ public static class Commands
 	/// How an object is drawn: turned or scaled, a UI object's size, whether its sprite is drawn and
 	/// its tint, whether its UI image is drawn, its group's alpha when faded, its mesh (drawn or not,
 	/// its vertices and the first one's colour) and material (its tint, or the _Modulate colour that
-	/// the game's animated materials step through), a camera's background.
+	/// the game's animated materials step through), a camera's background, a body's speed and its
+	/// centre of mass when moved off its middle.
 	/// </summary>
 	static string Looks(GameObject go)
 	{
@@ -231,6 +232,11 @@ public static class Commands
 		Camera camera = go.GetComponent<Camera>();
 		if (camera != null)
 			looks += ", background " + camera.backgroundColor;
+		Rigidbody2D body = go.GetComponent<Rigidbody2D>();
+		if (body != null && body.velocity != Vector2.zero)
+			looks += ", moving " + body.velocity;
+		if (body != null && body.centerOfMass != Vector2.zero)
+			looks += ", centre of mass " + body.centerOfMass;
 		return looks;
 	}
 

@@ -100,14 +100,19 @@ public static class GameData
 
 	/// <summary>
 	/// The bike: a body held on two wheels by wheel joints, as EKBike finds its wheels; the body
-	/// keeps its own ground contacts and engine sound, the suspension graphics follow the wheels, and
-	/// each wheel has the developer's grounded marker and a brake drawn on it that does not turn.
+	/// keeps its own ground contacts and engine sound and has its centre of mass low, the suspension
+	/// graphics follow the wheels, and each wheel has the developer's grounded marker and a brake
+	/// drawn on it that does not turn.
 	/// </summary>
 	static EKBike BikePrefab(JsonElement levelData)
 	{
 		GameObject go = Prefab("Prefabs/Bike");
 		EKBike bike = go.AddComponent<EKBike>();
 		Rigidbody2D body = Part(go.transform, "Body", typeof(Rigidbody2D), typeof(BoxCollider2D)).GetComponent<Rigidbody2D>();
+		// The body's centre of mass is moved down to a marker low in the body, which steadies it.
+		EKSetCenterOfMass centre = body.gameObject.AddComponent<EKSetCenterOfMass>();
+		centre.position = Part(body.transform, "CentreOfMass");
+		centre.position.localPosition = new Vector3(0f, -0.2f, 0f);
 		foreach (WheelPos position in new[] { WheelPos.Rear, WheelPos.Fore })
 		{
 			Transform wheel = Part(go.transform, position + "Wheel", typeof(Rigidbody2D), typeof(CircleCollider2D));

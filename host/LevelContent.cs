@@ -26,6 +26,8 @@ public static class LevelContent
 	{
 		GameObject root = GameData.Prefab("Levels/" + fileName);
 		LevelSetup setup = root.AddComponent<LevelSetup>();
+		// The level's animations are kept at a checkpoint and played on from there on a rewind.
+		root.AddComponent<AnimationStoreAndRestore>();
 		setup.levelName = fileName;
 		// The camera's fly-in over the level before the run starts; a touch hurries it.
 		setup.levelStartAnim = new AnimationClip();

@@ -71,12 +71,14 @@ public static class LevelObjects
 				Content.Fill(Trigger(go).AddComponent<LevelObjectCannon>(), data).objectPrefab = CannonBall(data.GetProperty("ball"));
 				break;
 			case "trampoline":
-				// A frame holding a bed on a spring along its up axis; the bike lands on the bed.
+				// A frame holding a bed on a spring along its up axis; the bike lands on the bed. The
+				// spring is drawn from the bed to the frame, stretched and squashed as the bed moves.
 				GameObject bed = Child(part, "Bed", 0f, 0.5f, size.x, 0.2f, false);
 				Body(bed, 0f);
 				WheelJoint2D spring = go.AddComponent<WheelJoint2D>();
 				spring.connectedBody = bed.GetComponent<Rigidbody2D>();
 				Content.Fill(bed.AddComponent<Trampoline>(), data).joints = new[] { spring };
+				GameData.Part(bed.transform, "Spring", typeof(SpriteRenderer)).gameObject.AddComponent<EKSquashSprings>().anchor = part;
 				break;
 			case "hydraulicRamp":
 				Content.Fill(go.AddComponent<LevelHydraulicRamp>(), data).ramp = Child(part, "Ramp", 0f, 0f, 4f, 0.3f, false);
@@ -159,8 +161,13 @@ public static class LevelObjects
 				break;
 			case "train":
 				// A train running to and fro along the canyon's floor under the jump, back at its
-				// start on a restart.
+				// start on a restart. Its carriage is a body on the ground's layer that rides with it
+				// and is given the train's speed, so what lands on it is carried along.
 				Content.Fill(go.AddComponent<EKTrain>(), data);
+				Rigidbody2D carriage = Body(Child(part, "Carriage", 0f, 0f, 4f, 1f, false), 0f);
+				carriage.isKinematic = true;
+				carriage.gameObject.layer = LayerMask.NameToLayer("Ground");
+				go.AddComponent<EKUpdateRBVelocity>().body = carriage;
 				break;
 			case "sharks":
 				Sharks(part, data);
@@ -237,11 +244,12 @@ public static class LevelObjects
 
 	/// <summary>
 	/// A harmless obstacle: a body on the obstacles' layer with a mesh, which the bike sends off to
-	/// the foreground or the background.
+	/// the foreground or the background; the rider's head may touch it without being thrown off.
 	/// </summary>
 	static void Obstacle(GameObject go, float gravityScale, JsonElement data)
 	{
 		go.layer = LayerMask.NameToLayer("HarmlessObstacle");
+		go.AddComponent<EKCanTouch>();
 		Body(go, gravityScale);
 		GameData.Part(go.transform, "Mesh", typeof(MeshFilter), typeof(MeshRenderer));
 		Content.Fill(go.AddComponent<LevelCardboardBox>(), data);

@@ -75,8 +75,7 @@ public class RunTests
 		Assert.False(grounded);
 		Assert.Equal(0f, TDPlayerPrefs.GetFloat("StatLongestSuccessfulJump"));
 
-		Commands.Find(Level + "/Landing").AddComponent<EKCanTouch>();
-		Play.Run("contact " + Head + " " + Level + "/Landing", "frames 5");
+		Play.Run("contact " + Head + " " + Level + "/Box", "frames 5");
 		Assert.True(EKGame.Pridevel.Man.OnBike);
 		Play.Run("contact " + Head + " " + Level + "/Ground", "frames 5");
 		Assert.False(EKGame.Pridevel.Man.OnBike);
