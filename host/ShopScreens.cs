@@ -158,6 +158,8 @@ public static class ShopScreens
 			outfits.chooseButton.transform.SetParent(buttons, false);
 			Pages<FEOutfitPage>(outfits.pages, 3);
 			Pages<FEOutfitHelmetPage>(outfits.helmetPages, 3);
+			// The flames that a bought outfit sets off grow and shrink by one scale.
+			outfits.flames.transforms = new[] { GameData.Part(outfits.flames.transform, "Flame", typeof(SpriteRenderer)) };
 		});
 	}
 
