@@ -193,10 +193,10 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// How an object is drawn: turned or scaled, a UI object's size, whether its sprite is drawn and
-	/// its tint, whether its UI image is drawn, its group's alpha when faded, its mesh (drawn or not,
-	/// its vertices and the first one's colour) and material (its tint, or the _Modulate colour that
-	/// the game's animated materials step through), a camera's background.
+	/// How an object is drawn: turned or scaled, a UI object's size, whether its sprite or its UI
+	/// image is drawn and its tint, its group's alpha when faded, its mesh (drawn or not, its
+	/// vertices and the first one's colour) and material (its tint, or the _Modulate colour that the
+	/// game's animated materials step through), a camera's background.
 	/// </summary>
 	static string Looks(GameObject go)
 	{
@@ -212,7 +212,7 @@ public static class Commands
 			looks += (sprite.enabled ? ", sprite drawn" : ", sprite not drawn") + (sprite.color != Color.white ? " " + sprite.color : "");
 		UnityEngine.UI.Image image = go.GetComponent<UnityEngine.UI.Image>();
 		if (image != null)
-			looks += image.enabled ? ", image drawn" : ", image not drawn";
+			looks += (image.enabled ? ", image drawn" : ", image not drawn") + (image.color != Color.white ? " " + image.color : "");
 		CanvasGroup group = go.GetComponent<CanvasGroup>();
 		if (group != null && group.alpha != 1f)
 			looks += ", alpha " + group.alpha.ToString(CultureInfo.InvariantCulture);

@@ -39,8 +39,12 @@ public static class GameStart
 		Fabric.EventManager.Instance.loops.UnionWith(new[] { "MenuMusic", "Menu2Loop", "Menu3Loop", "TrophyMusic", "LevelUpMusic", "PreEventSplash",
 			"Engine", "ThrottleUp", "ThrottleDown", "ThrottleMax", "FlameLoop", "CounterLoop1", "Skid", "PreRampDrama", "Crowd" });
 		Scene("SoundManager", true, typeof(SoundMgr));
-		Scene("Managers", true, typeof(IAPManager), typeof(InitSocialFeatures), typeof(RenrivanBackShortcut), typeof(UIRegisterDisableInputDuringGoTos),
-			typeof(RenrivanMetricsUnity), typeof(RenrivanMetricsFacebook), typeof(RenrivanMetricsFlurryAndroid), typeof(RenrivanMetricsInsights));
+		GameObject managers = Scene("Managers", true, typeof(IAPManager), typeof(InitSocialFeatures), typeof(RenrivanBackShortcut), typeof(UIRegisterDisableInputDuringGoTos),
+			typeof(RenrivanMetricsUnity), typeof(RenrivanMetricsFacebook), typeof(RenrivanMetricsFlurryAndroid), typeof(RenrivanMetricsInsights),
+			typeof(UnityEngine.EventSystems.EventSystem), typeof(UIPointerInputModule));
+		// The managers hold the UI's event system, with what a pad has selected; the highlight
+		// manager lights the selected button, and the highlights it holds are its own state, not wired.
+		managers.AddComponent<UIHighlightManager>();
 
 		GameObject popUp = Scene("PopUp", false, typeof(UIPopUp));
 		UIPopUpBorder border = Placeholders.Fill(new GameObject("Border").AddComponent<UIPopUpBorder>());
@@ -67,7 +71,9 @@ public static class GameStart
 		// The intro's animation events play its engine, music and stingers through FEIntroSound;
 		// its sun fades into the menu backdrop.
 		Scenery.IntroSun(Scene("Intro", false, typeof(Animator), typeof(FEIntro), typeof(FEIntroSound)).GetComponent<FEIntro>());
-		Scene("Main", false, typeof(Animator), typeof(FEMain));
+		GameObject main = Scene("Main", false, typeof(Animator), typeof(FEMain));
+		// The version in the main menu's corner, with the build's tag after it.
+		GameData.Part(main.transform, "Version", typeof(TMPro.TextMeshPro), typeof(UIText), typeof(FEVersion), typeof(VersionPostFix));
 		ShopScreens.Build();
 	}
 
@@ -89,6 +95,18 @@ public static class GameStart
 		root.SetActive(true);
 		root.SetActive(visible);
 		return root;
+	}
+
+	/// <summary>
+	/// A menu's default button: with a pad, or before the screen has been touched, the menu selects
+	/// it, and its glow pulses while it is selected.
+	/// </summary>
+	public static void DefaultButton(GameObject screen, GameObject button)
+	{
+		screen.AddComponent<UIDefaultButton>().defaultSelection = button;
+		UIHighlight highlight = button.AddComponent<UIHighlight>();
+		highlight.linkID = "";
+		highlight.graphics = new UnityEngine.UI.Graphic[] { Child<UnityEngine.UI.Image>(button.transform, "Highlight", false) };
 	}
 
 	/// <summary>

@@ -111,6 +111,7 @@ public static class LevelScreens
 		}
 		levels.pulseSelect = Child<UIPulsateColor>(root.transform, "Select");
 		levels.pulseSelect.gameObject.AddComponent<Button>();
+		GameStart.DefaultButton(root, levels.pulseSelect.gameObject);
 		levels.showHidePlayButton = Child<RectTransform>(root.transform, "PlayButton").gameObject;
 		levels.showBestTime = Child<RectTransform>(root.transform, "BestTime").gameObject;
 		levels.trophySprites = new Sprite[3];

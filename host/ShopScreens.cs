@@ -68,8 +68,8 @@ public static class ShopScreens
 	}
 
 	/// <summary>
-	/// The menu backdrop behind the screens: a ring of stars that turns and a bar that screens
-	/// move, made for a 4:3 screen and scaled to a wider one.
+	/// The menu backdrop behind the screens: a ring of stars, each turning where the ring places
+	/// it, and a bar that screens move, made for a 4:3 screen and scaled to a wider one.
 	/// </summary>
 	static void Backdrop()
 	{
@@ -78,8 +78,12 @@ public static class ShopScreens
 		root.AddComponent<FEAspectScale>();
 		Transform ring = new GameObject("Stars", typeof(EKRotate)).transform;
 		ring.SetParent(root.transform, false);
+		// The ring deals each star a place around it, and each star turns; they wake with the
+		// backdrop, so each star finds its ring.
+		ring.gameObject.AddComponent<FEBackgroundStarMgr>().distanceCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f), new Keyframe(1f, 1f, 0f, 0f));
 		Transform star = new GameObject("Star", typeof(SpriteRenderer)).transform;
 		star.SetParent(ring, false);
+		star.gameObject.AddComponent<FEBackgroundStar>();
 		background.stars = new[] { star };
 		Transform bar = new GameObject("Bar", typeof(SpriteRenderer)).transform;
 		bar.SetParent(root.transform, false);
@@ -125,6 +129,7 @@ public static class ShopScreens
 			bikes.SetParent(setup.transform, false);
 			setup.exampleBike.transform.SetParent(bikes, false);
 			setup.intro.changeSortingOrderOn = bikes;
+			GameStart.DefaultButton(setup.gameObject, setup.nextButton.gameObject);
 			Placeholders.Fill(setup.showHideBar);
 			foreach (FESetupPage page in Pages<FESetupPage>(setup.pages, 3))
 				page.anim = page.gameObject.AddComponent<Animator>();
