@@ -85,6 +85,16 @@ public static class GameData
 	}
 
 	/// <summary>
+	/// A material asset by name; nothing is drawn, so it has no shader.
+	/// </summary>
+	internal static Material Material(string name)
+	{
+		Material material = new Material((Shader)null);
+		material.name = name;
+		return material;
+	}
+
+	/// <summary>
 	/// A child object whose components wake with its parent, not before they are wired.
 	/// </summary>
 	internal static Transform Part(Transform parent, string name, params System.Type[] components)
@@ -177,8 +187,7 @@ public static class GameData
 
 		// The torso's sprite, drawn as a mesh cut into a grid.
 		SpriteBoned sprite = man.torsoRigidBody.gameObject.AddComponent<SpriteBoned>();
-		sprite.meshMaterial = new Material((Shader)null);
-		sprite.meshMaterial.name = "Rider";
+		sprite.meshMaterial = Material("Rider");
 		sprite.meshWidth = 0.5f;
 		sprite.meshHeight = 0.8f;
 		sprite.matColour = Color.white;

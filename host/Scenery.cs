@@ -24,7 +24,7 @@ public static class Scenery
 		// tint comes in over their first seconds, on their own copy of the material.
 		JsonElement clouds = data.GetProperty("clouds");
 		EKClouds bank = Part(root, "Clouds", clouds, typeof(MeshFilter), typeof(MeshRenderer)).gameObject.AddComponent<EKClouds>();
-		bank.material = Material("Clouds");
+		bank.material = GameData.Material("Clouds");
 		bank.mesh = new Mesh();
 		bank.mesh.name = "Clouds";
 		bank.mesh.vertices = new[] { new Vector3(-20f, 12f, 0f), new Vector3(20f, 12f, 0f), new Vector3(-20f, 8f, 0f), new Vector3(20f, 8f, 0f) };
@@ -57,7 +57,7 @@ public static class Scenery
 		JsonElement signData = data.GetProperty("sign");
 		Transform sign = Part(root, "Sign", signData);
 		TDQMaterial quad = Content.Fill(sign.gameObject.AddComponent<TDQMaterial>(), signData);
-		quad.Material = Material("Neon");
+		quad.Material = GameData.Material("Neon");
 		Content.Fill(sign.gameObject.AddComponent<EKVegasAnims>(), signData).anims[0].material = quad.Material;
 
 		JsonElement fall = data.GetProperty("waterfall");
@@ -74,7 +74,7 @@ public static class Scenery
 		Vector2 texels = Content.Fill(Vector2.zero, lakeData.GetProperty("texels"));
 		water.Bitmap = Bitmap("Water", texels);
 		water.Bitmap2 = Bitmap("WaterMask", texels);
-		Material material = Material("Water");
+		Material material = GameData.Material("Water");
 		material.SetTexture(water.Texture2Name, null);
 		water.Material = material;
 		lake.GetComponent<MeshRenderer>().sharedMaterial = material;
@@ -123,13 +123,6 @@ public static class Scenery
 		return new Rect(data[0].GetSingle(), data[1].GetSingle(), data[2].GetSingle(), data[3].GetSingle());
 	}
 
-	static Material Material(string name)
-	{
-		Material material = new Material((Shader)null);
-		material.name = name;
-		return material;
-	}
-
 	/// <summary>
 	/// A bitmap that covers the whole texture of an atlas of its own.
 	/// </summary>
@@ -137,7 +130,7 @@ public static class Scenery
 	{
 		TDAtlas atlas = ScriptableObject.CreateInstance<TDAtlas>();
 		atlas.Texture = new Texture2D((int)texels.x, (int)texels.y);
-		atlas.material = Material(name);
+		atlas.material = GameData.Material(name);
 		atlas.material.mainTexture = atlas.Texture;
 		TDBitmap bitmap = ScriptableObject.CreateInstance<TDBitmap>();
 		bitmap.name = name;

@@ -234,14 +234,21 @@ public class ProgressTests
 		Assert.False(Goals.GetChallengeFromID(17).HasBeenCompleted());
 	}
 
+	/// <summary>
+	/// The device is online and holds a Facebook session on which the player allowed publishing before.
+	/// </summary>
+	static void OnlineOnFacebook(string id)
+	{
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Facebook.Unity.FB.SignIn(id, "Rider");
+		Facebook.Unity.FB.LogInWithPublishPermissions(new[] { "publish_actions" }, null);
+	}
+
 	[Fact]
 	public void AFinishedRunPostsItsTimeAndTheLevelPageShowsItsRankAmongFriends()
 	{
 		if (Isolated.Run(this)) return;
-		// The device is online and holds a Facebook session on which the player allowed publishing before.
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Facebook.Unity.FB.SignIn("100", "Rider");
-		Facebook.Unity.FB.LogInWithPublishPermissions(new[] { "publish_actions" }, null);
+		OnlineOnFacebook("100");
 		Facebook.Unity.FB.AddFriend("200", "Ann", 900);
 		Facebook.Unity.FB.AddFriend("300", "Bob", 52000);
 		LevelTests.ToRun();
@@ -352,9 +359,7 @@ public class ProgressTests
 	{
 		if (Isolated.Run(this)) return;
 		// A Facebook id that the Graph path refuses: every post fails.
-		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Facebook.Unity.FB.SignIn("1?x", "Rider");
-		Facebook.Unity.FB.LogInWithPublishPermissions(new[] { "publish_actions" }, null);
+		OnlineOnFacebook("1?x");
 		LevelTests.ToRun();
 		LevelTests.RideToTheEnd(60);
 		int time = TDPlayerPrefs.GetInt("fbCanyon1fb1?xScr1");
