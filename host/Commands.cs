@@ -196,8 +196,9 @@ public static class Commands
 	/// How an object is drawn: turned or scaled, a UI object's size, whether its sprite or its UI
 	/// image is drawn and its tint, its group's alpha when faded, its mesh (drawn or not, its
 	/// vertices and the first one's colour) and material (its tint, or the _Modulate colour that the
-	/// game's animated materials step through), a camera's background, a body's speed and its
-	/// centre of mass when moved off its middle.
+	/// game's animated materials step through), where an animation is held, the scripts switched
+	/// off, a collider's physics material, a camera's background, a body's speed and its centre of
+	/// mass when moved off its middle.
 	/// </summary>
 	static string Looks(GameObject go)
 	{
@@ -229,6 +230,15 @@ public static class Commands
 			Material material = renderer.sharedMaterial;
 			looks += ", material " + material.name + " " + (material.HasProperty("_Modulate") ? material.GetColor("_Modulate") : material.color);
 		}
+		Animator animator = go.GetComponent<Animator>();
+		if (animator != null && animator.GetCurrentAnimatorStateInfo(0).shortNameHash != Animator.StringToHash(""))
+			looks += ", animation held at " + animator.GetCurrentAnimatorStateInfo(0).normalizedTime.ToString("0.00", CultureInfo.InvariantCulture);
+		foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
+			if (!script.enabled && !(script is UnityEngine.UI.Graphic))
+				looks += ", " + script.GetType().Name + " off";
+		Collider2D collider = go.GetComponent<Collider2D>();
+		if (collider != null && collider.sharedMaterial != null)
+			looks += ", physics material " + collider.sharedMaterial.name + " (bounce " + collider.sharedMaterial.bounciness.ToString(CultureInfo.InvariantCulture) + ", friction " + collider.sharedMaterial.friction.ToString(CultureInfo.InvariantCulture) + ")";
 		Camera camera = go.GetComponent<Camera>();
 		if (camera != null)
 			looks += ", background " + camera.backgroundColor;

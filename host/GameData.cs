@@ -85,6 +85,13 @@ public static class GameData
 	}
 
 	/// <summary>
+	/// The physics material assets that the levels' ground and the bike's wheels share; the game
+	/// settings' bounce and friction rows change them.
+	/// </summary>
+	internal static readonly PhysicsMaterial2D groundMaterial = new PhysicsMaterial2D("Ground");
+	internal static readonly PhysicsMaterial2D wheelMaterial = new PhysicsMaterial2D("Wheel");
+
+	/// <summary>
 	/// A material asset by name; nothing is drawn, so it has no shader.
 	/// </summary>
 	internal static Material Material(string name)
@@ -112,13 +119,14 @@ public static class GameData
 	/// The bike: a body held on two wheels by wheel joints, as EKBike finds its wheels; the body
 	/// keeps its own ground contacts and engine sound and has its centre of mass low, the suspension
 	/// graphics follow the wheels, and each wheel has the developer's grounded marker and a brake
-	/// drawn on it that does not turn.
+	/// drawn on it that does not turn. The bike casts the shadow that EKBike switches.
 	/// </summary>
 	static EKBike BikePrefab(JsonElement levelData)
 	{
 		GameObject go = Prefab("Prefabs/Bike");
 		EKBike bike = go.AddComponent<EKBike>();
-		Rigidbody2D body = Part(go.transform, "Body", typeof(Rigidbody2D), typeof(BoxCollider2D)).GetComponent<Rigidbody2D>();
+		Rigidbody2D body = Part(go.transform, "Body", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(EKBikeCollider)).GetComponent<Rigidbody2D>();
+		Shadow(go.transform);
 		// The body's centre of mass is moved down to a marker low in the body, which steadies it.
 		EKSetCenterOfMass centre = body.gameObject.AddComponent<EKSetCenterOfMass>();
 		centre.position = Part(body.transform, "CentreOfMass");
@@ -128,6 +136,7 @@ public static class GameData
 			Transform wheel = Part(go.transform, position + "Wheel", typeof(Rigidbody2D), typeof(CircleCollider2D));
 			wheel.localPosition = new Vector3(position == WheelPos.Rear ? -0.7f : 0.7f, -0.4f, 0f);
 			wheel.GetComponent<CircleCollider2D>().radius = 0.3f;
+			wheel.GetComponent<CircleCollider2D>().sharedMaterial = wheelMaterial;
 			EKBikeWheel bikeWheel = wheel.gameObject.AddComponent<EKBikeWheel>();
 			bikeWheel.position = position;
 			bikeWheel.breakVisual = Part(wheel, "BreakVisual", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
@@ -159,7 +168,8 @@ public static class GameData
 	/// The rider: a body and torso held on the bike by a seat joint, with ragdoll bones that lean
 	/// with the tilt, sound on contact and count their ground contacts, the run's scoring, which
 	/// also starts the clock, and a head that ejects the rider on hitting the ground. The torso is
-	/// drawn as a mesh; the helmet's and the cape's sprites are the outfit's parts to swap.
+	/// drawn as a mesh; the helmet's and the cape's sprites are the outfit's parts to swap. The
+	/// torso and each bone cast the shadows that EKMan switches.
 	/// </summary>
 	static EKMan RiderPrefab(JsonElement levelData)
 	{
@@ -182,7 +192,9 @@ public static class GameData
 			bone.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.6f);
 			bone.gameObject.AddComponent<EKRagdollSound>();
 			bone.gameObject.AddComponent<EKRagdollBone>();
+			Shadow(bone.transform);
 		}
+		Shadow(man.torsoRigidBody.transform);
 		LevelObjects.Rider(man);
 
 		// The torso's sprite, drawn as a mesh cut into a grid.
@@ -197,5 +209,15 @@ public static class GameData
 		man.helmetRenderer.gameObject.AddComponent<EKSpriteChanger>().part = EKSpriteChanger.Parts.Helmet;
 		man.capeVisual.gameObject.AddComponent<EKSpriteChanger>().part = EKSpriteChanger.Parts.Cape;
 		return man;
+	}
+
+	/// <summary>
+	/// A part's shadow: a sprite under it, off until the part's EKShadow is switched on.
+	/// </summary>
+	static void Shadow(Transform part)
+	{
+		SpriteRenderer shadow = Part(part, "Shadow", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+		shadow.enabled = false;
+		part.gameObject.AddComponent<EKShadow>().shadows = new Renderer[] { shadow };
 	}
 }

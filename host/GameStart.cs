@@ -72,7 +72,7 @@ public static class GameStart
 		// its sun fades into the menu backdrop.
 		Scenery.IntroSun(Scene("Intro", false, typeof(Animator), typeof(FEIntro), typeof(FEIntroSound)).GetComponent<FEIntro>());
 		GameObject main = Scene("Main", false, typeof(Animator), typeof(FEMain));
-		// The version in the main menu's corner, with the build's tag after it.
+		// The version in the main menu, with the build's tag after it.
 		GameData.Part(main.transform, "Version", typeof(TMPro.TextMeshPro), typeof(UIText), typeof(FEVersion), typeof(VersionPostFix));
 		ShopScreens.Build();
 	}

@@ -52,6 +52,7 @@ public static class LevelContent
 					break;
 				case "ground":
 					part.gameObject.layer = LayerMask.NameToLayer("Ground");
+					part.GetComponent<BoxCollider2D>().sharedMaterial = GameData.groundMaterial;
 					break;
 				case "marker":
 					LevelMarker marker = Content.Fill(part.gameObject.AddComponent<LevelMarker>(), data);

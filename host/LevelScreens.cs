@@ -126,11 +126,12 @@ public static class LevelScreens
 	{
 		page.levelNameText = Text(page.transform, "Name");
 		page.levelDayText = Text(page.transform, "Day");
-		TextBacking(page.transform, "NameBacking", page.levelNameText);
+		EKTextBackground nameBacking = TextBacking(page.transform, "NameBacking", page.levelNameText);
 		EKSubTextScale subtitle = page.levelDayText.gameObject.AddComponent<EKSubTextScale>();
 		subtitle.percent = 50f;
 		subtitle.dependOn = page.levelNameText;
-		page.levelDayText.gameObject.AddComponent<EKCenterMeOnBackground>().background = TextBacking(page.transform, "DayBacking", page.levelDayText);
+		TextBacking(page.transform, "DayBacking", page.levelDayText);
+		page.levelDayText.gameObject.AddComponent<EKCenterMeOnBackground>().background = nameBacking;
 	}
 
 	static UIText Text(Transform parent, string name)

@@ -83,13 +83,13 @@ public static class ServiceScreens
 		gui.list = list;
 
 		// The game's physics and time settings add their rows to the tree as they wake; the bounce
-		// and friction rows change the ground's and the wheels' materials.
+		// and friction rows change the materials that the levels' ground and the wheels share.
 		GameObject settings = new GameObject("GameSettings");
 		settings.SetActive(false);
 		settings.transform.SetParent(root.transform, false);
 		EKGameSettings gameSettings = settings.AddComponent<EKGameSettings>();
-		gameSettings.groundMaterials = new[] { new PhysicsMaterial2D("Ground") };
-		gameSettings.wheelMaterials = new[] { new PhysicsMaterial2D("Wheel") };
+		gameSettings.groundMaterials = new[] { GameData.groundMaterial };
+		gameSettings.wheelMaterials = new[] { GameData.wheelMaterial };
 		settings.SetActive(true);
 	}
 }

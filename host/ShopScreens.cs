@@ -68,8 +68,8 @@ public static class ShopScreens
 	}
 
 	/// <summary>
-	/// The menu backdrop behind the screens: a ring of stars, each turning where the ring places
-	/// it, and a bar that screens move, made for a 4:3 screen and scaled to a wider one.
+	/// The menu backdrop behind the screens: a turning ring of stars, each turning where the ring
+	/// places it, and a bar that screens move, made for a 4:3 screen and scaled to a wider one.
 	/// </summary>
 	static void Backdrop()
 	{
@@ -78,8 +78,9 @@ public static class ShopScreens
 		root.AddComponent<FEAspectScale>();
 		Transform ring = new GameObject("Stars", typeof(EKRotate)).transform;
 		ring.SetParent(root.transform, false);
-		// The ring deals each star a place around it, and each star turns; they wake with the
-		// backdrop, so each star finds its ring.
+		// The ring turns slowly, deals each star a place around it, and each star turns; they wake
+		// with the backdrop, so each star finds its ring.
+		ring.GetComponent<EKRotate>().speed = new Vector3(0f, 0f, 2f);
 		ring.gameObject.AddComponent<FEBackgroundStarMgr>().distanceCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f), new Keyframe(1f, 1f, 0f, 0f));
 		Transform star = new GameObject("Star", typeof(SpriteRenderer)).transform;
 		star.SetParent(ring, false);
@@ -136,9 +137,23 @@ public static class ShopScreens
 		});
 	}
 
+	/// <summary>
+	/// The bike's page, over scenery whose layers scroll past: the clouds at their own speed, the
+	/// hills and the road as much faster as the shown bike is fast.
+	/// </summary>
 	static void BikeInfo()
 	{
-		Screen<FEBikeInfo>("BikeInfo", false, info => { });
+		Screen<FEBikeInfo>("BikeInfo", false, info =>
+		{
+			string[] layers = { "Clouds", "Hills", "Road" };
+			for (int i = 0; i < layers.Length; i++)
+			{
+				ParallaxClouds layer = GameData.Part(info.bikeScene, layers[i], typeof(ParallaxClouds)).GetComponent<ParallaxClouds>();
+				layer.speedMS = new Vector3(i + 1f, 0f, 0f);
+				layer.wrapWidth = 100f;
+				GameData.Part(layer.transform, "Piece", typeof(SpriteRenderer));
+			}
+		});
 	}
 
 	static void Upgrade()

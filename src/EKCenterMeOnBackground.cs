@@ -33,16 +33,16 @@ public class EKCenterMeOnBackground : MonoBehaviour
 
 	private void Apply()
 	{
-		Vector3 localPosition = base.transform.localPosition;
+		Vector3 position = base.transform.position;
 		if (samplePos != null)
 		{
 			// Samples the centre at samplePos height, otherwise at the background's own height.
-			localPosition.x = registeredBackground.GetHCenterAtY(samplePos.position.y);
+			position.x = registeredBackground.GetHCenterAtY(samplePos.position.y);
 		}
 		else
 		{
-			localPosition.x = registeredBackground.GetHCenterAtY(registeredBackground.transform.position.y);
+			position.x = registeredBackground.GetHCenterAtY(registeredBackground.transform.position.y);
 		}
-		base.transform.localPosition = localPosition;
+		base.transform.position = position;
 	}
 }

@@ -14,7 +14,7 @@ public class LevelObjectTests
 	static void Ride()
 	{
 		Play.ToMain();
-		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 500", "send QuestionCharacter OnAnswer 1", "frames 60",
+		Play.Run("goto Levels", "frames 180", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 500", "send QuestionCharacter OnAnswer 1", "frames 60",
 			"axis Horizontal 1", "contact " + Bike + "/RearWheel " + Level + "Ground", "frames 30", "axis Horizontal 0");
 	}
 
@@ -103,7 +103,7 @@ public class LevelObjectTests
 		Play.ToMain();
 		EKTutorial.SilverTutorialWatched = EKTutorial.SpeedTutorialWatched = EKTutorial.RotationTutorialWatched = true;
 		// The camera's fly-in stops for the jump's introduction; a touch goes on.
-		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 120", "send GameCamera ShowJumpIntro", "frames 10");
+		Play.Run("goto Levels", "frames 180", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 120", "send GameCamera ShowJumpIntro", "frames 10");
 		LevelDef level = LevelMgr.CurrentLevel;
 		level.IsCompleted = true;
 		level.BestTime = 12f;

@@ -22,7 +22,7 @@ public class LevelTests
 	internal static void ToDay(int day)
 	{
 		EKTutorial.SpeedTutorialWatched = EKTutorial.RotationTutorialWatched = EKTutorial.SilverTutorialWatched = true;
-		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels/Pages IncDecPage " + day, "frames 60", "send SubLevels OnPlay", "frames 500");
+		Play.Run("goto Levels", "frames 180", "send Levels OnPlay", "frames 90", "send SubLevels/Pages IncDecPage " + day, "frames 60", "send SubLevels OnPlay", "frames 500");
 	}
 
 	/// <summary>
@@ -62,7 +62,10 @@ public class LevelTests
 		first.BestTrophy = LevelDef.Trophies.Silver;
 		LevelMgr.GetLevelByID(101).NewState = LevelDef.NewStates.Rewarded;
 
-		Play.Run("goto Levels", "frames 120");
+		// The first entry's intro shows level 9 unlocked a while, then locks it and scrolls back.
+		Play.Run("goto Levels", "frames 60");
+		Assert.Equal(0f, Commands.Find("Levels/Pages/Page1/anim").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime);
+		Play.Run("frames 120");
 		FELevels groups = Commands.Find("Levels").GetComponent<FELevels>();
 		FELevelPage group = Commands.Find("Levels/Pages/Page0").GetComponent<FELevelPage>();
 		Assert.Equal(Formatter.FormatTime(12.5f), groups.textBestTime.Text);
@@ -70,7 +73,11 @@ public class LevelTests
 		Assert.True(group.trophies[0].gameObject.activeSelf);
 		Assert.False(group.trophyObjects[2].activeSelf);
 
-		Play.Run("send Levels OnPlay", "frames 120", "send SubLevels/Pages IncDecPage 2", "frames 60", "send SubLevels OnPlay", "frames 60");
+		Play.Run("send Levels OnPlay", "frames 120", "send SubLevels/Pages IncDecPage 2", "frames 60");
+		// A page's day sits centred under its title, also on a page set up while scrolled away.
+		Transform day = Commands.Find("SubLevels/Pages/Page2/Day").transform;
+		Assert.Equal(Commands.Find("SubLevels/Pages/Page2/NameBacking").GetComponent<EKTextBackground>().GetHCenterAtY(day.position.y), day.position.x, 2);
+		Play.Run("send SubLevels OnPlay", "frames 60");
 		Assert.True(Commands.Find("SubLevels/Pages/Page2").GetComponent<FELevelPage>().lockObject.activeSelf);
 		Assert.Equal(Language.Get("UnlockCompletePrevious"), Asked());
 
@@ -98,7 +105,7 @@ public class LevelTests
 		EKGameState.onPreRun += () => states.Add("PreRun");
 		EKGameState.onStartRun += position => states.Add("StartRun");
 		Play.ToMain();
-		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 120");
+		Play.Run("goto Levels", "frames 180", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 120");
 		Assert.Equal(new[] { "InitLevel", "Restart", "PreRun" }, states);
 		Assert.Equal("HUD", Play.Screen);
 		Assert.True(UtilsScene.IsSceneLoaded("Canyon1"));
@@ -121,7 +128,7 @@ public class LevelTests
 		LevelMgr.GetLevelByID(150).Give(false);
 		EKBikeMgr.GetBikeByID(3).Give(false);
 		EKBikeMgr.SelectedBikeID = 3;
-		Play.Run("goto Levels", "frames 90", "send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
+		Play.Run("goto Levels", "frames 180", "send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
 		Assert.Equal(150, LevelMgr.CurSelectedLevelID);
 		Assert.True(UtilsScene.IsSceneLoaded("Arena1"));
 	}

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -164,7 +162,7 @@ public class ProgressTests
 		EKBikeMgr.SelectedBikeID = 32;
 		EKOutfitMgr.CurSelectedOutfitID = 4;
 		EKHelmetMgr.CurSelectedHelmetID = 20;
-		Play.Run("goto Levels", "frames 90", "send Levels/Pages IncDecPage 3", "frames 60", "send Levels OnPlay", "frames 500", "send QuestionCharacter OnAnswer 1", "frames 60");
+		Play.Run("goto Levels", "frames 180", "send Levels/Pages IncDecPage 3", "frames 60", "send Levels OnPlay", "frames 500", "send QuestionCharacter OnAnswer 1", "frames 60");
 		Assert.Equal(950, LevelMgr.CurrentLevel.numericID);
 		Assert.True(EKHelmetMgr.GetHelmet(7).IsLocked);
 		Play.Run("trigger Sky1(Clone)/Flash " + Bike, "frames 5");
@@ -333,14 +331,18 @@ public class ProgressTests
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
 		Unsent board = new Unsent();
-		board.Post(45500);
+		UniSocialLeaderboardCombined combined = new UniSocialLeaderboardCombined(board.Definition);
+		combined.Add(board);
+		combined.Post(45500);
 		Assert.Equal(45500, TDPlayerPrefs.GetInt("ofCanyon1of1Scr1"));
 
-		// Slower runs post the kept score again, until a post of it is confirmed.
-		board.Post(52000);
+		// Over 30 seconds later, slower runs post the kept score again, exactly once per post,
+		// until a post of it is confirmed.
+		Play.Run("frames 1900");
+		combined.Post(52000);
 		Assert.Equal(45500, TDPlayerPrefs.GetInt("ofCanyon1of1Scr1"));
 		board.confirm = true;
-		board.Post(60000);
+		combined.Post(60000);
 		Assert.Equal(new long[] { 45500, 45500, 45500 }, board.sent);
 		Assert.False(TDPlayerPrefs.HasKey("ofCanyon1of1Scr1"));
 
@@ -352,24 +354,5 @@ public class ProgressTests
 		board.Post(52000);
 		Assert.Empty(board.sent);
 		Assert.False(TDPlayerPrefs.HasKey("ofCanyon1of1Scr1"));
-	}
-
-	[Fact]
-	public void AnUnconfirmedTimeIsRepostedOncePerPost()
-	{
-		if (Isolated.Run(this)) return;
-		// A Facebook id that the Graph path refuses: every post fails.
-		OnlineOnFacebook("1?x");
-		LevelTests.ToRun();
-		LevelTests.RideToTheEnd(60);
-		int time = TDPlayerPrefs.GetInt("fbCanyon1fb1?xScr1");
-		Assert.NotEqual(0, time);
-
-		// Over 30 seconds later a slower time reposts the kept one once, which stays kept.
-		Play.Run("frames 1900");
-		StringWriter log = Play.CaptureLog();
-		UniSocialLeaderboardCombined.GetLeaderboard("Canyon1").Post(time + 5000);
-		Assert.Single(Regex.Matches(log.ToString(), "Repost cached score " + time));
-		Assert.Equal(time, TDPlayerPrefs.GetInt("fbCanyon1fb1?xScr1"));
 	}
 }

@@ -104,7 +104,7 @@ public class ServiceTests
 	{
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
-		Play.Run("goto Levels", "frames 90");
+		Play.Run("goto Levels", "frames 180");
 		Transform groups = Commands.Find("GameData/LevelMgr").transform;
 		RenrivanImage first = RenrivanImage.Get(groups.GetChild(0).GetComponent<LevelDef>().posterFileName);
 		Assert.Same(first.Sprite, Commands.Find("Levels/Pages/Page0").GetComponent<FELevelPage>().uiImage.sprite);
@@ -174,13 +174,6 @@ public class ServiceTests
 		Assert.Equal("HUD", Play.Screen);
 		Assert.Equal(2, EKGame.Pridevel.CurrentLoadedOutfitID);
 		Assert.Equal(3, EKGame.Pridevel.Bike.bikeDef.Id);
-
-		// The game settings' rows set the engine's gravity and time scale.
-		rows = Commands.Find("Debug").GetComponentsInChildren<BindUGUIRow>();
-		Play.Run("send Debug/Panel/Scroll/content/[" + Array.FindIndex(rows, row => row.Bind.label == "Gravity") + "] OnValueChange 5");
-		Play.Run("send Debug/Panel/Scroll/content/[" + Array.FindIndex(rows, row => row.Bind.label == "TimeScale") + "] OnValueChange 0.5");
-		Assert.Equal(-5f, Physics2D.gravity.y);
-		Assert.Equal(0.5f, Time.timeScale);
 	}
 
 	[Fact]

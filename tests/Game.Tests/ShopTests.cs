@@ -9,7 +9,7 @@ public class ShopTests
 	static void ToSetup()
 	{
 		Play.ToMain();
-		Play.Run("goto Setup", "frames 120");
+		Play.Run("goto Setup", "frames 180");
 	}
 
 	/// <summary>
@@ -41,8 +41,11 @@ public class ShopTests
 	{
 		if (Isolated.Run(this)) return;
 		StringWriter log = Play.CaptureLog();
-		ToSetup();
-		Play.Run("send Setup OnNextPrev 3", "frames 30", "send Setup OnSelect", "frames 60");
+		Play.ToMain();
+		// The first entry's intro shows bike 32 unlocked a while, then locks it and scrolls back.
+		Play.Run("goto Setup", "frames 60");
+		Assert.False(Commands.Find("Setup/pages/Page1/locked").activeSelf);
+		Play.Run("frames 120", "send Setup OnNextPrev 3", "frames 30", "send Setup OnSelect", "frames 60");
 		Assert.Equal("QuestionCharacter", Play.Screen);
 		Assert.Equal(string.Format(Language.Get("UnlockBikeCompleteLevel"), LevelMgr.GetLevelByID(102).GetFullLevelAndDayName()), Asked);
 

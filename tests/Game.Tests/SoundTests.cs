@@ -22,7 +22,7 @@ public class SoundTests
 		// Choosing the level makes a copy of the bike's engine audio.
 		Play.Run("send Intro OnAnimEnd", "frames 120");
 		EKTutorial.SpeedTutorialWatched = EKTutorial.RotationTutorialWatched = EKTutorial.SilverTutorialWatched = true;
-		Play.Run("goto Levels", "frames 90", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 500");
+		Play.Run("goto Levels", "frames 180", "send Levels OnPlay", "frames 90", "send SubLevels OnPlay", "frames 500");
 		GameObject engine = SoundMgr.currentEngineAudio;
 		Assert.Equal("Engine250(Clone)", engine.name);
 
