@@ -153,7 +153,10 @@ public class AmazonInsightsBinding : MonoBehaviour
         instance = gameObject.AddComponent<AmazonInsightsBinding>();
         DontDestroyOnLoad(gameObject);
 
-        pluginClass.CallStatic("Initialise", appKey, privateKey, true);
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            pluginClass.CallStatic("Initialise", appKey, privateKey, true);
+        }
 
         // Runs after initialized is set, so this event passes RecordEvent's check without an error
         // log.
@@ -168,7 +171,7 @@ public class AmazonInsightsBinding : MonoBehaviour
 	void OnApplicationPause(bool paused)
 	{
         Debug.Log("Insights OnApplicationPause" + paused);
-        if (initialized)
+        if (initialized && Application.platform == RuntimePlatform.Android)
         {
             pluginClass.CallStatic("UnityPaused", paused);
         }
@@ -181,7 +184,7 @@ public class AmazonInsightsBinding : MonoBehaviour
 		{
             InitErr();
 		}
-        if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
+        if (Application.platform == RuntimePlatform.Android)
         {
             // Attributes are joined as key||value pairs separated by |-| in dictionary enumeration
             // order; for example {a:"1", b:"2"} becomes a||1|-|b||2, and a null or empty
