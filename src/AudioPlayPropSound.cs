@@ -29,6 +29,7 @@ public class AudioPlayPropSound : MonoBehaviour {
 			&& !played ){
 
 			Fabric.EventManager.Instance.PostEvent(propSound, Fabric.EventAction.PlaySound, null, gameObject);
+			played = true;
 
 			// Only zones flagged here are registered with the sound manager's prop list.
 			if(addToCrashList)
