@@ -2,7 +2,8 @@
  * Resolves a dotted path of public property or field names, starting from a given object and
  * static type, down to one final member. It remembers that member and the object that owns it, so
  * the value can be read or written later. Create walks the path once, and GetValue and the three
- * SetValue overloads reuse the cached owner and member without walking again. Writes convert the
+ * SetValue overloads reuse the cached owner and member without walking again, except that a write
+ * re-reads struct values below the nearest class instance and copies them back after. Writes convert the
  * incoming value to the runtime type found at the end of the path.
  */
 using System;
@@ -24,6 +25,12 @@ public class Bind
 
 	PropertyInfo propInfo;
 	FieldInfo fieldInfo;
+	/// <summary>
+	/// Object at the start of each path step and the member that step read (null if none), used
+	/// to copy a changed struct back into its owners.
+	/// </summary>
+	System.Object[] stepOwners;
+	MemberInfo[] stepMembers;
 
 	private Bind(object o, Type parentType, PropertyInfo property, FieldInfo field, Type type)
 	{
@@ -46,6 +53,8 @@ public class Bind
 
 		int startingIndex = 1;
 		string[] parts = path.Split(new char[] { '.' });
+		System.Object[] owners = new System.Object[parts.Length];
+		MemberInfo[] members = new MemberInfo[parts.Length];
 		startingIndex = 0;
 		for (int i = startingIndex; i < parts.Length; i++)
 		{
@@ -53,6 +62,7 @@ public class Bind
 			// last segment. For example, path "a.b" on o leaves parentO = o.a.
 			parentType = type;
 			parentO = o;
+			owners[i] = o;
 			propInfo = type.GetProperty(parts[i], BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
 			try
 			{
@@ -63,6 +73,7 @@ public class Bind
 					fieldInfo = type.GetField(parts[i], BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
 					if (fieldInfo != null)
 					    {
+						members[i] = fieldInfo;
 						// Each step continues from the runtime type of the value found, so members
 						// declared on a subclass are reachable. A null value makes GetType throw,
 						// and the catch below reports it.
@@ -72,6 +83,7 @@ public class Bind
 				}
 				else
 				{
+					members[i] = propInfo;
 					o = propInfo.GetValue(Convert.ChangeType(o, type), null);
 					type = o.GetType();
 				}
@@ -94,7 +106,39 @@ public class Bind
 			}
 		}
 		// Both infos may be null here, in which case reads return null and writes do nothing.
-		return new Bind(parentO, parentType, propInfo, fieldInfo, type);
+		Bind bind = new Bind(parentO, parentType, propInfo, fieldInfo, type);
+		bind.stepOwners = owners;
+		bind.stepMembers = members;
+		return bind;
+	}
+	private System.Object GetStep(int i)
+	{
+		PropertyInfo p = stepMembers[i] as PropertyInfo;
+		return p != null ? p.GetValue(stepOwners[i], null) : ((FieldInfo)stepMembers[i]).GetValue(stepOwners[i]);
+	}
+	private void RefreshStructs()
+	{
+		if (parentO == null || !parentO.GetType().IsValueType)
+			return;
+		int k = stepOwners.Length - 2;
+		while (k > 0 && (stepMembers[k] == null || stepOwners[k].GetType().IsValueType))
+			k--;
+		for (int i = Math.Max(k, 0); i < stepOwners.Length - 1; i++)
+			stepOwners[i + 1] = stepMembers[i] != null ? GetStep(i) : stepOwners[i];
+		parentO = stepOwners[stepOwners.Length - 1];
+	}
+	private void WriteBackStructs()
+	{
+		for (int i = stepOwners.Length - 2; i >= 0 && stepOwners[i + 1].GetType().IsValueType; i--)
+		{
+			PropertyInfo p = stepMembers[i] as PropertyInfo;
+			if (p != null && !p.CanWrite)
+				break;
+			if (p != null)
+				p.SetValue(stepOwners[i], stepOwners[i + 1], null);
+			else if (stepMembers[i] != null)
+				((FieldInfo)stepMembers[i]).SetValue(stepOwners[i], stepOwners[i + 1]);
+		}
 	}
 	public System.Object GetValue()
 	{
@@ -111,6 +155,7 @@ public class Bind
 	/// </summary>
 	public void SetValue(string newValue)
 	{
+		RefreshStructs();
 		if (propInfo != null)
 			propInfo.SetValue(parentO, Convert.ChangeType(newValue, valueType), null);
 		else if (fieldInfo != null)
@@ -118,9 +163,11 @@ public class Bind
 			System.Object fieldValue = Convert.ChangeType(newValue, valueType);
 			fieldInfo.SetValue(parentO, fieldValue);
 		}
+		WriteBackStructs();
 	}
     public void SetValue(System.Object newValue)
     {
+        RefreshStructs();
         if (propInfo != null)
             propInfo.SetValue(parentO, Convert.ChangeType(newValue, valueType), null);
         else if (fieldInfo != null)
@@ -128,6 +175,7 @@ public class Bind
             System.Object fieldValue = Convert.ChangeType(newValue, valueType);
             fieldInfo.SetValue(parentO, fieldValue);
         }
+        WriteBackStructs();
     }
 	public float GetValueAsFloat()
 	{
@@ -139,6 +187,7 @@ public class Bind
 	}
 	public void SetValue(float newValue)
 	{
+		RefreshStructs();
 		if (propInfo != null)
 			propInfo.SetValue(parentO, Convert.ChangeType(newValue, valueType), null);
 		else if (fieldInfo != null)
@@ -146,5 +195,6 @@ public class Bind
 			System.Object fieldValue = Convert.ChangeType(newValue, valueType);
 			fieldInfo.SetValue(parentO, fieldValue);
 		}
+		WriteBackStructs();
 	}
 }
