@@ -209,7 +209,7 @@ public class BindTextMesh : MonoBehaviour
 		int i = 1;
 		string[] parts = path.Split(new char[] { '.' });
 		BindRoot root = BindRoot.Instance;
-		if (parts.Length > 0 && root.bindableObjects != null)
+		if (root && parts.Length > 0 && root.bindableObjects != null)
 		{
 			BindRoot.Bindable bindable = root.bindableObjects.Find((BindRoot.Bindable a) => { return a.gameObject && a.gameObject.name == parts[0]; });
 			System.Object o = null, lastObject = null;
@@ -246,12 +246,19 @@ public class BindTextMesh : MonoBehaviour
 
 				}
 			}
-			if (prop != null)
-				prop.SetValue(lastObject, Convert.ChangeType(newText, type), null);
-			else if (field != null)
+			try
 			{
-				System.Object fieldValue = Convert.ChangeType(newText, type);
-				field.SetValue(lastObject, fieldValue);
+				if (prop != null)
+					prop.SetValue(lastObject, Convert.ChangeType(newText, type), null);
+				else if (field != null)
+				{
+					System.Object fieldValue = Convert.ChangeType(newText, type);
+					field.SetValue(lastObject, fieldValue);
+				}
+			}
+			catch (FormatException ex)
+			{
+				Debug.LogError("When trying to set '" + path + "' " + ex.Message);
 			}
 			// Refreshing afterwards shows the value as it was stored after conversion.
 			UpdateToText();
@@ -268,7 +275,7 @@ public class BindTextMesh : MonoBehaviour
 		int i = 1;
 		string[] parts = path.Split(new char[] { '.' });
 		BindRoot root = BindRoot.Instance;
-		if (parts.Length > 0 && root.bindableObjects != null)
+		if (root && parts.Length > 0 && root.bindableObjects != null)
 		{
 			BindRoot.Bindable bindable = root.bindableObjects.Find((BindRoot.Bindable a) => { return a.gameObject && a.gameObject.name == parts[0]; });
 			System.Object o = null;
