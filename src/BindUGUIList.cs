@@ -23,6 +23,10 @@ public class BindUGUIList : MonoBehaviour {
         BindItem.onChangeList += UpdateList;
     }
 
+    private void OnDestroy() {
+        BindItem.onChangeList -= UpdateList;
+    }
+
     /// <summary>
     /// Rebuilds are deferred to the next frame so several list changes in one frame cause a single
     /// rebuild.
