@@ -13,11 +13,11 @@ public class ChallengeAchievement : MonoBehaviour {
 	public static Dictionary<int, ChallengeAchievement> allAchievements = new Dictionary<int, ChallengeAchievement>();
 
 	public void Awake(){
-		// A clashing id is only logged; the Add that follows then throws for the duplicate key.
+		// A clashing id is only logged; the entry that follows then replaces the older one.
 		if(allAchievements.ContainsKey(id)){
 			Debug.Log("Achievement " + name + " has id ("+ id + ") that clashes with" + allAchievements[id].name);
 		}
-		allAchievements.Add(id,this);
+		allAchievements[id] = this;
 	}
 
 	public void UpdatePercent(float percent){
