@@ -122,6 +122,7 @@ public abstract class ChallengeBase : MonoBehaviour, IComparable {
 		EKGameState.onRestart -= Restart;
 		EKGameState.onCrashFinished -= Crashed;
 		EKGameState.onEndRunGrounded -= EndRun;
+		UniSocialAchievements.onAchievmentDataReceived -= UpdateCompletedState;
 	}
 
 	public int CompareTo(object obj) {
