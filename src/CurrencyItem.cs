@@ -294,7 +294,7 @@ public class CurrencyItem : MonoBehaviour, IComparable {
     /// </summary>
     void OnAnswerBuy( int answer ) {
         if ( answer == 1 ) {
-            if ( Buy( buyingPrice, reason ) == false ) {
+            if ( Buy( buyingPrice, reason ) == false && Owned == false ) {
                 LevelDef level = LevelMgr.Instance.FindLevelWithHigherAttainableTrophy();
 
                 goToLevel = level;
