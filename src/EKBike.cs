@@ -755,7 +755,7 @@ public class EKBike : MonoBehaviour, IComparable
 		{
 			return this.FatalCollisionDetected;
 		}
-		if (this.bikeBody.angularVelocity > this.bikeParam.maxRotationalVelocityDegreesPerSec)
+		if (Mathf.Abs(this.bikeBody.angularVelocity) > this.bikeParam.maxRotationalVelocityDegreesPerSec)
 		{
 			return "Rotational velocity = " + this.bikeBody.angularVelocity;
 		}
@@ -901,7 +901,7 @@ public class EKBike : MonoBehaviour, IComparable
             // forces.
             bool flag4 = input == 0f;
             eKBikeWheel.idleTorque = flag4;
-            if (!flag4 && input <= 0f)
+            if (!flag4)
             {
                 this.AutoBrake(eKBikeWheel, this.bikeParam.minSpeedToBreak, input);
             }

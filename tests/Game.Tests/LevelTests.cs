@@ -159,6 +159,9 @@ public class LevelTests
 		Assert.False(Commands.Find(Bike + "/ForeWheel/Grounded").GetComponent<SpriteRenderer>().enabled);
 		Play.Run("touch 200 200 up", "frames 2", "place " + Bike + "/RearWheel 0 0 0 0", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "touch 1500 500 down", "frames 5");
 		Assert.True(bike.currentEngineAcceleration > 0f);
+		// The throttle while rolling back brakes the wheel.
+		Play.Run("place " + Bike + "/Body 5 0 -6 0", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "frames 1");
+		Assert.Equal(1f, bike.wheelEKBikeWheels[(int)WheelPos.Rear].brake);
 
 		// In the air the pedals lean the bike and the rider: back on the throttle, forward on the brake.
 		Play.Run("place " + Bike + " 5 6", "frames 10");
