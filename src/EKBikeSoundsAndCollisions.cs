@@ -346,18 +346,9 @@ public class EKBikeSoundsAndCollisions : MonoBehaviour
 	
 	void RemoveHarmlessObstacle( Collider2D other)
 	{
-		// Uses the same layer filter as registration, so only colliders that could have been added
-		// are removed.
-		if ( !( EKBikeWheel.IsHarmlessLayer( other.gameObject.layer)) &&
-		    EKBikeWheel.IsGroundedLayer( other.gameObject.layer))
-		{
-			if ( collisions.ContainsKey( other))
-			{
-				collisionList.Remove( collisions[ other]);
-				collisions.Remove( other);
-				--groundCollisions;
-			}
-		}
+		// Removes the collider whatever its current layer, since it may have changed layer after
+		// it was added.
+		RemoveCollision( other);
 	}
 
 	void RemoveCollision( Collider2D other)
