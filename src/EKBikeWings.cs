@@ -31,9 +31,9 @@ public class EKBikeWings : MonoBehaviour
 	{
 		if (this.bike.GetComponent<Rigidbody2D>() && !this.bike.wheelEKBikeWheels[0].IsOnGround && !this.bike.wheelEKBikeWheels[1].IsOnGround)
 		{
-			// This measures the angle between the body's position vector and its velocity. It is
+			// This measures the angle of the body's velocity direction. It is
 			// then compared with the body rotation.
-			float angle = Vector2.Angle( this.bike.bikeBody.transform.position, this.bike.bikeBody.velocity);
+			float angle = Mathf.Atan2( this.bike.bikeBody.velocity.y, this.bike.bikeBody.velocity.x) * Mathf.Rad2Deg;
 			float angleDiff = Mathf.Abs( Mathf.DeltaAngle( this.bike.bikeBody.rotation, angle));
 			
 			ApplyGlideForces( angleDiff);
