@@ -55,9 +55,9 @@ public class EKBonePositions : RenrivanObject<EKBonePositions>
 		{
 			SetBonePosition(cape, capePartPositions, 0);
 		}
-		// Runs after the poses are set so copies pick up the new values; pridevel is not null-checked
-		// here.
-		EKCopyTransform[] components = pridevel.GetComponents<EKCopyTransform>();
+		// Runs after the poses are set so copies pick up the new values; nothing is copied when
+		// pridevel is null.
+		EKCopyTransform[] components = pridevel != null ? pridevel.GetComponents<EKCopyTransform>() : new EKCopyTransform[0];
 		for (int i = 0; i < components.Length; i++)
 		{
 			components[i].Copy();
