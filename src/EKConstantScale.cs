@@ -47,6 +47,7 @@ public class EKConstantScale : MonoBehaviour
 			Vector3 localPosition = cam.transform.localPosition;
 			localPosition += offset;
 			localPosition.z = constantScale.position.z;
+			constantScale.position = localPosition;
 			constantScale.localScale = zero;
 		}
 	}
