@@ -95,6 +95,37 @@ public class EKFloor2 : MonoBehaviour
                 return;
         }
 
+        // copy
+        for( int c = 0; c < columns.Length; c++ )
+        {
+            Column col = columns[ c ];
+            // Copying happens before the counts below are taken, so the sizes match the copied
+            // sections.
+            if( col.copyColumn >= 0 && col.copyColumn < columns.Length && col.copyColumn != c )
+            {
+                Column col2 = columns[ col.copyColumn ];
+
+                int count = col2.sections.Length;
+                if( col.sections == null || col.sections.Length != count )
+                {
+                    col.sections = new Section[ count ];
+                    for( int i = 0; i < count; i++ )
+                    {
+                        col.sections[ i ] = new Section();
+                    }
+                }
+
+                for( int i = 0; i < count; i++ )
+                {
+                    if( col.copyColors )
+                    {
+                        col.sections[ i ].color = col2.sections[ i ].color;
+                    }
+                    col.sections[ i ].distance = col2.sections[ i ].distance;
+                }
+            }
+        }
+
         int numVertices = 0;
         int numTris = 0;
 
@@ -126,39 +157,8 @@ public class EKFloor2 : MonoBehaviour
 
         int vi = 0;
         // Bounds start at the first column's first point and grow with every emitted vertex.
-        bounds.center = columns[ 0 ].pos + columns[ 0 ].sections[ 0 ].distance * columns[ 0 ].direction;
+        bounds.center = columns[ 0 ].pos + columns[ 0 ].sections[ 0 ].distance * columns[ 0 ].direction * ( columns[ 0 ].direction.z == 0 ? 0.0f : 1.0f / columns[ 0 ].direction.z );
         bounds.size = Vector3.zero;
-
-        // copy
-        for( int c = 0; c < columns.Length; c++ )
-        {
-            Column col = columns[ c ];
-            // Copying happens after the counts above were taken, so a copy that changes a section
-            // count breaks the sizes until the next update.
-            if( col.copyColumn >= 0 && col.copyColumn < columns.Length && col.copyColumn != c )
-            {
-                Column col2 = columns[ col.copyColumn ];
-
-                int count = col2.sections.Length;
-                if( col.sections == null || col.sections.Length != count )
-                {
-                    col.sections = new Section[ count ];
-                    for( int i = 0; i < count; i++ )
-                    {
-                        col.sections[ i ] = new Section();
-                    }
-                }
-
-                for( int i = 0; i < count; i++ )
-                {
-                    if( col.copyColors )
-                    {
-                        col.sections[ i ].color = col2.sections[ i ].color;
-                    }
-                    col.sections[ i ].distance = col2.sections[ i ].distance;
-                }
-            }
-        }
 
         // create the mesh
         int dir = 1;
@@ -241,11 +241,11 @@ public class EKFloor2 : MonoBehaviour
                     vertices[ vi ] = col1.pos + col1.sections[ sec1 ].distance * col1.direction * scale1;
                     bounds.Encapsulate( vertices[ vi ] );
 
-                    // Triangles from the second column swap the first two indices to keep the same
+                    // Triangles from the second column use the same index order to keep the same
                     // winding as first-column triangles.
-                    indices[ ind ] = i1;
-                    ind += dir;
                     indices[ ind ] = i0;
+                    ind += dir;
+                    indices[ ind ] = i1;
                     ind += dir;
                     indices[ ind ] = vi;
                     ind += dir;
