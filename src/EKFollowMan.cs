@@ -790,9 +790,8 @@ public class EKFollowMan : UtilsMonoSceneSingleton<EKFollowMan> {
 			}
 			break;
 		default:
-			// Also reached when there is no Pridevel (GetVehicleType returns max), but the message
-			// then reads EKGame.Pridevel directly.
-			Debug.LogError("No file supplied for vehicle type "+EKGame.Pridevel.Bike.vehicleType.ToString());
+			// Also reached when there is no Pridevel (GetVehicleType returns max).
+			Debug.LogError("No file supplied for vehicle type "+GetVehicleType().ToString());
 			break;
 		}
 	}
