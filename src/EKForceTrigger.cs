@@ -16,8 +16,12 @@ public class EKForceTrigger : MonoBehaviour {
 	public int maxTimes = 1000;
 
 	void Start () {
-		// Subscribed for the object's lifetime with no matching removal.
+		// Subscribed for the object's lifetime; removed in OnDestroy.
 		EKGameState.onRestart += OnRestart;
+	}
+
+	void OnDestroy () {
+		EKGameState.onRestart -= OnRestart;
 	}
 
 	void OnRestart(){
