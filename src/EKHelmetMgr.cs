@@ -63,13 +63,14 @@ public class EKHelmetMgr : UtilsMonoSceneSingleton<EKHelmetMgr>
     {
         get
         {
-            // The first read loads the saved choice, defaulting to helmet 1, without checking
-            // whether it is locked; the lock check applies only from the second read on.
+            // The first read loads the saved choice, defaulting to helmet 1; every read then
+            // checks that the helmet exists and is unlocked.
             if (curSelectedHelmetID == -1)
             {
                 curSelectedHelmetID = TDPlayerPrefs.GetInt("CurSelectedHelmet", 1);
             }
-            else if (GetHelmet(curSelectedHelmetID).IsLocked)
+            EKHelmetDef selected = GetHelmet(curSelectedHelmetID);
+            if (selected == null || selected.IsLocked)
             {
                 // Goes through the setter so the fallback to helmet 1 is also saved.
                 CurSelectedHelmetID = 1;
