@@ -59,7 +59,7 @@ public class EKScaleMultiple : MonoBehaviour
 		}
 		if (scales != null && scales.Length > 0)
 		{
-			for (int num3 = scales.Length - 1; num3 >= 0; num3--)
+			for (int num3 = Mathf.Min(scales.Length, transforms.Length) - 1; num3 >= 0; num3--)
 			{
 				// Multiplies the recorded base, not the current scale, so repeated calls do not
 				// compound.
