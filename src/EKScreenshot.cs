@@ -44,6 +44,20 @@ public class EKScreenshot : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		if (tex != null)
+		{
+			if (ssCam != null)
+			{
+				ssCam.targetTexture = null;
+			}
+			tex.Release();
+			Destroy(tex);
+			tex = null;
+		}
+	}
+
 	private void OnEnable()
 	{
 		// Copies the game camera's zoom and colour, forcing alpha to 1 so the snapshot is opaque.

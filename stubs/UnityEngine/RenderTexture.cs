@@ -15,5 +15,9 @@ namespace UnityEngine
 		RenderTexture()
 		{
 		}
+
+		public void Release()
+		{
+		}
 	}
 }
