@@ -18,7 +18,9 @@ public class EKSetCenterOfMass : MonoBehaviour
 			Vector3 localPosition = position.localPosition;
 			localPosition.x = startPosition.x + value;
 			position.localPosition = localPosition;
+			float inertia = body.inertia;
 			body.centerOfMass = localPosition;
+			body.inertia = inertia;
 		}
 	}
 
@@ -33,7 +35,9 @@ public class EKSetCenterOfMass : MonoBehaviour
 			Vector3 localPosition = position.localPosition;
 			localPosition.y = startPosition.y + value;
 			position.localPosition = localPosition;
+			float inertia = body.inertia;
 			body.centerOfMass = localPosition;
+			body.inertia = inertia;
 		}
 	}
 
@@ -48,14 +52,17 @@ public class EKSetCenterOfMass : MonoBehaviour
 	private void Awake()
 	{
 		body = GetComponentInParent<Rigidbody2D>();
-		startPosition = position.localPosition;
+		if (position != null)
+		{
+			startPosition = position.localPosition;
+		}
 	}
 
 	private void OnEnable()
 	{
 		if (position != null)
 		{
-			body = GetComponent<Rigidbody2D>();
+			body = GetComponentInParent<Rigidbody2D>();
 			if (body != null)
 			{
 				// Changing centerOfMass resets inertia, so it is saved and restored; a nonzero
