@@ -37,11 +37,11 @@ public class EKSlideSuspension : MonoBehaviour
 			Vector3 vector2 = position.position - b;
 			float magnitude = vector2.magnitude;
 			float num = magnitude / normDist;
-			// Sound plays only below 80% of rest length; intensity 1 - (ratio - 0.2) * 2.5 runs
+			// Sound plays only below 80% of rest length; intensity 1 - (ratio - 0.2) / 0.6 runs
 			// from 0 at 0.8 to 1 at 0.2.
 			if (num < 0.8f)
 			{
-				EventManager.Instance.SetParameter("FrontSuspension", "Intensity", 1f - (num - 0.2f) * 2.5f, base.gameObject);
+				EventManager.Instance.SetParameter("FrontSuspension", "Intensity", 1f - (num - 0.2f) / 0.6f, base.gameObject);
 				EventManager.Instance.PostEvent("FrontSuspension", EventAction.PlaySound, null, base.gameObject);
 			}
 		}
