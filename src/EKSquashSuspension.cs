@@ -37,7 +37,7 @@ public class EKSquashSuspension : MonoBehaviour
 			// Same curve as the front: ratio 0.8 gives intensity 0 and 0.2 gives 1.
 			if (num < 0.8f)
 			{
-				EventManager.Instance.SetParameter("RearSuspension", "Intensity", 1f - (num - 0.2f) * 2.5f, base.gameObject);
+				EventManager.Instance.SetParameter("RearSuspension", "Intensity", 1f - (num - 0.2f) / 0.6f, base.gameObject);
 				EventManager.Instance.PostEvent("RearSuspension", EventAction.PlaySound, null, base.gameObject);
 			}
 		}
