@@ -25,6 +25,8 @@ public class EKSubTextScale : MonoBehaviour
 
   void OnEnable()
   {
+    textMP = GetComponent<TMPro.TextMeshPro>();
+    uiText = GetComponent<UIText>();
     if (dependOn)
     {
       textMPDependOn = dependOn.GetComponent<TMPro.TextMeshPro>();
@@ -46,7 +48,7 @@ public class EKSubTextScale : MonoBehaviour
 
   void Apply(string newText)
   {
-    if (!textMP || !textMPDependOn || uiText.onTextChanged == null)
+    if (!textMP || !textMPDependOn)
     {
       return;
     }
