@@ -132,7 +132,7 @@ public class EKTumbleWeed : MonoBehaviour
 		
 		Vector3 pos = Vector3.zero;
 		Vector3 newPos = pos;
-		for(int i = 0; i < steps; i++)
+		for(int i = 0; i <= steps; i++)
 		{
 			angle = i * 360f / steps;
 			float rangle = angle * Mathf.PI / 180f;
