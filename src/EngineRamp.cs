@@ -70,6 +70,8 @@ public class EngineRamp : MonoBehaviour {
 				Fabric.EventManager.Instance.PostEvent("ThrottleUp", Fabric.EventAction.StopSound, null, gameObject);
 				Fabric.EventManager.Instance.PostEvent("ThrottleMax", Fabric.EventAction.StopSound, null, gameObject);		
 				
+				previousThrottleState = "Off";
+				atMax = false;
 				return 0;
 			default:
 				return 0;
