@@ -8,6 +8,7 @@ public class FEBackgroundStar : MonoBehaviour {
 	
 	float initialOffset;
 	float angleDelta;
+	float pulseTime;
 	
 	public int slot;
 	
@@ -42,7 +43,8 @@ public class FEBackgroundStar : MonoBehaviour {
 		if (animate){
 			angleDelta += dt * rotateSpeed;
 			
-			offset = initialOffset + pulseDist * Mathf.Sin((pulseOffset + dt * pulseSpeed)*Mathf.PI/180f);
+			pulseTime += dt * pulseSpeed;
+			offset = initialOffset + pulseDist * Mathf.Sin((pulseOffset + pulseTime)*Mathf.PI/180f);
 		}
 		
 		transform.localRotation = Quaternion.Euler(0, 0, angleOffset + angleDelta);
