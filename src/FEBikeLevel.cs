@@ -70,6 +70,6 @@ public class FEBikeLevel : MonoBehaviour
 
 	void Start()
 	{
-		slider.maxValue = 0;
+		slider.maxValue = bolts.Length;
 	}
 }
