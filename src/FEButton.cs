@@ -89,6 +89,7 @@ public class FEButton : MonoBehaviour
 		// tween unfinished.
 		front.transform.localPosition = Vector3.Lerp (normPos, destPos, destination);
 		position = destination;
+		tweening = false;
 	}
 
 	System.Collections.IEnumerator Tween ()
