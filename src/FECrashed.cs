@@ -418,7 +418,7 @@ public class FECrashed : MonoBehaviour
                     buttons[numButtons++] = string.Format(Language.Get("BtnBuyChckpoints"), item.localizedPriceString, checkpointIAP.Amount);
                     buyRetry = numButtons;
                     eventParams["spent"] = CurrencyManager.GetCurrency(Currencies.Checkpoints).Spent;
-                    RenrivanMetrics.LogEvent("ViewBuyCheckpointOption", null, false);
+                    RenrivanMetrics.LogEvent("ViewBuyCheckpointOption", eventParams, false);
                 }
             }
             
@@ -444,7 +444,7 @@ public class FECrashed : MonoBehaviour
         {
                 CurrencyManager.Spend(Currencies.Checkpoints, 1, string.Empty);
                 eventParams["spent"] = CurrencyManager.GetCurrency(Currencies.Checkpoints).Spent;
-                RenrivanMetrics.LogEvent("SpentCheckpoint");
+                RenrivanMetrics.LogEvent("SpentCheckpoint", eventParams, false);
                             DoCheckpoint();
         }
 
@@ -530,6 +530,7 @@ public class FECrashed : MonoBehaviour
             }
             else
             {
+                ShowButtons();
             }
         }
         else if (answer == buyRetry) // Buy Retries
