@@ -350,6 +350,10 @@ public class FEGoalsNew : MonoBehaviour , FEDisableInfoBar
 		/// </summary>
 		private void AnimateOnFinished(AbstractGoTween goTween)
 		{
+			if (animState != AnimState.animateOn)
+			{
+				return;
+			}
 			++currentFreeChallenge;
 			if (currentFreeChallenge < numNewChallenges)
 			{
