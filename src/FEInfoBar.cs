@@ -103,6 +103,12 @@ public class FEInfoBar : UtilsMonoSceneSingleton<FEInfoBar>
     void OnDestroy()
     {
 		TDPlayerPrefs.onExternalChange -= OnExternalChange;
+		UtilsHistory.OnBeginLeave -= OnBeginLeave;
+		UtilsHistory.OnBeginGoTo -= OnBeginGoto;
+		Currency currency = CurrencyManager.GetCurrency(Currencies.Coins);
+		currency.onAmountChanged -= OnCoinsChanged;
+		currency.onCantAfford -= OnCantAffordCoins;
+		CurrencyManager.GetCurrency(Currencies.XP).onAmountChanged -= OnXPChanged;
     }
     void Start()
     {
@@ -448,6 +454,7 @@ public class FEInfoBar : UtilsMonoSceneSingleton<FEInfoBar>
             // GetLevel already returns the new level here, as XPLevel was saved above.
             RenrivanMetrics.LogEvent("level_"+GetLevel()+"_reached", param);
             UtilsMonoSceneSingleton<FEInfoBar>.Instance.UpdateLevelVisual();
+            UtilsMonoSceneSingleton<FEInfoBar>.Instance.UpdateXPSlider();
 		}
         
 	}
