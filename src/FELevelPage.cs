@@ -85,7 +85,7 @@ public class FELevelPage : MonoBehaviour
                 DecRefImage();
             }
             renrivanImage = RenrivanImage.Get(ld.posterFileName);
-            renrivanImage.onStateChange = OnImageStateChange;
+            renrivanImage.onStateChange += OnImageStateChange;
             // Called once by hand so the image shows the current state at once instead of waiting
             // for the next state change.
             OnImageStateChange();			
