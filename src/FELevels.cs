@@ -390,8 +390,8 @@ public class FELevels : MonoBehaviour {
 				EKBikeDef checkBike = EKBikeMgr.SelectedBike;
 
 				// Walks the bike chain from the selected bike. An owned next bike that reaches the
-				// level is used. An unowned next bike whose first stats already cover the level is
-				// used next. Otherwise the current bike's upgrade is used if that bike can unlock
+				// level is used. An unowned next bike is used next unless its first stats already
+				// go past the level; then the current bike's upgrade is used if that bike can unlock
 				// the level, or the walk moves on. At the end of the chain the last bike's upgrade
 				// is used.
 				while (upgradeRequired == null)
@@ -498,11 +498,11 @@ public class FELevels : MonoBehaviour {
 		v2Pos.y = yPos * -250;
 		(showHidePlayButton.transform as RectTransform).anchoredPosition = v2Pos;
 
-		// At top level owning a level is enough, so locked parents can still be opened. Inside a
-		// parent the level must also be unlocked.
+		// At top level owning a parent level is enough, so locked parents can still be opened.
+		// Other levels, and levels inside a parent, must also be unlocked.
 		if (parentLevel == null)
 		{
-			canPlay = level.Owned;
+			canPlay = level.Owned && (!level.Locked || level.HasChildLevels);
 		}
 		else
 		{

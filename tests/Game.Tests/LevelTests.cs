@@ -126,9 +126,13 @@ public class LevelTests
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
 		LevelMgr.GetLevelByID(150).Give(false);
+		// The first bike does not reach it, so it is not played.
+		Play.Run("goto Levels", "frames 180", "send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
+		Assert.False(UtilsScene.IsSceneLoaded("Arena1"));
+		Play.Run("send QuestionCharacter OnAnswer 1", "frames 120", "back", "frames 120");
 		EKBikeMgr.GetBikeByID(3).Give(false);
 		EKBikeMgr.SelectedBikeID = 3;
-		Play.Run("goto Levels", "frames 180", "send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
+		Play.Run("send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
 		Assert.Equal(150, LevelMgr.CurSelectedLevelID);
 		Assert.True(UtilsScene.IsSceneLoaded("Arena1"));
 	}
