@@ -122,8 +122,8 @@ public class FEOutfits : UtilsMonoSceneSingleton<FEOutfits>
         helmet = GetHelmet(currentHelmetPage);
         helmetPages.SetScrollPos(currentHelmetPage, true);
         helmetPages.ResendOnSetUpPage();
-        // This handler is never removed in OnLeave, so each visit adds another subscription. It
-        // sets the same helmet ID, so repeats only repeat the work.
+        // Subscribed on every enter and removed in OnLeave, so each visit adds exactly one
+        // handler.
         helmetPages.onSetScrollPos += SetScrollPosHelmetDelegate;
         SetScrollPosHelmetDelegate(helmetPages, helmetPages.curPage);
 
@@ -196,6 +196,7 @@ public class FEOutfits : UtilsMonoSceneSingleton<FEOutfits>
         if (tween != null)
             SoundMgr.PlayFlames("StopFlames");
 		pages.onSetScrollPos -= SetScrollPosDelegate;
+		helmetPages.onSetScrollPos -= SetScrollPosHelmetDelegate;
 	}
 
 
