@@ -124,8 +124,8 @@ public class FEProfile : MonoBehaviour, FEDisableInfoBar
 			if (onFinishUpgrade != null || starsToSpend > 0)
 			{
 				// Disable button until we flare up
-				playButton.interactable = false;
-				// While there are stars to spend or a finish action, play stays locked until the
+				playButton.interactable = onFinishUpgrade == null;
+				// With a finish action, play stays locked until the
 				// continue button finishes sliding in.
 				statRows[i].Init(FlareUp);
 			}
@@ -158,7 +158,7 @@ public class FEProfile : MonoBehaviour, FEDisableInfoBar
 		}
 		else
 		{
-			newSize.x = panelWidthWithInc;
+			newSize.x = panelWidthWithoutInc;
 			statList.numPages = EKStats.GetNumStats();
 		}
 		statList.SetScrollPos(0, false);
