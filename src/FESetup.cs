@@ -453,7 +453,7 @@ public class FESetup : MonoBehaviour {
 	void OnLoseFocus()
 	{
 		// A question popup over this screen leaves the bar and raycaster as they are.
-		if (UtilsHistory.ShowingScene.name == "QuestionCharacter")
+		if (UtilsHistory.ShowingScene != null && UtilsHistory.ShowingScene.name == "QuestionCharacter")
 		{
 			return;
 		}
