@@ -48,6 +48,7 @@ public class FETrophy : MonoBehaviour
 		if(level.BestTrophy >= trophy)
 		{
 			coins = 0;
+			this.coins = -1;
 			coinText.Text = Language.Get("Rewarded").ToUpper();
 		}
 		else
