@@ -125,7 +125,7 @@ public class FEUpgrade : MonoBehaviour
 	
 	void Start()
 	{
-		slider.maxValue = 0;
+		slider.maxValue = bolts.Length;
 	}
 	
 	void OnEnter()
