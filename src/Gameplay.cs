@@ -228,6 +228,7 @@ public class FEHUDTimer : MonoBehaviour
     private bool timeTicking;
     private float timeTotal;
     private float checkpointTime;
+    private float unreportedPlayTime;
     private System.Text.StringBuilder timeString = new System.Text.StringBuilder(12);
     private Color currentTimeColour;
 
@@ -273,7 +274,10 @@ public class FEHUDTimer : MonoBehaviour
     void Update()
     {
         if (timeTicking)
+        {
             IncrementTime(Time.deltaTime);
+            unreportedPlayTime += Time.deltaTime;
+        }
     }
 
     private void Restart()
@@ -310,7 +314,8 @@ public class FEHUDTimer : MonoBehaviour
     private void StopTimer()
     {
         timeTicking = false;
-        EKGameState.PlayTime += TimeTotal;
+        EKGameState.PlayTime += unreportedPlayTime;
+        unreportedPlayTime = 0f;
     }
 
     public void PauseTimer(bool doPause)

@@ -156,12 +156,16 @@ public class RunTests
 		// The throttle let go long enough that no help on the accelerator is due.
 		Play.Run("touch 1500 500 down", "contact " + Bike + "/RearWheel " + Level + "/Ground", "frames 10", "touch 1500 500 up", "frames 70", "place " + Bike + "/Body 21 0", "frames 5");
 		CrashOn("Ground");
+		float played = EKGameState.PlayTime;
+		Assert.True(played > 0f);
 		Assert.True(Commands.Find("Crashed/restartButton").activeSelf);
 		Assert.False(Commands.Find("Crashed/checkPtBtn").activeSelf);
 		Assert.Equal(0, CurrencyManager.Amount(Currencies.Checkpoints));
 		Play.Run("send Crashed OnRestart", "frames 60");
 		Assert.Equal("HUD", Play.Screen);
 		Assert.Equal(0f, EKGame.Pridevel.Bike.bikeBody.position.x);
+		// The crashed run's time counts once in the total play time, not again at the restart.
+		Assert.Equal(played, EKGameState.PlayTime);
 
 		// The free checkpoint was had before; no video is offered, none being available, and the
 		// store does not take payment.
