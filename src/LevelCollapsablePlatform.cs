@@ -46,6 +46,9 @@ public class LevelCollapsablePlatform : MonoBehaviour
 
 		}
 		// Destroy runs even when there are no joints, so this component never lasts past Start.
-		Destroy(this);
+		if(Application.isPlaying)
+			Destroy(this);
+		else
+			DestroyImmediate(this);
 }
 }
