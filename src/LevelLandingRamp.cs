@@ -43,7 +43,8 @@ public class LevelLandingRamp : MonoBehaviour {
 	
 	private void OnCollisionExit2D(Collision2D coll)
 	{
-		float xPos = coll.contacts[0].point.x;
+		ContactPoint2D[] contacts = coll.contacts;
+		float xPos = (contacts != null && contacts.Length > 0) ? contacts[0].point.x : coll.transform.position.x;
 		float xMin = polygonCollider.bounds.min.x;
 		float xWidth = polygonCollider.bounds.max.x - polygonCollider.bounds.min.x;
 		endPos = (xPos - xMin)/xWidth;
