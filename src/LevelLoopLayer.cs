@@ -104,9 +104,8 @@ public class LevelLoopLayer : MonoBehaviour {
 				Transform kid = transform.GetChild (j);
 				if (kid != null)
 				{
-					// Instantiate already copies the child's components, so the extra
-					// BoxCollider2D from DuplicateComponenets gives the child copy a second
-					// collider.
+					// Instantiate already copies the child's components, so DuplicateComponenets
+					// adds no second BoxCollider2D to the child copy.
 					GameObject kidcopy = Instantiate(kid.gameObject, kid.position, kid.rotation) as GameObject;
 					kidcopy.transform.parent = copies[i].transform;
 					kidcopy.transform.localScale = kid.localScale;
@@ -123,7 +122,7 @@ public class LevelLoopLayer : MonoBehaviour {
 	private void DuplicateComponenets(GameObject original, GameObject duplicate)
 	{
 		BoxCollider2D origCollider = original.GetComponent<BoxCollider2D>();
-		if (origCollider != null)
+		if (origCollider != null && duplicate.GetComponent<BoxCollider2D>() == null)
 		{
 			BoxCollider2D newCollider = duplicate.AddComponent<BoxCollider2D>();
 			newCollider.isTrigger = origCollider.isTrigger;
@@ -172,9 +171,8 @@ public class LevelLoopLayer : MonoBehaviour {
 		for(int i=0; i<objTrans.childCount; i++)
 		{
 			float childDist = GetDistance (objTrans.GetChild(i));
-			// Keeps the smallest distance, so the result is the nearest object in the layer, not
-			// the deepest.
-			if (childDist < distance) 
+			// Keeps the largest distance, so the result is the deepest object in the layer.
+			if (childDist > distance) 
 			{
 				distance = childDist;
 				Debug.Log("GetDistance "+objTrans.GetChild(i).name+", distance = "+childDist);
