@@ -211,6 +211,7 @@ public class LevelObjectManager : MonoBehaviour
 		for(int i=0;i<bodies.Length;i++)
 		{
 			Rigidbody2D body = bodies[i];
+			if (ShouldIgnore(body.gameObject)) continue;
 			Joint2D[] joints = body.GetComponents<Joint2D>();
 			
 			if (joints!=null && joints.Length>0)
@@ -400,7 +401,7 @@ public class LevelObjectManager : MonoBehaviour
 	
 	int CompareRB(ObjPos a, ObjPos b)
 	{
-		return (int)Mathf.Sign(a.x-b.x);
+		return a.x.CompareTo(b.x);
 	}
 	
 	void Update() 
