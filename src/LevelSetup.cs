@@ -67,7 +67,7 @@ public class LevelSetup : LevelBase
 		starts = new List<LevelStart>(GameObject.FindObjectsOfType<LevelStart>());
 
 		// Sorting by x-position means that the list of starts is ordered properly across the level, no matter if its traversed manually or by stuntpainter.
-		starts.Sort( (LevelStart o1, LevelStart o2) => { return (int)Mathf.Sign(o1.transform.position.x - o2.transform.position.x); } );
+		starts.Sort( (LevelStart o1, LevelStart o2) => { return o1.transform.position.x.CompareTo(o2.transform.position.x); } );
 		tutorial = GetComponent<EKTutorial>();
 		flashTrigger = GetComponentInChildren<LevelCameraFlashTrigger>();
 	}
