@@ -78,9 +78,9 @@ namespace Renrivan
 
             t.realTime = Time.realtimeSinceStartup;
             t.scaledTime = Time.time;
-            t.numTouches = Input.touches.Length;
+            t.numTouches = Mathf.Min(Input.touches.Length, maxTouches);
             int i;
-            // More touches than maxTouches would run past the touch and visual arrays and throw.
+            // Touches beyond maxTouches are not recorded, so the touch and visual arrays stay in range.
             for (i = 0; i < t.numTouches; i++)
             {
                 t.touches[i].Copy(Input.GetTouch(i));
