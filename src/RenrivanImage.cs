@@ -93,10 +93,10 @@ public class RenrivanImage
 		{
 			g = texturesByName[name];
 			g.createSprite |= createSprite;
-			if (createSprite && g.sprite == null && g.State == States.Loaded)
+			if (createSprite && g.sprite == null && (g.State == States.Loaded || g.State == States.LoadedAndUnused))
 				g.CreateSprite();
 			if (g.State == States.Unloaded)
-				g.State = States.Queued;
+				g.State = string.IsNullOrEmpty(g.fileName) ? States.Failed : States.Queued;
 		} 
 		else
 		{
