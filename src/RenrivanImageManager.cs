@@ -51,7 +51,9 @@ public class RenrivanImageManager : UtilsMonoSingleton<RenrivanImageManager>
 			if (pause < pauseBetweenBlocks)
 				yield return new WaitForSeconds(pauseBetweenBlocks - pause);
 
-			t2d = www.texture;
+			if (string.IsNullOrEmpty(www.error))
+				t2d = www.texture;
+			www.Dispose();
 			lastBlockingAction = Time.realtimeSinceStartup;
 		}
 		else

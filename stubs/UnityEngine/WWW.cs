@@ -24,5 +24,9 @@ namespace UnityEngine
 		{
 			get { return null; }
 		}
+
+		public void Dispose()
+		{
+		}
 	}
 }
