@@ -98,13 +98,13 @@ public class RenrivanMetrics
 				{
 					// Want to merge the two
 					foreach (var item in parameters)
-						tevent.parameters.Add(item.Key, item.Value);
+						tevent.parameters[item.Key] = item.Value;
 				}
 			}
-			else
+			else if (tevent.parameters == null)
 				tevent.parameters = new Dictionary<string, object>();
 			
-			tevent.parameters.Add("Duration", (DateTime.Now - tevent.startTime).Duration().TotalMilliseconds);
+			tevent.parameters["Duration"] = (DateTime.Now - tevent.startTime).Duration().TotalMilliseconds;
 			
 			tevent.startTime = DateTime.MinValue;
         }
@@ -139,14 +139,14 @@ public class RenrivanMetrics
 
         foreach (var item in parameters)
         {
-            if (i < 10 && item.Value != null)
+            if (i < (maxParameters > 0 ? maxParameters : 10) && item.Value != null)
                 globalDict.Add(item.Key, item.Value.ToString());
 
             i++;
         }
         if (i > maxParameters && maxParameters > 0)
         {
-            Debug.LogError("Flurry event " + eventName + " called with " + i + " only first 10 sent");
+            Debug.LogError("Flurry event " + eventName + " called with " + i + " only first " + maxParameters + " sent");
         }
         return globalDict;
     }
