@@ -19,7 +19,7 @@ public class RenrivanMetricsFlurryAndroid : MonoBehaviour, RenrivanMetricsPlatfo
 
 	private void Awake()
 	{
-		Prime31.FlurryAnalytics.startSession("YOUR_FLURRY_SESSION_API_KEY", false);
+		Prime31.FlurryAnalytics.startSession(apiKey, false);
 
 		RenrivanMetrics.Register(this);
 	}
