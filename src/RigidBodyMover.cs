@@ -86,9 +86,9 @@ public class RigidBodyMover : MonoBehaviour
 
                 Transform bone = rigidBody.transform;
                 Vector3 bonePosition = boneData.bonePosition + offset;
-                // Keeps the bone's current world z so the stored pose cannot push it onto another
-                // depth layer.
-                bonePosition.z = bone.position.z;
+                // Keeps the bone's current local z, and so its world depth, so the stored pose cannot
+                // push it onto another depth layer.
+                bonePosition.z = bone.localPosition.z;
 				
 				bone.localPosition = bonePosition;
 				
