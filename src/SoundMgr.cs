@@ -552,6 +552,8 @@ public class SoundMgr : UtilsMonoSceneSingleton<SoundMgr>
                 Fabric.EventManager.Instance.PostEvent("ThrottleDown", Fabric.EventAction.StopSound, null, gameObject);
                 Fabric.EventManager.Instance.PostEvent("ThrottleUp", Fabric.EventAction.StopSound, null, gameObject);
                 Fabric.EventManager.Instance.PostEvent("ThrottleMax", Fabric.EventAction.StopSound, null, gameObject);
+                previousThrottleState = "Nothing";
+                atMax = false;
                 return 0.0f;
 
             default:

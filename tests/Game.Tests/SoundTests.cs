@@ -18,6 +18,9 @@ public class SoundTests
 		Assert.Contains("Fabric: PlaySound Woosh", log.ToString());
 		Play.Run("send Intro PlayBikeSound Stop");
 		Assert.False(sounds.IsEventActive("ThrottleUp", manager));
+		// Started again after a stop, the engine sounds again.
+		Play.Run("send Intro PlayBikeSound Start");
+		Assert.True(sounds.IsEventActive("ThrottleUp", manager));
 
 		// Choosing the level makes a copy of the bike's engine audio.
 		Play.Run("send Intro OnAnimEnd", "frames 120");
