@@ -381,13 +381,14 @@ public class TDBitmap : ScriptableObject
 					Texture tex = atlas.Texture;
 					Vector2 dim;
 					if (tex)
-						dim = new Vector2(tex.width, tex.height);
+						dim = origTextureSize;
 					else
 						dim = new Vector2(1, 1);
-					if (value)
+					if (tex)
 					{
 						dim.x /= tex.width;
 						dim.y /= tex.height;
+						origTextureSize = new Vector2(tex.width, tex.height);
 					}
 					for (int i = 0; i < 4; i++)
 					{
