@@ -825,16 +825,19 @@ public class TDPlayerPrefsStore
 			// 0.
 			if (syncType == TDPlayerPrefsSyncType.LargestVersioned || syncType == TDPlayerPrefsSyncType.SmallestVersioned)
 				mergeFrom.versions.TryGetValue(kvp.Key, out version);
+			long testTime = 0;
+			if (syncType == TDPlayerPrefsSyncType.MostRecent)
+				mergeFrom.timeStamps.TryGetValue(kvp.Key, out testTime);
 			switch (mergeFrom.GetType(kvp.Value))
 			{
 				case TDPlayerPrefsTypes.Float:
-					SetFloat(kvp.Key, mergeFrom.GetFloat(kvp.Key, 0.0f), syncType, version);
+					Set(TDPlayerPrefsTypes.Float, floats, kvp.Key, mergeFrom.GetFloat(kvp.Key, 0.0f), syncType, version, testTime);
 					break;
 				case TDPlayerPrefsTypes.String:
-					SetString(kvp.Key, mergeFrom.GetString(kvp.Key, string.Empty), syncType, version);
+					Set(TDPlayerPrefsTypes.String, strings, kvp.Key, mergeFrom.GetString(kvp.Key, string.Empty), syncType, version, testTime);
 					break;
 				case TDPlayerPrefsTypes.Integer:
-					SetInt(kvp.Key, mergeFrom.GetInt(kvp.Key, 0), syncType, version);
+					Set(TDPlayerPrefsTypes.Integer, integers, kvp.Key, mergeFrom.GetInt(kvp.Key, 0), syncType, version, testTime);
 					break;
 			}
 		}
@@ -1027,7 +1030,7 @@ public class TDPlayerPrefsTimer : UtilsMonoSingleton<TDPlayerPrefsTimer>
 		// Saves only after more than one second has passed since a change, so a burst of sets
 		// produces one file write.
 		if (TDPlayerPrefs.SecondsSinceLastUnsavedChange > 1.0f)
-			TDPlayerPrefs.DoSave();
+			TDPlayerPrefs.Save();
 	}
 
 	void OnApplicationPause(bool pause)
