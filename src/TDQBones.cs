@@ -76,7 +76,7 @@ public class TDQBones : MonoBehaviour, TDQVertexModifierI
 			
 			// From the second joint on, the cross-section is turned half of that joint's own angle
 			// further, tilting it toward the next segment.
-			if (i > 0)
+			if (i > 0 && i < angles.Length)
 				degToRad += ((float)angles[i])/2;
 			degToRad = degToRad * Mathf.PI / 180.0f;
 			nextAngle = angle;
