@@ -195,6 +195,7 @@ public class TDQMaterial : TDQuad
 	/// </summary>
 	public override void Start () 
 	{
+		UpdateSizeInPixels();
 		if (material != null)
 		{
 			UpdateFromMaterial();
@@ -243,13 +244,14 @@ public class TDQMaterial : TDQuad
 	{
 		if (!material || vertices == null) return;
 		Vector3 origin = anchorVector;
+		Vector2 worldSize = WorldSize;
 		origin.z = 1;
-		origin.x *= -size.x;
-		origin.y *= size.y;
-		Vector3 xvec = new Vector3(size.x, 0, 0);
+		origin.x *= -worldSize.x;
+		origin.y *= worldSize.y;
+		Vector3 xvec = new Vector3(worldSize.x, 0, 0);
 		// Quads grow down from the anchor, so y is negative. Corner order matches the index list
 		// 0,1,2,2,1,3.
-		Vector3 yvec = new Vector3(0, -size.y, 0);
+		Vector3 yvec = new Vector3(0, -worldSize.y, 0);
 		vertices[0] = origin;
 		vertices[1] = origin+xvec;
 		vertices[2] = origin+yvec;
@@ -259,7 +261,7 @@ public class TDQMaterial : TDQuad
             mesh.Clear();
             // The bounds come from the flat quad and are passed by reference, so a vertex modifier
             // can widen them for bent geometry.
-            Vector3 extent = new Vector3(xvec.x/2, yvec.y/2, depth*depthScale*0.5f);
+            Vector3 extent = new Vector3(xvec.x/2, Mathf.Abs(yvec.y)/2, depth*depthScale*0.5f);
 			Vector3 center = new Vector3((vertices[3].x+vertices[0].x)/2, (vertices[3].y+vertices[0].y)/2, depth*depthScale*0.5f);
 			if (vertModifier != null)
                 mesh.vertices = vertModifier.TransformVerts(vertices, ref extent, ref center);
