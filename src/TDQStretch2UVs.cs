@@ -67,6 +67,7 @@ public class TDQStretch2UVs : TDQStretch
             if (shader != value)
             {
                 shader = value;
+                Material oldMaterial = material;
                 if (shader != null)
                 {
                     // A fresh material is created on every shader change, so the texture bindings
@@ -76,6 +77,14 @@ public class TDQStretch2UVs : TDQStretch
                 else
                 {
                     material = null;
+                }
+                if ((oldMaterial != null) && (oldMaterial != userMaterial))
+                {
+                    if (meshRenderer && (meshRenderer.sharedMaterial == oldMaterial))
+                    {
+                        meshRenderer.sharedMaterial = material;
+                    }
+                    if (Application.isPlaying) Destroy(oldMaterial); else DestroyImmediate(oldMaterial);
                 }
                 UpdateMaterial();
             }
@@ -199,6 +208,10 @@ public class TDQStretch2UVs : TDQStretch
         anch = Vector2.Scale(anch, scale);
 
         Vector2 quadSize = Vector2.Scale(bitmap.SizeInPixels, scale);
+        if ((transformMode == TDBitmap.TransformModes.Rotate90CW) || (transformMode == TDBitmap.TransformModes.Rotate90CCW))
+        {
+            quadSize = Vector2.Scale(new Vector2(bitmap.SizeInPixels.y, bitmap.SizeInPixels.x), scale);
+        }
 
         Vector2 uvoffset;
         Vector2 uvscale;
