@@ -385,6 +385,22 @@ public class TDQuad : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (mesh)
+        {
+            if (Application.isPlaying)
+            {
+                Destroy(mesh);
+            }
+            else
+            {
+                DestroyImmediate(mesh);
+            }
+            mesh = null;
+        }
+    }
+
     //called right after awake
     public virtual void Start()
     {
@@ -435,7 +451,7 @@ public class TDQuad : MonoBehaviour
 
         // The bounds centre is the midpoint of opposite corners 0 and 3; z uses the same depth *
         // 10 as the Depth setter.
-        Vector3 boundExt = new Vector3(left.x / 2, up.y / 2, (depth * depthScale * 0.5f));
+        Vector3 boundExt = new Vector3(left.x / 2, Mathf.Abs(up.y) / 2, (depth * depthScale * 0.5f));
         Vector3 boundCent = new Vector3((vertices[3].x + vertices[0].x) / 2,
                                                 (vertices[3].y + vertices[0].y) / 2,
                                                  (depth * depthScale * 0.5f));
