@@ -55,7 +55,7 @@ public class TestHingeJoint : MonoBehaviour
 
         SetKinematic(copyFrom.transform, false);
 
-        copied.SetActive(true);
+        copied.SetActive(false);
 
         // copy all the information
         for (int i = copied.transform.childCount - 1; i >= 0; i--)
