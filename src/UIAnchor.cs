@@ -29,6 +29,7 @@ public class UIAnchor : MonoBehaviour
         }
         if (useLocal)
         {
+            newPos.z = transform.localPosition.z;
             if(!EffectX)
             {
                 newPos.x = transform.localPosition.x;
