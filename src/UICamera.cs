@@ -17,11 +17,12 @@ public class UICamera : MonoBehaviour
         {
             if (value != userMask)
             {
-                // The camera is removed before the mask changes and re-added after, so its
-                // registration follows the new mask.
+                // The camera is removed before the mask changes and re-added after while enabled,
+                // so its registration follows the new mask.
                 UIUser.RemoveCameraFromAllUsers(this);
                 userMask = value;
-                UIUser.AddCameraToAllUsers(this);
+                if (isActiveAndEnabled)
+                    UIUser.AddCameraToAllUsers(this);
             }
         }
     }
