@@ -21,12 +21,12 @@ public class UIColor : MonoBehaviour
     private Color curColor;
 
     /// <summary>
-    /// The getter returns the serialized field, while the setter only changes and applies curColor,
+    /// The getter returns the applied curColor, while the setter only changes and applies curColor,
     /// skipping values already applied.
     /// </summary>
     public Color Color
     {
-        get { return color; }
+        get { return curColor; }
         set
         {
             if (curColor != value)
