@@ -36,15 +36,17 @@ public class UIFontOffsetEditor : MonoBehaviour
             }
             if (character.Length > 0)
             {
-                if (textMesh.text[0] != character[0])
+                if (string.IsNullOrEmpty(textMesh.text) || textMesh.text[0] != character[0])
                 {
                     // Starts with 12 copies and appends one at a time; with glyphs 100 units wide,
                     // 12 give 1200 and three more reach 1500.
                     int c = 12;
                     textMesh.text = new string(character[0], c);
                     var info = textMesh.GetTextInfo(textMesh.text);
-                    while (info.lineInfo[0].lineLength < editWidth)
+                    float lastLength = -1f;
+                    while (info.lineInfo[0].lineLength < editWidth && info.lineInfo[0].lineLength > lastLength)
                     {
+                        lastLength = info.lineInfo[0].lineLength;
                         textMesh.text += character[0];
                         info = textMesh.GetTextInfo(textMesh.text);
                     }
