@@ -31,6 +31,8 @@ public class UIHighlight : MonoBehaviour
 
 	static Dictionary<string,UIHighlight> namedHighlights = new Dictionary<string, UIHighlight> ();
 
+	bool applyingIncluded;
+
 	void OnEnable ()
 	{
 		if (linkID.Length > 0) {
@@ -65,7 +67,9 @@ public class UIHighlight : MonoBehaviour
 
 	void DoIncluded ()
 	{
-		if (include != null) {
+		if (include != null && !applyingIncluded) {
+			applyingIncluded = true;
+			try {
 			for (int i = 0; i < include.Length; ++i) {
 				UIHighlight highlight;
 				if (namedHighlights.TryGetValue (include [i], out highlight)) {
@@ -74,6 +78,9 @@ public class UIHighlight : MonoBehaviour
 					highlight.alpha = alpha;
 					highlight.OnDidApplyAnimationProperties ();
 				}
+			}
+			} finally {
+				applyingIncluded = false;
 			}
 		}
 	}
