@@ -217,7 +217,7 @@ public class UIPopUp : UtilsMonoSceneSingleton<UIPopUp>
 
 			if(popUpStack[popUpStack.Count-2].callJustBeforeShow != null)
 			{
-				popUpStack[popUpStack.Count-2].callJustBeforeShow(popUpStack[popUpStack.Count-1].showUserData, false);
+				popUpStack[popUpStack.Count-2].callJustBeforeShow(popUpStack[popUpStack.Count-2].showUserData, false);
 			}
 		}
 
