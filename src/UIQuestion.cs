@@ -44,8 +44,8 @@ public class UIQuestion : UtilsMonoSceneSingleton<UIQuestion>, FEDisableInfoBar
 	public Button[] buttons;
 
 	/// <summary>
-	/// Raised on every Show and never lowered in this class, so IsOpen stays true once any question
-	/// has been shown.
+	/// Raised on every Show and lowered when the dialog is left, so IsOpen is true while a question
+	/// is shown.
 	/// </summary>
 	static private int open = 0;
 
@@ -71,11 +71,12 @@ public class UIQuestion : UtilsMonoSceneSingleton<UIQuestion>, FEDisableInfoBar
 		public string editing;
 
 		/// <summary>
-		/// The result string is not used here; finishing an edit only acts like pressing the second
+		/// The result string is kept as the entered text; finishing an edit only acts like pressing the second
 		/// button, and only for request questions.
 		/// </summary>
 		public void FinishedEdit( string result )
 		{
+			editing = result;
 			if(requestCallback != null)
 				UIQuestion.Instance.OnAnswer2();
 		}
@@ -151,13 +152,13 @@ public class UIQuestion : UtilsMonoSceneSingleton<UIQuestion>, FEDisableInfoBar
 
 	static public Question Ask( string question, string button1, QuestionCallBack callback, bool autoClose = true, Characters character = Characters.None, string title = "" )
 	{
-		// The given title is dropped and an empty string is passed.
-		return Ask(question, button1, null, callback, autoClose, character, string.Empty);
+		// The given title is passed on.
+		return Ask(question, button1, null, callback, autoClose, character, title);
 	}
 
 	static public Question Ask( string question, string button1, string button2, QuestionCallBack callback, bool autoClose = true, Characters character = Characters.None, string title = "" )
 	{
-		return Ask(question, button1, button2, string.Empty, callback, autoClose, character, string.Empty, null);
+		return Ask(question, button1, button2, string.Empty, callback, autoClose, character, title, null);
 	}
 
 	static public Question Ask( string question, string button1, string button2, string button3, QuestionCallBack callback, bool autoClose = true, Characters character = Characters.None, string title = "", Question replace = null)
@@ -199,14 +200,15 @@ public class UIQuestion : UtilsMonoSceneSingleton<UIQuestion>, FEDisableInfoBar
 			return;
 
 		UtilsHistory.OnFinishGoTo -= OnGotoCompleted;
+		open--;
 		OnShow(currentQuestion, false);
 
-		// Request questions report only answer 1, with an empty string; any other answer gives no
+		// Request questions report only answer 1, with the entered text; any other answer gives no
 		// call.
 		if(requestCallback != null)
 		{
 			if(answer == 1)
-				requestCallback.Invoke(string.Empty);
+				requestCallback.Invoke(currentQuestion.editing);
 		}
 		else if(callback != null)
 			callback.Invoke(answer);
