@@ -27,12 +27,15 @@ public class UIRectScaleToFit : MonoBehaviour {
 		if(trans == null)
 			trans = transform as RectTransform;
 
+		if(fitThis.rect.width == 0 || fitThis.rect.height == 0)
+			return;
+
 		Vector3 scale = new Vector3();
 		scale.x = trans.rect.width / fitThis.rect.width;
 		scale.y = trans.rect.height / fitThis.rect.height;
 
 		// Skips a zero-size rect so the fitted object is never collapsed; a zero-size fitThis
-		// divides to infinity and is not caught.
+		// is skipped before dividing.
 		if(scale.x == 0 || scale.y == 0)
 			return;
 
