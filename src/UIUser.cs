@@ -13,7 +13,7 @@ public class UIUser : MonoBehaviour {
 	// A list of all current users, to make it easier to
 	// upgrade existing scripts, and so there's only 1 list
 	static public List<UIUser> users=new List<UIUser>();
-	static public List<UIUser> allUsers;
+	static public List<UIUser> allUsers=new List<UIUser>();
 
 	
 	[Serializable]
@@ -124,6 +124,7 @@ public class UIUser : MonoBehaviour {
 		hover=null;
 		dragging=false;
 		processDragging=false;
+		hoverMessageSent=false;
 	}
 	/// <summary>
 	/// OnLoseHover is only sent if an OnHover was sent earlier. OnHover is only sent during an
@@ -714,7 +715,7 @@ public class UIUser : MonoBehaviour {
 
 	}
 
-	void OnAwake() {
+	void Awake() {
 		allUsers.Add(this);
 		if(persistent) {
 			DontDestroyOnLoad(this);
@@ -744,7 +745,6 @@ public class UIUser : MonoBehaviour {
     void OnDisable() {
 		uiCameras.Clear();
         UIUser.users.Remove(this);
-		cameras.Clear();
     }
 	
 	// called once, but only at runtime after all objects enabled, eg for creating defaults that are needed by or can only be run after all awakes are run
