@@ -30,6 +30,7 @@ public class UniSocialAchievementsGP : UniSocialAchievementsPlatform {
     public override bool AchievementSetProgress(string id, float progress,bool toastShown)
     {
         GPAchievement ach=SA_Singleton<GooglePlayManager>.instance.GetAchievement(id);
+        bool sent=false;
         if (ach!=null)
         {
             if(ach.type == GPAchievementType.TYPE_INCREMENTAL) {
@@ -39,15 +40,17 @@ public class UniSocialAchievementsGP : UniSocialAchievementsPlatform {
 				int steps=Mathf.RoundToInt(ach.totalSteps*progress);
 				if(steps-ach.currentSteps>0) {
 				SA_Singleton<GooglePlayManager>.instance.IncrementAchievementById(id,steps-ach.currentSteps);
+				sent=true;
 				}
 			} else {
 				if(progress>= 1) {
                 	SA_Singleton<GooglePlayManager>.instance.UnlockAchievementById(id);
+                	sent=true;
 				}
 			}
-			// a toast is assumed to be shown whenever a user is signed in
+			// a toast is assumed to be shown whenever an update was sent and a user is signed in
 			
-            return UniSocialGooglePlay.Instance.LocalUser != null;
+            return sent && UniSocialGooglePlay.Instance.LocalUser != null;
         } else
         {
             Debug.Log("GP Achievement not found " + id);
