@@ -7,6 +7,7 @@ using UnityEngine;
 
 public class VideoAdvert : MonoBehaviour
 {
+	[SerializeField]
 	private GameObject showHideThis;
 
 	void Start ()
