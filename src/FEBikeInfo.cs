@@ -244,7 +244,7 @@ public class FEBikeInfo : MonoBehaviour
 		{
 			OnPurchaseFinish(true);
 		}
-		else
+		else if(!currentBike.Owned)
 		{
 			string question;
 			LevelDef trophyLevel = LevelMgr.Instance.FindLevelWithHigherAttainableTrophy();
