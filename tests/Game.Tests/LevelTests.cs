@@ -126,9 +126,13 @@ public class LevelTests
 		if (Isolated.Run(this)) return;
 		Play.ToMain();
 		LevelMgr.GetLevelByID(150).Give(false);
+		// The first bike does not reach it, so it is not played.
+		Play.Run("goto Levels", "frames 180", "send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
+		Assert.False(UtilsScene.IsSceneLoaded("Arena1"));
+		Play.Run("send QuestionCharacter OnAnswer 1", "frames 120", "back", "frames 120");
 		EKBikeMgr.GetBikeByID(3).Give(false);
 		EKBikeMgr.SelectedBikeID = 3;
-		Play.Run("goto Levels", "frames 180", "send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
+		Play.Run("send Levels/Pages IncDecPage 1", "frames 60", "send Levels OnPlay", "frames 120");
 		Assert.Equal(150, LevelMgr.CurSelectedLevelID);
 		Assert.True(UtilsScene.IsSceneLoaded("Arena1"));
 	}
@@ -159,6 +163,9 @@ public class LevelTests
 		Assert.False(Commands.Find(Bike + "/ForeWheel/Grounded").GetComponent<SpriteRenderer>().enabled);
 		Play.Run("touch 200 200 up", "frames 2", "place " + Bike + "/RearWheel 0 0 0 0", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "touch 1500 500 down", "frames 5");
 		Assert.True(bike.currentEngineAcceleration > 0f);
+		// The throttle while rolling back brakes the wheel.
+		Play.Run("place " + Bike + "/Body 5 0 -6 0", "contact " + Bike + "/RearWheel Canyon1(Clone)/Ground", "frames 1");
+		Assert.Equal(1f, bike.wheelEKBikeWheels[(int)WheelPos.Rear].brake);
 
 		// In the air the pedals lean the bike and the rider: back on the throttle, forward on the brake.
 		Play.Run("place " + Bike + " 5 6", "frames 10");
