@@ -135,10 +135,10 @@ public class EKBike : MonoBehaviour, IComparable
 	/// </summary>
 	int IComparable.CompareTo(object obj)
 	{
-		EKBike eKBike = obj as EKBike;
-		if (eKBike != null)
+		EKBike otherBike = obj as EKBike;
+		if (otherBike != null)
 		{
-			return ((IComparable)this.bikeDef).CompareTo(eKBike.bikeDef);
+			return ((IComparable)this.bikeDef).CompareTo(otherBike.bikeDef);
 		}
 		return 1;
 	}
@@ -155,11 +155,11 @@ public class EKBike : MonoBehaviour, IComparable
 			if (value != this.black)
 			{
 				this.black = value;
-				float num = 1f - this.black;
-				Color white = new Color(num, num, num, 1f);
+				float brightness = 1f - this.black;
+				Color tint = new Color(brightness, brightness, brightness, 1f);
 				for (int i = this.sprites.Length - 1; i >= 0; i--)
 				{
-					this.sprites[i].color = white;
+					this.sprites[i].color = tint;
 				}
 			}
 		}
@@ -275,21 +275,21 @@ public class EKBike : MonoBehaviour, IComparable
 		this.rear_motor_torque = this.bikeParam.wheelIdleTorqueGround;
 		if (this.bikeBody != null)
 		{
-			WheelJoint2D[] components = this.bikeBody.GetComponents<WheelJoint2D>();
-			if (components.Length != 2)
+			WheelJoint2D[] wheelJoints = this.bikeBody.GetComponents<WheelJoint2D>();
+			if (wheelJoints.Length != 2)
 			{
 				Debug.LogError("Expecting two wheels on a bike");
 			}
 			for (int i = 0; i < 2; i++)
 			{
-				Rigidbody2D connectedBody = components[i].connectedBody;
-				EKBikeWheel component = connectedBody.GetComponent<EKBikeWheel>();
-				component.wheelJoint = components[i];
+				Rigidbody2D connectedBody = wheelJoints[i].connectedBody;
+				EKBikeWheel wheel = connectedBody.GetComponent<EKBikeWheel>();
+				wheel.wheelJoint = wheelJoints[i];
 				// Wheels are stored by their own position value, not by joint order, so index 0 is
 				// always the rear and 1 the fore whatever order the joints are in. The loop
 				// assumes exactly two joints and fails if there are fewer, even after the error is
 				// logged.
-				this.wheelEKBikeWheels[(int)component.position] = component;
+				this.wheelEKBikeWheels[(int)wheel.position] = wheel;
 			}
 			for (int j = 0; j < this.wheelEKBikeWheels.Length; j++)
 			{
@@ -311,14 +311,14 @@ public class EKBike : MonoBehaviour, IComparable
 			// Tuning sliders find members by these names, so renaming a field or property breaks
 			// its slider.
 			bindItem.AddChild(BindFloat.Create(0f, 0f, this.bikeDef, "level", string.Empty, true));
-			BindItem bindItem2 = new BindItem("Base Level Stats");
-			bindItem.AddChild(bindItem2);
-			bindItem2.AddChild(BindFloat.Create(0f, 150f, this.bikeDef.baseStats, "acceleration", string.Empty, false));
-			bindItem2.AddChild(BindFloat.Create(0f, 100f, this.bikeDef.baseStats, "maxSpeed", string.Empty, false));
-			BindItem bindItem3 = new BindItem("Top Level Stats");
-			bindItem.AddChild(bindItem3);
-			bindItem3.AddChild(BindFloat.Create(0f, 150f, this.bikeDef.topStats, "acceleration", string.Empty, false));
-			bindItem3.AddChild(BindFloat.Create(0f, 100f, this.bikeDef.topStats, "maxSpeed", string.Empty, false));
+			BindItem baseStatsItem = new BindItem("Base Level Stats");
+			bindItem.AddChild(baseStatsItem);
+			baseStatsItem.AddChild(BindFloat.Create(0f, 150f, this.bikeDef.baseStats, "acceleration", string.Empty, false));
+			baseStatsItem.AddChild(BindFloat.Create(0f, 100f, this.bikeDef.baseStats, "maxSpeed", string.Empty, false));
+			BindItem topStatsItem = new BindItem("Top Level Stats");
+			bindItem.AddChild(topStatsItem);
+			topStatsItem.AddChild(BindFloat.Create(0f, 150f, this.bikeDef.topStats, "acceleration", string.Empty, false));
+			topStatsItem.AddChild(BindFloat.Create(0f, 100f, this.bikeDef.topStats, "maxSpeed", string.Empty, false));
 		}
 		bindItem.AddChild(BindFloat.Create(0f, 100f, this, "brakingForce", string.Empty, false));
 		bindItem.AddChild(BindFloat.Create(0f, 1f, this, "backwardAccelerationFactor", string.Empty, false));
@@ -327,58 +327,58 @@ public class EKBike : MonoBehaviour, IComparable
 		bindItem.AddChild(BindFloat.Create(0f, 100f, this.bikeBody, "mass", string.Empty, false));
 		bindItem.AddChild(BindFloat.Create(0f, 50f, this.bikeParam, "wheelIdleTorqueAir", string.Empty, false));
 		bindItem.AddChild(BindFloat.Create(0f, 50f, this.bikeParam, "wheelIdleTorqueGround", string.Empty, false));
-		BindItem bindItem4 = new BindItem("Tilt Control");
-		bindItem.AddChild(bindItem4);
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "backTiltAdjust", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "backTiltLimit", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "backTiltUnder", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "backTiltOver", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "foreTiltAdjust", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "foreTiltLimit", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "foreTiltUnder", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "foreTiltOver", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "idleTiltLimit", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "idleTiltUnder", string.Empty, false));
-		bindItem4.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "idleTiltOver", string.Empty, false));
-		BindItem bindItem5 = new BindItem("Suspension And Bike Strength");
-		bindItem.AddChild(bindItem5);
-		bindItem5.AddChild(BindFloat.Create(100f, 1000f, this.bikeParam, "maxRotationalVelocityDegreesPerSec", string.Empty, false));
-		bindItem5.AddChild(BindFloat.Create(0f, 20f, this.bikeParam, "fatalCollisionVelocity", string.Empty, false));
-		BindItem bindItem6 = new BindItem("RearWheel");
-		bindItem.AddChild(bindItem6);
-		bindItem6.AddChild(BindFloat.Create(0f, 50f, this, "RearSuspensionFrequency", string.Empty, false));
-		bindItem6.AddChild(BindFloat.Create(0f, 1f, this, "RearSuspensionDamping", string.Empty, false));
-		bindItem6.AddChild(BindFloat.Create(0f, 25f, this.wheelEKBikeWheels[0].GetComponent<Rigidbody2D>(), "mass", string.Empty, false));
-		bindItem6.AddChild(BindFloat.Create(0f, 20f, this.wheelEKBikeWheels[0], "maxDownwardsForce", string.Empty, false));
-		bindItem6.AddChild(BindFloat.Create(0f, 20f, this.wheelEKBikeWheels[0], "maxSidewaysForce", string.Empty, false));
-		bindItem6 = new BindItem("ForeWheel");
-		bindItem.AddChild(bindItem6);
-		bindItem6.AddChild(BindFloat.Create(0f, 50f, this, "ForeSuspensionFrequency", string.Empty, false));
-		bindItem6.AddChild(BindFloat.Create(0f, 1f, this, "ForeSuspensionDamping", string.Empty, false));
-		bindItem6.AddChild(BindFloat.Create(0f, 25f, this.wheelEKBikeWheels[1].GetComponent<Rigidbody2D>(), "mass", string.Empty, false));
-		bindItem6.AddChild(BindFloat.Create(0f, 20f, this.wheelEKBikeWheels[1], "maxDownwardsForce", string.Empty, false));
-		bindItem6.AddChild(BindFloat.Create(0f, 20f, this.wheelEKBikeWheels[1], "maxSidewaysForce", string.Empty, false));
+		BindItem tiltItem = new BindItem("Tilt Control");
+		bindItem.AddChild(tiltItem);
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "backTiltAdjust", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "backTiltLimit", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "backTiltUnder", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "backTiltOver", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "foreTiltAdjust", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "foreTiltLimit", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "foreTiltUnder", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "foreTiltOver", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "idleTiltLimit", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "idleTiltUnder", string.Empty, false));
+		tiltItem.AddChild(BindFloat.Create(0f, 10f, this.bikeParam, "idleTiltOver", string.Empty, false));
+		BindItem sectionItem = new BindItem("Suspension And Bike Strength");
+		bindItem.AddChild(sectionItem);
+		sectionItem.AddChild(BindFloat.Create(100f, 1000f, this.bikeParam, "maxRotationalVelocityDegreesPerSec", string.Empty, false));
+		sectionItem.AddChild(BindFloat.Create(0f, 20f, this.bikeParam, "fatalCollisionVelocity", string.Empty, false));
+		BindItem wheelItem = new BindItem("RearWheel");
+		bindItem.AddChild(wheelItem);
+		wheelItem.AddChild(BindFloat.Create(0f, 50f, this, "RearSuspensionFrequency", string.Empty, false));
+		wheelItem.AddChild(BindFloat.Create(0f, 1f, this, "RearSuspensionDamping", string.Empty, false));
+		wheelItem.AddChild(BindFloat.Create(0f, 25f, this.wheelEKBikeWheels[0].GetComponent<Rigidbody2D>(), "mass", string.Empty, false));
+		wheelItem.AddChild(BindFloat.Create(0f, 20f, this.wheelEKBikeWheels[0], "maxDownwardsForce", string.Empty, false));
+		wheelItem.AddChild(BindFloat.Create(0f, 20f, this.wheelEKBikeWheels[0], "maxSidewaysForce", string.Empty, false));
+		wheelItem = new BindItem("ForeWheel");
+		bindItem.AddChild(wheelItem);
+		wheelItem.AddChild(BindFloat.Create(0f, 50f, this, "ForeSuspensionFrequency", string.Empty, false));
+		wheelItem.AddChild(BindFloat.Create(0f, 1f, this, "ForeSuspensionDamping", string.Empty, false));
+		wheelItem.AddChild(BindFloat.Create(0f, 25f, this.wheelEKBikeWheels[1].GetComponent<Rigidbody2D>(), "mass", string.Empty, false));
+		wheelItem.AddChild(BindFloat.Create(0f, 20f, this.wheelEKBikeWheels[1], "maxDownwardsForce", string.Empty, false));
+		wheelItem.AddChild(BindFloat.Create(0f, 20f, this.wheelEKBikeWheels[1], "maxSidewaysForce", string.Empty, false));
 
-		bindItem5 = new BindItem("SkidControl");
-		bindItem.AddChild(bindItem5);
-		bindItem5.AddChild(BindFloat.Create(0f, 5f, this, "scaleExtraGripForce", string.Empty, false));
-		bindItem5.AddChild(BindFloat.Create(0f, 5f, this, "scaleExtraGripForce2", string.Empty, false));
-        bindItem5.AddChild(BindFloat.Create (0f, 50, this, "wheelSpinModifier", string.Empty, false));
-        bindItem5.AddChild(BindFloat.Create (0f, 5, this, "wheelSpinModifier2", string.Empty, false));
-		bindItem5.AddChild(BindFloat.Create(0f, 100000f, this, "spinTime", string.Empty, false));
-		bindItem5.AddChild(BindFloat.Create(0f, 50f, this, "spinMaxSpeed", string.Empty, false));
-		bindItem5.AddChild(BindFloat.Create(0f, 50f, this, "spinMaxSpeedDelta", string.Empty, false));
-		bindItem5.AddChild(BindFloat.Create(0f, 5f, this, "maxSkidRPS", string.Empty, false));
-		bindItem5.AddChild(BindFloat.Create(0f, 5f, this, "maxSkidDamp", string.Empty, false));
-		EKBikeWings component = base.GetComponent<EKBikeWings>();
-		if (component != null)
+		sectionItem = new BindItem("SkidControl");
+		bindItem.AddChild(sectionItem);
+		sectionItem.AddChild(BindFloat.Create(0f, 5f, this, "scaleExtraGripForce", string.Empty, false));
+		sectionItem.AddChild(BindFloat.Create(0f, 5f, this, "scaleExtraGripForce2", string.Empty, false));
+        sectionItem.AddChild(BindFloat.Create (0f, 50, this, "wheelSpinModifier", string.Empty, false));
+        sectionItem.AddChild(BindFloat.Create (0f, 5, this, "wheelSpinModifier2", string.Empty, false));
+		sectionItem.AddChild(BindFloat.Create(0f, 100000f, this, "spinTime", string.Empty, false));
+		sectionItem.AddChild(BindFloat.Create(0f, 50f, this, "spinMaxSpeed", string.Empty, false));
+		sectionItem.AddChild(BindFloat.Create(0f, 50f, this, "spinMaxSpeedDelta", string.Empty, false));
+		sectionItem.AddChild(BindFloat.Create(0f, 5f, this, "maxSkidRPS", string.Empty, false));
+		sectionItem.AddChild(BindFloat.Create(0f, 5f, this, "maxSkidDamp", string.Empty, false));
+		EKBikeWings wings = base.GetComponent<EKBikeWings>();
+		if (wings != null)
 		{
-			component.BindItems(bindItem);
+			wings.BindItems(bindItem);
 		}
-		EKBikeRocket component2 = base.GetComponent<EKBikeRocket>();
-		if (component2 != null)
+		EKBikeRocket rocket = base.GetComponent<EKBikeRocket>();
+		if (rocket != null)
 		{
-			component2.BindItems(bindItem);
+			rocket.BindItems(bindItem);
 		}
 	}
 
@@ -406,12 +406,12 @@ public class EKBike : MonoBehaviour, IComparable
 	/// </summary>
 	private void SetGameCallBacks()
 	{
-		bool flag = this.callBacksShouldBeEnabled && this.isInGameBike;
-		if (this.callbacksAdded == flag)
+		bool shouldSubscribe = this.callBacksShouldBeEnabled && this.isInGameBike;
+		if (this.callbacksAdded == shouldSubscribe)
 		{
 			return;
 		}
-		if (flag)
+		if (shouldSubscribe)
 		{
 			EKGameState.onRestart += new Action(this.ResetGame);
 			EKGameState.onStartRun += new Action<Vector2>(this.StartRun);
@@ -421,7 +421,7 @@ public class EKBike : MonoBehaviour, IComparable
 			EKGameState.onRestart -= new Action(this.ResetGame);
 			EKGameState.onStartRun -= new Action<Vector2>(this.StartRun);
 		}
-		this.callbacksAdded = flag;
+		this.callbacksAdded = shouldSubscribe;
 	}
 
 	private void OnDestroy()
@@ -566,8 +566,7 @@ public class EKBike : MonoBehaviour, IComparable
 
 	public float GetWheelSpeed()
 	{
-		Rigidbody2D component = this.wheelEKBikeWheels[0].GetComponent<Rigidbody2D>();
-		return component.angularVelocity;
+		return this.wheelEKBikeWheels[0].GetComponent<Rigidbody2D>().angularVelocity;
 	}
 
 	public float GetWheelSkid()
@@ -590,15 +589,15 @@ public class EKBike : MonoBehaviour, IComparable
 		EKProfileStat stat = EKProfileMgr.GetStat(EKProfileStats.Agility);
 		// Agility above 0.4 is squeezed into 0.4..0.5, so full agility gives 0.5 and a tilt rate
 		// of 18.5, not 22.
-		float num = stat.CurValueAsRatio;
-		if (num > 0.4f)
+		float agility = stat.CurValueAsRatio;
+		if (agility > 0.4f)
 		{
-			num = 0.4f + (num - 0.4f) / 0.6f * 0.1f;
+			agility = 0.4f + (agility - 0.4f) / 0.6f * 0.1f;
 		}
-		float min = 15f;
-		float tiltPerSec = Mathf.Lerp(min, 22f, num);
+		float baseTiltPerSec = 15f;
+		float tiltPerSec = Mathf.Lerp(baseTiltPerSec, 22f, agility);
 		EKBike.debugData.tilt = string.Empty;
-		float num2 = 0f;
+		float tiltInput = 0f;
 
 		if (this.IsOnGround(WheelPos.Rear))
 		{
@@ -627,22 +626,22 @@ public class EKBike : MonoBehaviour, IComparable
 
 		if (this.RotateCWHeld())
 		{
-			num2 = -1f;
+			tiltInput = -1f;
 		}
 		else if (this.RotateCCWHeld())
 		{
-			num2 = 1f;
+			tiltInput = 1f;
 		}
 
 		// While both wheels have recently touched down, tilt uses the base rate and no agility.
 		// groundedDir remembers the input held at that moment.
 		if (this.groundedBoth == 1f)
 		{
-			this.groundedDir = num2;
-			tiltPerSec = min;
-			num = 0f;
+			this.groundedDir = tiltInput;
+			tiltPerSec = baseTiltPerSec;
+			agility = 0f;
 		}
-		else if (num2 != this.groundedDir && num2 != 0f)
+		else if (tiltInput != this.groundedDir && tiltInput != 0f)
 		{
 			// Pressing the opposite direction ends the ground damping at once, so a reversal is
 			// never muffled.
@@ -654,74 +653,74 @@ public class EKBike : MonoBehaviour, IComparable
 			if (this.groundedF >= 0f)
 			{
 				// With both wheels effectively grounded, tilt input is dropped.
-				num2 = 0f;
+				tiltInput = 0f;
 			}
-			else if (num2 == 1f)
+			else if (tiltInput == 1f)
 			{
 				Vector2 normal = this.wheelEKBikeWheels[0].normal;
 				// Wheelie strength follows how flat the rear contact is: a normal with y = 1 gives
 				// 1, and y at or below 2/3 gives 0. Slopes leaning the other way also give 0.
-				float num3 = Mathf.Abs(normal.y) * 3f - 2f;
-				if (num3 < 0f || normal.x < -0.05)
+				float wheelieStrength = Mathf.Abs(normal.y) * 3f - 2f;
+				if (wheelieStrength < 0f || normal.x < -0.05)
 				{
-					num3 = 0f;
+					wheelieStrength = 0f;
 				}
 				// bikeDef must be set here, or this throws.
-				tiltPerSec = num3 * this.bikeDef.wheelie;
+				tiltPerSec = wheelieStrength * this.bikeDef.wheelie;
 			}
 		}
 		else if (this.groundedF >= 0f)
 		{
-			if (num2 == -1f)
+			if (tiltInput == -1f)
 			{
-				num2 = 0f;
+				tiltInput = 0f;
 			}
 		}
 
-		this.rotateDir = num2;
-		if (num2 != 0f)
+		this.rotateDir = tiltInput;
+		if (tiltInput != 0f)
 		{
-			float num4 = tiltPerSec * num2;
-			if (num2 * this.bikeBody.angularVelocity < 0f)
+			float tiltAccel = tiltPerSec * tiltInput;
+			if (tiltInput * this.bikeBody.angularVelocity < 0f)
 			{
 				//  When the player changes input the bike angular velocity is boosted so we can entry a 'counter spin'
-				num4 += -this.bikeBody.angularVelocity * this.bikeParam.rotateAccelBoostRate;
+				tiltAccel += -this.bikeBody.angularVelocity * this.bikeParam.rotateAccelBoostRate;
 				this.groundedBoth = 0f;
 			}
 			else
 			{
-				float num5 = Mathf.Lerp(this.bikeParam.rotateSpeed, this.bikeParam.rotateSpeedMax, num);
+				float maxRotateSpeed = Mathf.Lerp(this.bikeParam.rotateSpeed, this.bikeParam.rotateSpeedMax, agility);
 				// Torque fades to zero as the spin in the input direction nears the agility-scaled
 				// top rotate speed. Lerp clamps, so a faster spin adds nothing.
-				num4 = Mathf.Lerp(num4, 0f, this.bikeBody.angularVelocity * num2 / num5);
+				tiltAccel = Mathf.Lerp(tiltAccel, 0f, this.bikeBody.angularVelocity * tiltInput / maxRotateSpeed);
 			}
-			float num6 = num4 * this.bikeBody.inertia;
+			float tiltTorque = tiltAccel * this.bikeBody.inertia;
 			// groundedBoth at 1 cancels all tilt torque. As it fades, at fadeInDuration per
 			// second, tilt control returns smoothly.
-			num6 = Mathf.Lerp(num6, 0f, this.groundedBoth);
-			this.bikeBody.AddTorque(num6, ForceMode2D.Force);
+			tiltTorque = Mathf.Lerp(tiltTorque, 0f, this.groundedBoth);
+			this.bikeBody.AddTorque(tiltTorque, ForceMode2D.Force);
 
 		}
 
 		// Skipped while rotating clockwise so this torque does not fight that input.
-		if (this.pridevel.Man.OnBike && num2 != -1f)
+		if (this.pridevel.Man.OnBike && tiltInput != -1f)
 		{
-			Collision2D collision2D = this.BikeSound.IsBackGrounded();
-			if (collision2D != null)
+			Collision2D backCollision = this.BikeSound.IsBackGrounded();
+			if (backCollision != null)
 			{
-				Vector2 normal2 = collision2D.contacts[0].normal;
+				Vector2 contactNormal = backCollision.contacts[0].normal;
 				// y minus |x| of the contact normal measures how flat the surface is. It is mapped
 				// to 0.5..1.2 and capped at 1, so a flat surface gives full drag torque and steep
 				// ones less.
-				float num7 = normal2.y - Mathf.Abs(normal2.x);
-				if (num7 > 0f)
+				float flatness = contactNormal.y - Mathf.Abs(contactNormal.x);
+				if (flatness > 0f)
 				{
-					num7 = Mathf.Lerp(0.5f, 1.2f, num7);
-					if (num7 > 1f)
+					flatness = Mathf.Lerp(0.5f, 1.2f, flatness);
+					if (flatness > 1f)
 					{
-						num7 = 1f;
+						flatness = 1f;
 					}
-					this.bikeBody.AddTorque(this.dragTorque * this.bikeBody.inertia * num7, ForceMode2D.Force);
+					this.bikeBody.AddTorque(this.dragTorque * this.bikeBody.inertia * flatness, ForceMode2D.Force);
 				}
 			}
 		}
@@ -791,49 +790,49 @@ public class EKBike : MonoBehaviour, IComparable
 			return;
 		}
 		// Older motor-joint control path, used only when newControl is false.
-		bool flag = true;
+		bool hasControl = true;
 
-		if (flag)
+		if (hasControl)
 		{
 			this.TiltControl();
 		}
-		float motor_speed = 0f;
-		float motor_torque = this.wheelEKBikeWheels[1].curIdleTorq;
-		float motor_speed2 = 0f;
-		float motor_torque2 = this.wheelEKBikeWheels[0].curIdleTorq;
-		float x = this.GetVelocity().x;
-		if (EKControl.BrakeHeld || !flag)
+		float foreSpeed = 0f;
+		float foreTorque = this.wheelEKBikeWheels[1].curIdleTorq;
+		float rearSpeed = 0f;
+		float rearTorque = this.wheelEKBikeWheels[0].curIdleTorq;
+		float forwardSpeed = this.GetVelocity().x;
+		if (EKControl.BrakeHeld || !hasControl)
 		{
 			// Above minSpeedToBreak the brake slows the bike; below it the same button drives in
 			// reverse.
-			bool flag2 = x > this.bikeParam.minSpeedToBreak;//	and going over minSpeedToBreak..
-			if (flag2)
+			bool aboveBrakeSpeed = forwardSpeed > this.bikeParam.minSpeedToBreak;//	and going over minSpeedToBreak..
+			if (aboveBrakeSpeed)
 			{
 				//	Activate brake
-				motor_torque2 = EKBike.TendTowards(this.rear_motor_torque, this.bikeParam.rearBrakeTorque, this.bikeParam.rearBrakeSpeed);
-				motor_torque = this.bikeParam.foreBrakeTorque;
+				rearTorque = EKBike.TendTowards(this.rear_motor_torque, this.bikeParam.rearBrakeTorque, this.bikeParam.rearBrakeSpeed);
+				foreTorque = this.bikeParam.foreBrakeTorque;
 			}
-			else if (flag)
+			else if (hasControl)
 			{
 				//	If we're too slow to brake then accelerate in reverse
-				motor_speed2 = this.bikeParam.rearMototReverseSpeed;
-				motor_torque2 = this.bikeParam.rearMotoReverseTorque;
-				motor_torque = 0f;
+				rearSpeed = this.bikeParam.rearMototReverseSpeed;
+				rearTorque = this.bikeParam.rearMotoReverseTorque;
+				foreTorque = 0f;
 			}
 		}
-		else if (EKControl.GasHeld && flag)
+		else if (EKControl.GasHeld && hasControl)
 		{
 			//	Real acceleration happens here
-			motor_speed2 = -this.bikeParam.rearMotorSpeed;
-			motor_torque2 = EKBike.TendTowards(this.rear_motor_torque, this.bikeParam.rearMotorTorque, this.bikeParam.rearMotorAcceleration);
-			motor_torque = 0f;
-			EKBikeWheel eKBikeWheel = this.wheelEKBikeWheels[0];
-			eKBikeWheel.GetComponent<Rigidbody2D>().AddForce(eKBikeWheel.normal * this.extraGrip);
+			rearSpeed = -this.bikeParam.rearMotorSpeed;
+			rearTorque = EKBike.TendTowards(this.rear_motor_torque, this.bikeParam.rearMotorTorque, this.bikeParam.rearMotorAcceleration);
+			foreTorque = 0f;
+			EKBikeWheel rearWheel = this.wheelEKBikeWheels[0];
+			rearWheel.GetComponent<Rigidbody2D>().AddForce(rearWheel.normal * this.extraGrip);
 		}
-		this.SetMotor(WheelPos.Fore, motor_speed, motor_torque);
-		this.SetMotor(WheelPos.Rear, motor_speed2, motor_torque2);
+		this.SetMotor(WheelPos.Fore, foreSpeed, foreTorque);
+		this.SetMotor(WheelPos.Rear, rearSpeed, rearTorque);
 		// Remembered so TendTowards can ramp torque over later steps.
-		this.rear_motor_torque = motor_torque2;
+		this.rear_motor_torque = rearTorque;
 	}
 
 	private void NewControl()
@@ -894,37 +893,36 @@ public class EKBike : MonoBehaviour, IComparable
 
         for (int i = 0; i < this.wheelEKBikeWheels.Length; i++)
         {
-            EKBikeWheel eKBikeWheel = this.wheelEKBikeWheels[i];
-            float num5 = this.brake;
-            eKBikeWheel.brake = num5;
+            EKBikeWheel wheel = this.wheelEKBikeWheels[i];
+            wheel.brake = this.brake;
             // Idle wheels hold still on their motor; wheels with input run free and take brake
             // forces.
-            bool flag4 = input == 0f;
-            eKBikeWheel.idleTorque = flag4;
-            if (!flag4)
+            bool isIdle = input == 0f;
+            wheel.idleTorque = isIdle;
+            if (!isIdle)
             {
-                this.AutoBrake(eKBikeWheel, this.bikeParam.minSpeedToBreak, input);
+                this.AutoBrake(wheel, this.bikeParam.minSpeedToBreak, input);
             }
-            if (!eKBikeWheel.IsOnGround)
+            if (!wheel.IsOnGround)
             {
                 // Brakes do nothing in the air, so airborne wheels keep spinning.
-                eKBikeWheel.brake = 0f;
+                wheel.brake = 0f;
             }
-            this.ApplyOrReleaseBrake(eKBikeWheel);
-            this.ManageSkid(eKBikeWheel, input);
-            if (eKBikeWheel.drive)
+            this.ApplyOrReleaseBrake(wheel);
+            this.ManageSkid(wheel, input);
+            if (wheel.drive)
             {
-                if (eKBikeWheel.IsOnGround)
+                if (wheel.IsOnGround)
                 {
-                    this.AddWheelForce(eKBikeWheel, eKBikeWheel.force, input);
+                    this.AddWheelForce(wheel, wheel.force, input);
                 }
                 else
                 {
                     // In the air, the wheel's speed value is stored and added to drive force on
                     // landing.
-                    eKBikeWheel.wheelStoredForce = this.wheelEKBikeWheels[i].curWheelTorque;
+                    wheel.wheelStoredForce = this.wheelEKBikeWheels[i].curWheelTorque;
                 }
-                this.AddWheelTorque(eKBikeWheel, input);
+                this.AddWheelTorque(wheel, input);
             }
         }
         this.TiltControl();
@@ -963,21 +961,20 @@ public class EKBike : MonoBehaviour, IComparable
 	{
 		if (this.autoBrake)
 		{
-			Vector2 vector = base.transform.InverseTransformDirection(this.bikeBody.velocity);
-			float x = vector.x;
+			float forwardSpeed = base.transform.InverseTransformDirection(this.bikeBody.velocity).x;
 			// Standing exactly still never brakes.
-			if (x == 0f)
+			if (forwardSpeed == 0f)
 			{
 				return;
 			}
 			// Brakes whenever input opposes travel faster than minSpeedToBreak: braking while
 			// moving forward, or throttle while rolling back.
-			if (input <= 0f && x >= minSpeedToBreak)
+			if (input <= 0f && forwardSpeed >= minSpeedToBreak)
 			{
 				wheel.brake = 1f;
 				return;
 			}
-			if (input >= 0f && x <= -minSpeedToBreak)
+			if (input >= 0f && forwardSpeed <= -minSpeedToBreak)
 			{
 				wheel.brake = 1f;
 				return;
@@ -1001,12 +998,12 @@ public class EKBike : MonoBehaviour, IComparable
         if(Mathf.Abs(wheel.GetComponent<Rigidbody2D>().velocity.magnitude) < maxAccSpeed)
         {
 			FEHUDDebugVisuals.limitingSpeed = false;
-            float num = (currentEngineAcceleration + wheel.wheelStoredForce) * this.curExtraGripForce;
-            Vector2 vector = forceTo * num;
+            float driveForce = (currentEngineAcceleration + wheel.wheelStoredForce) * this.curExtraGripForce;
+            Vector2 force = forceTo * driveForce;
             // Only horizontal drive force is applied, so the engine never lifts the wheel.
-            vector.y = 0f;
-            wheel.GetComponent<Rigidbody2D>().AddForce(vector);
-            Debug.DrawRay(wheel.transform.position, vector * 0.01f, Color.magenta);
+            force.y = 0f;
+            wheel.GetComponent<Rigidbody2D>().AddForce(force);
+            Debug.DrawRay(wheel.transform.position, force * 0.01f, Color.magenta);
         }
 		else
 		{
@@ -1043,32 +1040,32 @@ public class EKBike : MonoBehaviour, IComparable
 	{
 		// Wheel circumference, turning ground speed into the degrees per second a wheel would roll
 		// without slipping.
-		float num = 6.28318548f * wheel.Radius;
-		float num2 = this.maxSkidRPS;
+		float circumference = 6.28318548f * wheel.Radius;
+		float skidLimit = this.maxSkidRPS;
 
 		if (wheel.idleTorque)
 		{
 			// Idle wheels get a tighter skid limit as they settle on the ground.
-			num2 *= Mathf.Lerp(num2, 0.01f, wheel.dampedIsGrounded);
+			skidLimit *= Mathf.Lerp(skidLimit, 0.01f, wheel.dampedIsGrounded);
 		}
 		Vector2 groundVelocity = wheel.GroundVelocity;
-		float num3 = (groundVelocity.x - this.bikeBody.velocity.x) * 360f / num;
-		float num4 = Mathf.Abs(num3) + num2 * 360f;
+		float rollingSpin = (groundVelocity.x - this.bikeBody.velocity.x) * 360f / circumference;
+		float targetSpin = Mathf.Abs(rollingSpin) + skidLimit * 360f;
 		// Skid is slip in revolutions per second: actual spin minus rolling spin, over 360.
-		wheel.skid = (wheel.GetComponent<Rigidbody2D>().angularVelocity - num3) / 360f;
+		wheel.skid = (wheel.GetComponent<Rigidbody2D>().angularVelocity - rollingSpin) / 360f;
 
-		float num5 = wheel.skid / num2;
+		float skidRatio = wheel.skid / skidLimit;
 		// Slip over the limit is damped toward rolling speed plus the limit, except while
 		// reversing. managed records the change made this step.
-		if (Mathf.Abs(num5) > 1f && input >= 0f)
+		if (Mathf.Abs(skidRatio) > 1f && input >= 0f)
 		{
 			if (this.bikeBody.velocity.x - groundVelocity.x > 0f)
 			{
-				num4 = -num4;
+				targetSpin = -targetSpin;
 			}
-			float angularVelocity = wheel.GetComponent<Rigidbody2D>().angularVelocity;
-			wheel.GetComponent<Rigidbody2D>().angularVelocity = Mathf.Lerp(wheel.GetComponent<Rigidbody2D>().angularVelocity, num4, 0.00027777777f * (1f / Time.deltaTime) * this.maxSkidDamp);
-			wheel.managed = wheel.GetComponent<Rigidbody2D>().angularVelocity - angularVelocity;
+			float spinBefore = wheel.GetComponent<Rigidbody2D>().angularVelocity;
+			wheel.GetComponent<Rigidbody2D>().angularVelocity = Mathf.Lerp(wheel.GetComponent<Rigidbody2D>().angularVelocity, targetSpin, 0.00027777777f * (1f / Time.deltaTime) * this.maxSkidDamp);
+			wheel.managed = wheel.GetComponent<Rigidbody2D>().angularVelocity - spinBefore;
 		}
 		else
 		{
@@ -1108,13 +1105,13 @@ public class EKBike : MonoBehaviour, IComparable
 		{
 			// The excess over the limit sets the pull-back rate, so larger overshoots are pulled
 			// back faster.
-			float x = Mathf.Lerp(this.bikeBody.velocity.x, this.velocityLimit, 0.00027777777f * (1f / Time.deltaTime) * (Mathf.Abs(this.bikeBody.velocity.x) - this.velocityLimit));
-			this.bikeBody.velocity = new Vector2(x, this.bikeBody.velocity.y);
+			float limitedX = Mathf.Lerp(this.bikeBody.velocity.x, this.velocityLimit, 0.00027777777f * (1f / Time.deltaTime) * (Mathf.Abs(this.bikeBody.velocity.x) - this.velocityLimit));
+			this.bikeBody.velocity = new Vector2(limitedX, this.bikeBody.velocity.y);
 		}
 		if (Mathf.Abs(this.bikeBody.velocity.y) > this.velocityLimit)
 		{
-			float y = Mathf.Lerp(this.bikeBody.velocity.y, this.velocityLimit, 0.00027777777f * (1f / Time.deltaTime) * (Mathf.Abs(this.bikeBody.velocity.y) - this.velocityLimit));
-			this.bikeBody.velocity = new Vector2(this.bikeBody.velocity.x, y);
+			float limitedY = Mathf.Lerp(this.bikeBody.velocity.y, this.velocityLimit, 0.00027777777f * (1f / Time.deltaTime) * (Mathf.Abs(this.bikeBody.velocity.y) - this.velocityLimit));
+			this.bikeBody.velocity = new Vector2(this.bikeBody.velocity.x, limitedY);
 		}
 	}
 
@@ -1130,13 +1127,13 @@ public class EKBike : MonoBehaviour, IComparable
 		}
 		// Ramps from 0 to 1 over spinTime after input begins. Speed above spinMaxSpeed pushes it
 		// straight to 1. Example: spinMaxSpeed 2 and delta 1 give 1 at speed 3 or more.
-		float time = Mathf.Min(this.spinTime, Time.time - this.spinTimer) / this.spinTime;
-		float time2 = Mathf.Min(Mathf.Max(0f, this.bikeBody.velocity.magnitude - this.bikeDef.curStats.spinMaxSpeed) / this.bikeDef.curStats.spinMaxSpeedDelta, 1f);
-		float t = Mathf.Lerp(time, 1f, time2);
-		// At t = 0 the bike's extra grip applies, shifting to scaleExtraGripForce2 by t = 1,
+		float inputRamp = Mathf.Min(this.spinTime, Time.time - this.spinTimer) / this.spinTime;
+		float speedRamp = Mathf.Min(Mathf.Max(0f, this.bikeBody.velocity.magnitude - this.bikeDef.curStats.spinMaxSpeed) / this.bikeDef.curStats.spinMaxSpeedDelta, 1f);
+		float ramp = Mathf.Lerp(inputRamp, 1f, speedRamp);
+		// At ramp = 0 the bike's extra grip applies, shifting to scaleExtraGripForce2 by ramp = 1,
 		// always plus 0.5.
-		this.curExtraGripForce = Mathf.Lerp(bikeDef.curStats.extraGripForce, this.scaleExtraGripForce2, t) + 0.5f;
-		this.curSpinModifier = this.wheelSpinModifier + Mathf.Lerp(this.wheelSpinDuringExtraGripModifier, this.wheelSpinModifier2, t);
+		this.curExtraGripForce = Mathf.Lerp(bikeDef.curStats.extraGripForce, this.scaleExtraGripForce2, ramp) + 0.5f;
+		this.curSpinModifier = this.wheelSpinModifier + Mathf.Lerp(this.wheelSpinDuringExtraGripModifier, this.wheelSpinModifier2, ramp);
     }
 
     public void EndOfRun()
