@@ -88,15 +88,15 @@ public class EKCape : MonoBehaviour
 			force.Normalize();
 			force *= forceClamp;
 		}
-		Vector3 position = visual.transform.position;
-		float num = 0f;
+		Vector3 visualPosition = visual.transform.position;
+		float allowedRadius = 0f;
 		for (int i = 0; i < points.Length; i++)
 		{
 			points[i].GetComponent<Rigidbody2D>().AddForce(force);
 			// Allowed radius grows cumulatively along the chain: point i may lie up to stretchMax
 			// times the summed joint lengths from the visual.
-			num += stretchMax * points[i].Joint.distance;
-			if ((points[i].transform.position - position).sqrMagnitude > num * num)
+			allowedRadius += stretchMax * points[i].Joint.distance;
+			if ((points[i].transform.position - visualPosition).sqrMagnitude > allowedRadius * allowedRadius)
 			{
 				points[i].Disable();
 			}
