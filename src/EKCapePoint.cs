@@ -46,9 +46,9 @@ public class EKCapePoint : MonoBehaviour
 		{
 			return;
 		}
-		float num = Time.time - disabledTime;
+		float disabledFor = Time.time - disabledTime;
 		// Collider comes back after the cape's reenableTime seconds.
-		if (num > cape.reenableTime)
+		if (disabledFor > cape.reenableTime)
 		{
 			disabledTime = 0f;
 			GetComponent<Collider2D>().enabled = true;
@@ -61,16 +61,16 @@ public class EKCapePoint : MonoBehaviour
 		{
 			return;
 		}
-		for (int num = col.contacts.Length - 1; num >= 0; num--)
+		for (int i = col.contacts.Length - 1; i >= 0; i--)
 		{
-			ContactPoint2D contactPoint2D = col.contacts[num];
+			ContactPoint2D contact = col.contacts[i];
 			// A downward-facing contact normal on a ground layer drops collision briefly so the
 			// point can pass through.
-			if (contactPoint2D.normal.y < 0f)
+			if (contact.normal.y < 0f)
 			{
 				Disable();
 			}
-			Debug.DrawRay(contactPoint2D.point, contactPoint2D.normal, Color.cyan);
+			Debug.DrawRay(contact.point, contact.normal, Color.cyan);
 		}
 	}
 
