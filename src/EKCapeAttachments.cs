@@ -20,21 +20,20 @@ public class EKCapeAttachments : MonoBehaviour
 	{
 		if (cape == null)
 		{
-			for (int num = attachments.Length - 1; num >= 0; num--)
+			for (int i = attachments.Length - 1; i >= 0; i--)
 			{
-				Attacher attacher = attachments[num];
-				attacher.joint.enabled = false;
+				attachments[i].joint.enabled = false;
 			}
 			return;
 		}
-		for (int num2 = attachments.Length - 1; num2 >= 0; num2--)
+		for (int i = attachments.Length - 1; i >= 0; i--)
 		{
-			Attacher attacher2 = attachments[num2];
+			Attacher attacher = attachments[i];
 			// Indices beyond the cape's point count are skipped, leaving that joint's previous
 			// body.
-			if (cape.points.Length > attacher2.boneIndex)
+			if (cape.points.Length > attacher.boneIndex)
 			{
-				attacher2.joint.connectedBody = ((cape != null) ? cape.points[attacher2.boneIndex].GetComponent<Rigidbody2D>() : null);
+				attacher.joint.connectedBody = ((cape != null) ? cape.points[attacher.boneIndex].GetComponent<Rigidbody2D>() : null);
 			}
 		}
 	}
