@@ -54,88 +54,85 @@ public class EKCapeVisual : MonoBehaviour
 		// Looked up here as well: a rider made under a hidden parent (a new outfit on the garage's
 		// bikes, the tutorial's copy) is laid out by this before it has ever been enabled.
 		bones = GetComponent<TDQBones>();
-		Vector2 vector4 = Vector2.one;
-		EKCapePoint[] array = cape.points;
+		Vector2 nextSegment = Vector2.one;
+		EKCapePoint[] points = cape.points;
 		// Buffers are resized to the point count; at least two points are needed or the averaging
 		// below divides by zero.
-		if (array.Length != angles.Length)
+		if (points.Length != angles.Length)
 		{
-			angles = new float[array.Length];
-			distance = new float[array.Length];
-			curangles = new float[array.Length];
-			curdistances = new float[array.Length];
+			angles = new float[points.Length];
+			distance = new float[points.Length];
+			curangles = new float[points.Length];
+			curdistances = new float[points.Length];
 		}
-		Vector3 vector2 = base.transform.position;
+		Vector3 prevPoint = base.transform.position;
 		Vector3 up = base.transform.TransformDirection(new Vector3(0f, 1f, 0f));
 		float totalAngle = Angle(new Vector2(0f, 1f), up);
-		Debug.DrawLine(vector2, vector2 + up);
-		Vector3 result = Vector3.zero;
+		Debug.DrawLine(prevPoint, prevPoint + up);
+		Vector3 firstJoint = Vector3.zero;
 		// Averages every point except the first to get the cape's overall direction from this
 		// transform.
-		for (int i = 1; i < array.Length; i++)
+		for (int i = 1; i < points.Length; i++)
 		{
-			result += array[i].transform.position;
+			firstJoint += points[i].transform.position;
 		}
-		result.x /= array.Length - 1;
-		result.y /= array.Length - 1;
-		Vector2 normalized = result - vector2;
-		normalized.Normalize();
+		firstJoint.x /= points.Length - 1;
+		firstJoint.y /= points.Length - 1;
+		Vector2 direction = firstJoint - prevPoint;
+		direction.Normalize();
 		// Shifts the chain root back by initialOffset of maxDist along that direction and puts the
 		// first joint ahead of it.
-		result = vector2 + (Vector3)(normalized * maxDist * (1f - initialOffset));
-		vector2 -= (Vector3)(normalized * maxDist * initialOffset);
-		Vector2 vector3 = vector2;
-		bones.root = base.transform.InverseTransformPoint(vector3);
-		Debug.DrawLine(result + new Vector3(0.5f, 0.5f, 0f), result - new Vector3(0.5f, 0.5f, 0f), Color.green);
-		Debug.DrawLine(result + new Vector3(-0.5f, 0.5f, 0f), result + new Vector3(0.5f, -0.5f, 0f), Color.green);
-		Debug.DrawLine(vector2 + new Vector3(0.5f, 0.5f, 0f), vector2 - new Vector3(0.5f, 0.5f, 0f), Color.red);
-		Debug.DrawLine(vector2 + new Vector3(-0.5f, 0.5f, 0f), vector2 + new Vector3(0.5f, -0.5f, 0f), Color.red);
-		float num3 = Angle(up, result - vector2);
+		firstJoint = prevPoint + (Vector3)(direction * maxDist * (1f - initialOffset));
+		prevPoint -= (Vector3)(direction * maxDist * initialOffset);
+		Vector2 bonePoint = prevPoint;
+		bones.root = base.transform.InverseTransformPoint(bonePoint);
+		Debug.DrawLine(firstJoint + new Vector3(0.5f, 0.5f, 0f), firstJoint - new Vector3(0.5f, 0.5f, 0f), Color.green);
+		Debug.DrawLine(firstJoint + new Vector3(-0.5f, 0.5f, 0f), firstJoint + new Vector3(0.5f, -0.5f, 0f), Color.green);
+		Debug.DrawLine(prevPoint + new Vector3(0.5f, 0.5f, 0f), prevPoint - new Vector3(0.5f, 0.5f, 0f), Color.red);
+		Debug.DrawLine(prevPoint + new Vector3(-0.5f, 0.5f, 0f), prevPoint + new Vector3(0.5f, -0.5f, 0f), Color.red);
+		float firstAngle = Angle(up, firstJoint - prevPoint);
 		// Out-of-range first angles snap to whichever bound is nearer around the circle, weighted
 		// by initialsnapAngleRatio; at 0.5 it is plain nearest.
-		if (num3 < initialMinAngle)
+		if (firstAngle < initialMinAngle)
 		{
-			float num = num3 + 360f - initialMaxAngle;
-			if (num * (1f - initialsnapAngleRatio) < (initialMinAngle - num3) * initialsnapAngleRatio)
+			float toMax = firstAngle + 360f - initialMaxAngle;
+			if (toMax * (1f - initialsnapAngleRatio) < (initialMinAngle - firstAngle) * initialsnapAngleRatio)
 			{
-				num3 = initialMaxAngle;
+				firstAngle = initialMaxAngle;
 			}
 			else
 			{
-				num3 = initialMinAngle;
+				firstAngle = initialMinAngle;
 			}
 		}
-		else if (num3 > initialMaxAngle)
+		else if (firstAngle > initialMaxAngle)
 		{
-			float num2 = initialMinAngle - (num3 - 360f);
-			if (initialsnapAngleRatio * num2 < (num3 - initialMaxAngle) * (1f - initialsnapAngleRatio))
+			float toMin = initialMinAngle - (firstAngle - 360f);
+			if (initialsnapAngleRatio * toMin < (firstAngle - initialMaxAngle) * (1f - initialsnapAngleRatio))
 			{
-				num3 = initialMinAngle;
+				firstAngle = initialMinAngle;
 			}
 			else
 			{
-				num3 = initialMaxAngle;
+				firstAngle = initialMaxAngle;
 			}
 		}
-		angles[0] = num3;
+		angles[0] = firstAngle;
 		int j;
-		for (j = 1; j < array.Length - 1; j++)
+		for (j = 1; j < points.Length - 1; j++)
 		{
 			// The first segment starts at the computed joint, not at point 1's own position.
-			Vector3 a = (j == 1) ? result : array[j].transform.position;
-			Vector2 v2 = a - vector2;
-			vector2 = a;
-			vector4 = array[j + 1].transform.position - a;
+			Vector3 point = (j == 1) ? firstJoint : points[j].transform.position;
+			Vector2 segment = point - prevPoint;
+			prevPoint = point;
+			nextSegment = points[j + 1].transform.position - point;
 			// Each angle is relative to the previous segment and clamped to minAngle..maxAngle.
-			float num4 = RangeAngle(Angle(v2, vector4));
-			float num5 = RangeDist(v2.magnitude);
-			angles[j] = num4;
-			distance[j - 1] = num5;
+			angles[j] = RangeAngle(Angle(segment, nextSegment));
+			distance[j - 1] = RangeDist(segment.magnitude);
 		}
 		// Last segment length comes from the final pair of points.
-		float num6 = RangeDist(vector4.magnitude);
-		distance[j - 1] = num6;
-		for (j = 0; j < array.Length; j++)
+		distance[j - 1] = RangeDist(nextSegment.magnitude);
+		for (j = 0; j < points.Length; j++)
 		{
 			if (immediate)
 			{
@@ -151,13 +148,13 @@ public class EKCapeVisual : MonoBehaviour
 			}
 			// Angles accumulate, so each segment's direction is the sum of all earlier ones.
 			totalAngle += curangles[j];
-			float f = totalAngle * (float)Math.PI / 180f;
-			Vector2 v3 = default(Vector2);
-			v3.x = Mathf.Sin(f) * curdistances[j];
-			v3.y = Mathf.Cos(f) * curdistances[j];
-			Vector2 vector5 = vector3 + v3;
-			Debug.DrawLine(vector3, vector5);
-			vector3 = vector5;
+			float radians = totalAngle * (float)Math.PI / 180f;
+			Vector2 step = default(Vector2);
+			step.x = Mathf.Sin(radians) * curdistances[j];
+			step.y = Mathf.Cos(radians) * curdistances[j];
+			Vector2 nextBonePoint = bonePoint + step;
+			Debug.DrawLine(bonePoint, nextBonePoint);
+			bonePoint = nextBonePoint;
 		}
 		bones.angles = curangles;
 		bones.distances = curdistances;
@@ -195,9 +192,9 @@ public class EKCapeVisual : MonoBehaviour
 	/// </summary>
 	public float Angle(Vector2 a, Vector2 b)
 	{
-		float num = Vector2.Angle(a, b);
-		float num2 = Mathf.Sign(a.x * b.y - a.y * b.x);
-		return 0f - num2 * num;
+		float angle = Vector2.Angle(a, b);
+		float sign = Mathf.Sign(a.x * b.y - a.y * b.x);
+		return 0f - sign * angle;
 	}
 
 	public void OnEnable()
