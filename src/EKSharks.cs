@@ -56,28 +56,28 @@ public class EKSharks : MonoBehaviour
 		{
 			Vector3 localPosition = sharks[i].localPosition;
 			localPosition.x += directions[i] * speeds[i] * Time.deltaTime;
-			bool flag = false;
-			float num = 1f;
+			bool reachedEdge = false;
+			float scale = 1f;
 			// Within turnDistance of an edge, scale falls linearly to zero: with turnDistance 2, x
 			// = 0.5 gives scale 0.25.
 			if (localPosition.x <= turnDistance)
 			{
-				flag = localPosition.x <= 0f;
-				num = localPosition.x / turnDistance;
+				reachedEdge = localPosition.x <= 0f;
+				scale = localPosition.x / turnDistance;
 			}
 			else if (localPosition.x >= maxX - turnDistance)
 			{
-				flag = localPosition.x >= maxX;
-				num = (maxX - localPosition.x) / turnDistance;
+				reachedEdge = localPosition.x >= maxX;
+				scale = (maxX - localPosition.x) / turnDistance;
 			}
 			// Overshooting past an edge would give a negative scale, so it is clamped to zero.
-			if (num < 0f)
+			if (scale < 0f)
 			{
-				num = 0f;
+				scale = 0f;
 			}
 			sharks[i].localPosition = localPosition;
-			sharks[i].localScale = Vector3.one * num;
-			if (flag)
+			sharks[i].localScale = Vector3.one * scale;
+			if (reachedEdge)
 			{
 				// Reverses by negating speed, not direction; the facing uses their product.
 				speeds[i] = 0f - speeds[i];
