@@ -34,36 +34,36 @@ public class EKScaleMultiple : MonoBehaviour
 			// scale only for the new entries.
 			if (scales != null && scales.Length > 0 && scales.Length < transforms.Length)
 			{
-				Vector3[] array = new Vector3[transforms.Length];
-				for (int num = transforms.Length - 1; num >= 0; num--)
+				Vector3[] grownScales = new Vector3[transforms.Length];
+				for (int i = transforms.Length - 1; i >= 0; i--)
 				{
-					if (num < scales.Length)
+					if (i < scales.Length)
 					{
-						array[num] = scales[num];
+						grownScales[i] = scales[i];
 					}
 					else
 					{
-						array[num] = transforms[num].localScale;
+						grownScales[i] = transforms[i].localScale;
 					}
 				}
-				scales = array;
+				scales = grownScales;
 			}
 			else if (scales == null)
 			{
 				scales = new Vector3[transforms.Length];
-				for (int num2 = transforms.Length - 1; num2 >= 0; num2--)
+				for (int i = transforms.Length - 1; i >= 0; i--)
 				{
-					scales[num2] = transforms[num2].localScale;
+					scales[i] = transforms[i].localScale;
 				}
 			}
 		}
 		if (scales != null && scales.Length > 0)
 		{
-			for (int num3 = Mathf.Min(scales.Length, transforms.Length) - 1; num3 >= 0; num3--)
+			for (int i = Mathf.Min(scales.Length, transforms.Length) - 1; i >= 0; i--)
 			{
 				// Multiplies the recorded base, not the current scale, so repeated calls do not
 				// compound.
-				transforms[num3].localScale = scales[num3] * scale;
+				transforms[i].localScale = scales[i] * scale;
 			}
 		}
 	}
