@@ -14,13 +14,13 @@ public class EKControl : MonoBehaviour
 			// Both inputs read false while allowControl is off.
 			if (allowControl)
 			{
-				bool flag = Input.GetAxisRaw("Horizontal") < 0f || Input.GetAxisRaw("HorizontalD") < 0f || Input.GetAxisRaw("Gas") < 0f;
-				if (!flag)
+				bool pressed = Input.GetAxisRaw("Horizontal") < 0f || Input.GetAxisRaw("HorizontalD") < 0f || Input.GetAxisRaw("Gas") < 0f;
+				if (!pressed)
 				{
 					// HUD buttons are queried only when no axis is pressed.
-					flag = UtilsMonoSceneSingleton<FEHUD>.Instance.BrakePressed();
+					pressed = UtilsMonoSceneSingleton<FEHUD>.Instance.BrakePressed();
 				}
-				return flag;
+				return pressed;
 			}
 			return false;
 		}
@@ -32,12 +32,12 @@ public class EKControl : MonoBehaviour
 		{
 			if (allowControl)
 			{
-				bool flag = Input.GetAxisRaw("Horizontal") > 0f || Input.GetAxisRaw("HorizontalD") > 0f || Input.GetAxisRaw("Gas") > 0f;
-				if (!flag)
+				bool pressed = Input.GetAxisRaw("Horizontal") > 0f || Input.GetAxisRaw("HorizontalD") > 0f || Input.GetAxisRaw("Gas") > 0f;
+				if (!pressed)
 				{
-					flag = UtilsMonoSceneSingleton<FEHUD>.Instance.AcceleratePressed();
+					pressed = UtilsMonoSceneSingleton<FEHUD>.Instance.AcceleratePressed();
 				}
-				return flag;
+				return pressed;
 			}
 			return false;
 		}
