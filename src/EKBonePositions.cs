@@ -86,16 +86,16 @@ public class EKBonePositions : RenrivanObject<EKBonePositions>
 
 	private int GetNumBones(Transform bone)
 	{
-		int num = 0;
+		int count = 0;
 		if (!IgnoreTransform(bone))
 		{
-			num++;
+			count++;
 			for (int i = 0; i < bone.childCount; i++)
 			{
-				num += GetNumBones(bone.GetChild(i));
+				count += GetNumBones(bone.GetChild(i));
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -103,13 +103,11 @@ public class EKBonePositions : RenrivanObject<EKBonePositions>
 	/// </summary>
 	private bool IgnoreTransform(Transform objTransform)
 	{
-		EKBikePowerBar component = objTransform.GetComponent<EKBikePowerBar>();
-		if (component != null)
+		if (objTransform.GetComponent<EKBikePowerBar>() != null)
 		{
 			return true;
 		}
-		EKIgnoreBoneTransform component2 = objTransform.GetComponent<EKIgnoreBoneTransform>();
-		if (component2 != null)
+		if (objTransform.GetComponent<EKIgnoreBoneTransform>() != null)
 		{
 			return true;
 		}
