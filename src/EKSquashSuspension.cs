@@ -25,19 +25,19 @@ public class EKSquashSuspension : MonoBehaviour
 
 	private void Update()
 	{
-		Vector3 vector = lookAt.position - follow.position;
+		Vector3 toLookAt = lookAt.position - follow.position;
 		Debug.DrawLine(lookAt.position, follow.position);
-		float magnitude = vector.magnitude;
-		float z = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
-		base.transform.rotation = Quaternion.Euler(0f, 0f, z - 90f);
+		float distance = toLookAt.magnitude;
+		float angle = Mathf.Atan2(toLookAt.y, toLookAt.x) * 57.29578f;
+		base.transform.rotation = Quaternion.Euler(0f, 0f, angle - 90f);
 		if (scaleGraphic)
 		{
-			float num = magnitude / normDist;
-			base.transform.localScale = new Vector3(1f, num, 1f);
+			float ratio = distance / normDist;
+			base.transform.localScale = new Vector3(1f, ratio, 1f);
 			// Same curve as the front: ratio 0.8 gives intensity 0 and 0.2 gives 1.
-			if (num < 0.8f)
+			if (ratio < 0.8f)
 			{
-				EventManager.Instance.SetParameter("RearSuspension", "Intensity", 1f - (num - 0.2f) / 0.6f, base.gameObject);
+				EventManager.Instance.SetParameter("RearSuspension", "Intensity", 1f - (ratio - 0.2f) / 0.6f, base.gameObject);
 				EventManager.Instance.PostEvent("RearSuspension", EventAction.PlaySound, null, base.gameObject);
 			}
 		}
