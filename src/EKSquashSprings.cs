@@ -29,10 +29,10 @@ public class EKSquashSprings : MonoBehaviour
 		{
 			// Without an anchor, uses the quad's bottom edge, or failing that y = 0 below the
 			// spring.
-			TDQuad component = GetComponent<TDQuad>();
-			if (component != null)
+			TDQuad quad = GetComponent<TDQuad>();
+			if (quad != null)
 			{
-				anchorPos = base.transform.TransformPoint(new Vector3(0f, 0f - component.WorldSize.y));
+				anchorPos = base.transform.TransformPoint(new Vector3(0f, 0f - quad.WorldSize.y));
 			}
 			else
 			{
@@ -47,9 +47,9 @@ public class EKSquashSprings : MonoBehaviour
 	private void Update()
 	{
 		// A spring starting on its anchor has normDist 0 and the ratio is not finite.
-		float num = GetDist() / normDist;
-		Vector3 vector = defaultScale;
-		vector.y *= num;
-		base.transform.localScale = vector;
+		float ratio = GetDist() / normDist;
+		Vector3 scale = defaultScale;
+		scale.y *= ratio;
+		base.transform.localScale = scale;
 	}
 }
