@@ -21,28 +21,28 @@ public class EKSpriteFlames : MonoBehaviour
 
 	private void OnValidate()
 	{
-		float realtimeSinceStartup = Time.realtimeSinceStartup;
-		float num = realtimeSinceStartup - lastTime;
+		float now = Time.realtimeSinceStartup;
+		float elapsed = now - lastTime;
 		// The first call has no previous time, so it advances nothing.
 		if (lastTime == 0f)
 		{
-			num = 0f;
+			elapsed = 0f;
 		}
-		lastTime = realtimeSinceStartup;
-		frameNumber += num * speed;
-		for (int num2 = images.Length - 1; num2 >= 0; num2--)
+		lastTime = now;
+		frameNumber += elapsed * speed;
+		for (int i = images.Length - 1; i >= 0; i--)
 		{
-			float value = Mathf.Abs(frameNumber);
+			float frame = Mathf.Abs(frameNumber);
 			if (offsets.Length > 0)
 			{
 				// Per-image offsets, reused cyclically, keep flames out of step; the frame index
 				// wraps modulo the sprite count.
-				value += offsets[num2 % offsets.Length];
+				frame += offsets[i % offsets.Length];
 			}
-			Sprite sprite = sprites[Mathf.RoundToInt(value) % sprites.Length];
-			if (sprite != images[num2].sprite)
+			Sprite sprite = sprites[Mathf.RoundToInt(frame) % sprites.Length];
+			if (sprite != images[i].sprite)
 			{
-				images[num2].sprite = sprite;
+				images[i].sprite = sprite;
 			}
 		}
 	}
