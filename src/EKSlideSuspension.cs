@@ -22,26 +22,23 @@ public class EKSlideSuspension : MonoBehaviour
 		curPosition = position.localPosition;
 		// Reference point half a unit (suspensionLength) up from this transform; the rest distance
 		// to it is measured once.
-		Vector3 b = base.transform.position + base.transform.up * 0.5f;
-		normDist = (position.position - b).magnitude;
+		Vector3 referencePoint = base.transform.position + base.transform.up * 0.5f;
+		normDist = (position.position - referencePoint).magnitude;
 	}
 
 	private void LateUpdate()
 	{
-		Vector3 vector = base.transform.InverseTransformPoint(follow.transform.position);
-		curPosition.y = vector.y;
+		curPosition.y = base.transform.InverseTransformPoint(follow.transform.position).y;
 		position.localPosition = curPosition;
 		if (normDist != 0f)
 		{
-			Vector3 b = base.transform.position + base.transform.up * 0.5f;
-			Vector3 vector2 = position.position - b;
-			float magnitude = vector2.magnitude;
-			float num = magnitude / normDist;
+			Vector3 referencePoint = base.transform.position + base.transform.up * 0.5f;
+			float ratio = (position.position - referencePoint).magnitude / normDist;
 			// Sound plays only below 80% of rest length; intensity 1 - (ratio - 0.2) / 0.6 runs
 			// from 0 at 0.8 to 1 at 0.2.
-			if (num < 0.8f)
+			if (ratio < 0.8f)
 			{
-				EventManager.Instance.SetParameter("FrontSuspension", "Intensity", 1f - (num - 0.2f) / 0.6f, base.gameObject);
+				EventManager.Instance.SetParameter("FrontSuspension", "Intensity", 1f - (ratio - 0.2f) / 0.6f, base.gameObject);
 				EventManager.Instance.PostEvent("FrontSuspension", EventAction.PlaySound, null, base.gameObject);
 			}
 		}
