@@ -15,14 +15,13 @@ public class EKRagdollSound : MonoBehaviour
 	/// </summary>
 	public static void PlayBodyCrashAudio(Transform boneTransform, Vector3 relativeVelocity)
 	{
-		float num = relativeVelocity.magnitude;
-		float num2 = 1f;
-		if (num > 25f)
+		float speed = relativeVelocity.magnitude;
+		float volume = 1f;
+		if (speed > 25f)
 		{
-			num = 25f;
+			speed = 25f;
 		}
-		float num3 = num / 25f;
-		num2 *= num3;
-		SoundMgr.PlayRagDollSound(num2);
+		volume *= speed / 25f;
+		SoundMgr.PlayRagDollSound(volume);
 	}
 }
