@@ -40,15 +40,15 @@ public class EKConstantScale : MonoBehaviour
 		if (constantScale != null && cam != null)
 		{
 			// e.g. scale 0.2 with size 5 gives x and y scale 1; z scale becomes zero.
-			float num = scale * cam.orthographicSize;
-			Vector3 zero = Vector3.zero;
-			zero.x = num;
-			zero.y = num;
+			float scaleXY = scale * cam.orthographicSize;
+			Vector3 newScale = Vector3.zero;
+			newScale.x = scaleXY;
+			newScale.y = scaleXY;
 			Vector3 localPosition = cam.transform.localPosition;
 			localPosition += offset;
 			localPosition.z = constantScale.position.z;
 			constantScale.position = localPosition;
-			constantScale.localScale = zero;
+			constantScale.localScale = newScale;
 		}
 	}
 }
