@@ -17,50 +17,49 @@ public class EKSquashJoint : MonoBehaviour
 
 	public bool scaleGraphic = true;
 
-	private void GetPositions(out Vector2 p1, out Vector2 p2)
+	private void GetPositions(out Vector2 connectedPoint, out Vector2 anchorPoint)
 	{
 		if (joint.connectedBody != null)
 		{
 			// Without a connected body, connectedAnchor is already a world point.
-			p1 = joint.connectedBody.transform.TransformPoint(joint.connectedAnchor);
+			connectedPoint = joint.connectedBody.transform.TransformPoint(joint.connectedAnchor);
 		}
 		else
 		{
-			p1 = joint.connectedAnchor;
+			connectedPoint = joint.connectedAnchor;
 		}
-		p2 = joint.transform.TransformPoint(joint.anchor);
+		anchorPoint = joint.transform.TransformPoint(joint.anchor);
 	}
 
 	private void Start()
 	{
-		Vector2 p;
-		Vector2 p2;
-		GetPositions(out p, out p2);
-		normDist = (p - p2).magnitude;
+		Vector2 connectedPoint;
+		Vector2 anchorPoint;
+		GetPositions(out connectedPoint, out anchorPoint);
+		normDist = (connectedPoint - anchorPoint).magnitude;
 		defaultScale = base.transform.localScale;
 	}
 
 	private void Update()
 	{
-		Vector2 p;
-		Vector2 p2;
-		GetPositions(out p, out p2);
-		Vector3 vector = p - p2;
-		Debug.DrawLine(p, p2);
-		float magnitude = vector.magnitude;
+		Vector2 connectedPoint;
+		Vector2 anchorPoint;
+		GetPositions(out connectedPoint, out anchorPoint);
+		Vector3 span = connectedPoint - anchorPoint;
+		Debug.DrawLine(connectedPoint, anchorPoint);
+		float length = span.magnitude;
 		// Converts radians to degrees; subtracting 90 points the graphic's local up along the
 		// joint.
-		float z = Mathf.Atan2(vector.y, vector.x) * 57.29578f;
-		base.transform.rotation = Quaternion.Euler(0f, 0f, z - 90f);
+		float angle = Mathf.Atan2(span.y, span.x) * 57.29578f;
+		base.transform.rotation = Quaternion.Euler(0f, 0f, angle - 90f);
 		if (scaleGraphic)
 		{
 			// Y scale is current length over the length at Start, so 1 means rest length.
-			float num = magnitude / normDist;
-			base.transform.localScale = new Vector3(1f, num, 1f);
+			base.transform.localScale = new Vector3(1f, length / normDist, 1f);
 		}
 		Vector3 position = base.transform.position;
-		position.x = p2.x;
-		position.y = p2.y;
+		position.x = anchorPoint.x;
+		position.y = anchorPoint.y;
 		base.transform.position = position;
 	}
 }
