@@ -50,18 +50,18 @@ public class EKShowHideBar : MonoBehaviour
 				// The running tween is destroyed so two tweens never fight over the position.
 				tween.destroy();
 			}
-			Vector3 vector = visiblePos;
+			Vector3 targetPos = visiblePos;
 			if (!show)
 			{
-				vector += (Vector3)hiddenOffset;
+				targetPos += (Vector3)hiddenOffset;
 			}
 			if (instant)
 			{
-				moveThis.localPosition = vector;
+				moveThis.localPosition = targetPos;
 			}
 			else
 			{
-				tween = Go.to(moveThis, duration, new GoTweenConfig().localPosition(vector, false).setEaseType(easeType));
+				tween = Go.to(moveThis, duration, new GoTweenConfig().localPosition(targetPos, false).setEaseType(easeType));
 			}
 			if (show)
 			{
