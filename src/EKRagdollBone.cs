@@ -143,11 +143,9 @@ public class EKRagdollBone : MonoBehaviour
 		// from a dictionary while enumerating it throws.
 		foreach (KeyValuePair<Collider2D, Collision2D> groundCollision in groundCollisions)
 		{
-			Collision2D value = groundCollision.Value;
-			if (!IsCollisionStillValid(value))
+			if (!IsCollisionStillValid(groundCollision.Value))
 			{
-				Collider2D key = groundCollision.Key;
-				groundCollisions.Remove(key);
+				groundCollisions.Remove(groundCollision.Key);
 				numGroundCollisions--;
 				break;
 			}
@@ -160,14 +158,14 @@ public class EKRagdollBone : MonoBehaviour
 	/// </summary>
 	private bool IsCollisionStillValid(Collision2D coll)
 	{
-		Rigidbody2D component = GetComponent<Rigidbody2D>();
-		int num = 0;
-		while (num < coll.contacts.Length)
+		Rigidbody2D body = GetComponent<Rigidbody2D>();
+		int i = 0;
+		while (i < coll.contacts.Length)
 		{
-			float sqrMagnitude = (coll.contacts[num].point - component.position).sqrMagnitude;
-			if (!(sqrMagnitude > 1f))
+			float sqrDistance = (coll.contacts[i].point - body.position).sqrMagnitude;
+			if (!(sqrDistance > 1f))
 			{
-				num++;
+				i++;
 				continue;
 			}
 			return false;
