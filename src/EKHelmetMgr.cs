@@ -136,28 +136,28 @@ public class EKHelmetMgr : UtilsMonoSceneSingleton<EKHelmetMgr>
 
     public static int GetNumHelmetsLocked()
     {
-        int num = 0;
+        int locked = 0;
         for (int i = 0; i < UtilsMonoSceneSingleton<EKHelmetMgr>.Instance.helmets.Count; ++i)
         {
             if (UtilsMonoSceneSingleton<EKHelmetMgr>.Instance.helmets[i].IsLocked)
             {
-                ++num;
+                ++locked;
             }
         }
-        return num;
+        return locked;
     }
 
     public int GetNumHelmetsOwned()
     {
-        int num = 0;
+        int owned = 0;
         for (int i = 0; i < helmets.Count; ++i)
         {
             if (!helmets[i].IsLocked)
             {
-                ++num;
+                ++owned;
             }
         }
-        return num;
+        return owned;
     }
 
     public static bool UnlockedAllHelmetsDebug
