@@ -129,15 +129,15 @@ public class EKOutfitMgr : UtilsMonoSceneSingleton<EKOutfitMgr>
 
 	public int GetNumOutfitsOwned()
 	{
-		int num = 0;
+		int owned = 0;
 		for (int i = 0; i < outfits.Count; ++i)
 		{
 			if (outfits[i].Owned)
 			{
-				++num;
+				++owned;
 			}
 		}
-		return num;
+		return owned;
 	}
 
 	/// <summary>
