@@ -147,15 +147,15 @@ public class EKBikeMgr : UtilsMonoSceneSingleton<EKBikeMgr>
 
 	public int GetNumBikesOwned()
 	{
-		int num = 0;
+		int owned = 0;
 		for (int i = 0; i < bikes.Count; ++i)
 		{
 			if (bikes[i].Owned)
 			{
-				++num;
+				++owned;
 			}
 		}
-		return num;
+		return owned;
 	}
 
 	/// <summary>
