@@ -295,15 +295,15 @@ public class ChallengeMgr : UtilsMonoSceneSingleton<ChallengeMgr>
 	public int GetNumCompletedGoals()
 	{
 		EnsureLoaded();
-		int num = 0;
+		int completed = 0;
 		for (int i = 0; i < active.Count; i++)
 		{
 			if (!awarded[i] && active[i].HasBeenCompleted())
 			{
-				num++;
+				completed++;
 			}
 		}
-		return num;
+		return completed;
 	}
 
 	public int GetTotalChallangesCompleted()
