@@ -266,10 +266,9 @@ public class FEInfoBar : UtilsMonoSceneSingleton<FEInfoBar>
 			if(value != visualCoins)
 			{
 				visualCoins = value;
-				UIText text = coinsCount2;
 				string result = CurrencyManager.Format(Currencies.Coins,visualCoins);
 				coinsCount.Text = result; 
-				text.Text = result;
+				coinsCount2.Text = result;
 			}
 		}
 	}
@@ -487,9 +486,9 @@ public class FEInfoBar : UtilsMonoSceneSingleton<FEInfoBar>
 	{
 		bikeIcon.sprite = bike.infoBarIcon;
 		// Ratio 0 is fully opaque and 0.5 or more fully transparent; callers here pass 0.
-		float a = 1.0f-(ratio*2.0f);
-		bikeName.Color = UtilsColor.ReplaceAlpha(bikeName.Color, a);
-		bikeIcon.color = UtilsColor.ReplaceAlpha(bikeIcon.color, a);
+		float alpha = 1.0f-(ratio*2.0f);
+		bikeName.Color = UtilsColor.ReplaceAlpha(bikeName.Color, alpha);
+		bikeIcon.color = UtilsColor.ReplaceAlpha(bikeIcon.color, alpha);
 		bikeName.Text =  bike.Name;
 		trophiesText.transform.parent.gameObject.SetActive(false);
 	}
