@@ -13,7 +13,7 @@ public class FERecordVideo : MonoBehaviour
             int val = TDPlayerPrefs.GetInt("RecordVideoL", -1);
             if (val == -1) 
             {
-                int val2 = 0;
+                int deviceDefault = 0;
                 int genVal = 1;
                 int screenVal = 1;
                 switch (EKAntialias.GetDevice(out genVal, out screenVal))
@@ -21,25 +21,25 @@ public class FERecordVideo : MonoBehaviour
                     case EKAntialias.DeviceClass.iPad:
                         if (genVal >= 4)
                         {
-                            val2 = 1;
+                            deviceDefault = 1;
                         }
                         break;
                     case EKAntialias.DeviceClass.iPod:
                         if (genVal >= 7)
                         {
-                            val2 = 1;
+                            deviceDefault = 1;
                         }
                         
                         break;
                     case EKAntialias.DeviceClass.iPhone:
                         if (genVal >= 6)
                         {
-                            val2 = 1;
+                            deviceDefault = 1;
                         }
                         break;
                 }
-                TDPlayerPrefs.SetInt("RecordVideoL", val2);
-                val = val2;
+                TDPlayerPrefs.SetInt("RecordVideoL", deviceDefault);
+                val = deviceDefault;
             }
             // Any nonzero stored value means on.
             return val != 0;
