@@ -18,9 +18,9 @@ public class EKSetCenterOfMass : MonoBehaviour
 			Vector3 localPosition = position.localPosition;
 			localPosition.x = startPosition.x + value;
 			position.localPosition = localPosition;
-			float inertia = body.inertia;
+			float keptInertia = body.inertia;
 			body.centerOfMass = localPosition;
-			body.inertia = inertia;
+			body.inertia = keptInertia;
 		}
 	}
 
@@ -35,9 +35,9 @@ public class EKSetCenterOfMass : MonoBehaviour
 			Vector3 localPosition = position.localPosition;
 			localPosition.y = startPosition.y + value;
 			position.localPosition = localPosition;
-			float inertia = body.inertia;
+			float keptInertia = body.inertia;
 			body.centerOfMass = localPosition;
-			body.inertia = inertia;
+			body.inertia = keptInertia;
 		}
 	}
 
@@ -67,9 +67,9 @@ public class EKSetCenterOfMass : MonoBehaviour
 			{
 				// Changing centerOfMass resets inertia, so it is saved and restored; a nonzero
 				// inertia field overrides it.
-				float inertia = body.inertia;
+				float keptInertia = body.inertia;
 				body.centerOfMass = position.localPosition;
-				body.inertia = inertia;
+				body.inertia = keptInertia;
 				if (this.inertia != 0f)
 				{
 					body.inertia = this.inertia;
@@ -78,9 +78,9 @@ public class EKSetCenterOfMass : MonoBehaviour
 		}
 		else
 		{
-			float inertia2 = body.inertia;
+			float keptInertia = body.inertia;
 			body.centerOfMass = base.transform.localPosition;
-			body.inertia = inertia2;
+			body.inertia = keptInertia;
 			if (inertia != 0f)
 			{
 				body.inertia = inertia;
