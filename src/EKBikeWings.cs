@@ -20,11 +20,11 @@ public class EKBikeWings : MonoBehaviour
 	
 	public void BindItems(BindItem bindItem)
 	{
-		BindItem bindItem1 = new BindItem("BikeWings");
+		BindItem wingsItem = new BindItem("BikeWings");
 		
-		bindItem.AddChild(bindItem1);
+		bindItem.AddChild(wingsItem);
 		
-		bindItem1.AddChild(BindFloat.Create<EKBikeWings>(0f, 1000f,this, "aerodynamicForce", string.Empty, false));
+		wingsItem.AddChild(BindFloat.Create<EKBikeWings>(0f, 1000f,this, "aerodynamicForce", string.Empty, false));
 	}
 
 	void FixedUpdate()
