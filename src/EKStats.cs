@@ -229,11 +229,9 @@ public class EKStats : UnityEngine.MonoBehaviour
       case StatType.totalCrashes:
         return EKGameState.TotalCrashes;
       case StatType.coinsCollected:
-        Currency coins = CurrencyManager.GetCurrency(Currencies.Coins);
-        return coins.Received;
+        return CurrencyManager.GetCurrency(Currencies.Coins).Received;
       case StatType.coinsSpent:
-        Currency coins2 = CurrencyManager.GetCurrency(Currencies.Coins);
-        return coins2.Spent;
+        return CurrencyManager.GetCurrency(Currencies.Coins).Spent;
 				
       //challenges
 
@@ -307,8 +305,7 @@ public class EKStats : UnityEngine.MonoBehaviour
       }
       case StatType.longestStratocycleJump:
         // Looked up by ID 3 directly rather than by the last-digit grouping used above.
-        EKBikeDef bik3 = EKBikeMgr.GetBikeByID(3);
-        return bik3.LongestSuccessfulJump;
+        return EKBikeMgr.GetBikeByID(3).LongestSuccessfulJump;
 				
       //Jump Objects
 
