@@ -311,7 +311,7 @@ public class EKBikeWheel : MonoBehaviour
 	{
 		foreach( KeyValuePair<Collider2D, Collision2D> entry in collisions)
 		{
-			Collision2D collision = (Collision2D)entry.Value;
+			Collision2D collision = entry.Value;
 			if ( !IsCollisionStillValid( collision))
 			{
 				Collider2D collider = entry.Key;
@@ -326,7 +326,7 @@ public class EKBikeWheel : MonoBehaviour
 
 		foreach( KeyValuePair<Collider2D, Collision2D> entry in harmlessCollisions)
 		{
-			Collision2D collision = (Collision2D)entry.Value;
+			Collision2D collision = entry.Value;
 			if ( !IsCollisionStillValid( collision))
 			{
 				Collider2D collider = entry.Key;
