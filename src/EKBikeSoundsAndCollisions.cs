@@ -61,7 +61,7 @@ public class EKBikeSoundsAndCollisions : MonoBehaviour
 			}
 		}
 			
-		return (Collision2D)null;
+		return null;
 	}
 
 	void Awake()
