@@ -260,9 +260,9 @@ public abstract class LevelHarmlessObstacle : MonoBehaviour
 		{
 			objMeshRenderer.sortingLayerName = defaultMeshLayer;
 		}
-		if (objMeshRenderer.sortingOrder != (int)defaultMeshOrder)
+		if (objMeshRenderer.sortingOrder != defaultMeshOrder)
 		{
-			objMeshRenderer.sortingOrder = (int)defaultMeshOrder;
+			objMeshRenderer.sortingOrder = defaultMeshOrder;
 		}
 
 		for(int i=0; i<collisions.Length; i++)
