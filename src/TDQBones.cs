@@ -62,7 +62,7 @@ public class TDQBones : MonoBehaviour, TDQVertexModifierI
 				transformedVerts = new Vector3[verts.Length];
 		}
 		Vector3 pos = root;
-		float angle = (float)angles[0];
+		float angle = angles[0];
 		float degToRad;
 		
 		Vector3 nextPos = Vector3.zero;
@@ -77,7 +77,7 @@ public class TDQBones : MonoBehaviour, TDQVertexModifierI
 			// From the second joint on, the cross-section is turned half of that joint's own angle
 			// further, tilting it toward the next segment.
 			if (i > 0 && i < angles.Length)
-				degToRad += ((float)angles[i])/2;
+				degToRad += angles[i]/2;
 			degToRad = degToRad * Mathf.PI / 180.0f;
 			nextAngle = angle;
 			float x = Mathf.Sin(degToRad);
@@ -100,7 +100,7 @@ public class TDQBones : MonoBehaviour, TDQVertexModifierI
 			nextPos.y = pos.y+(y*distances[i]);
 			pos = nextPos;
 			if (i+1 < angles.Length)
-				angle += (float)angles[i+1];
+				angle += angles[i+1];
 		}
 		return transformedVerts;
 	}
