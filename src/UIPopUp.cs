@@ -128,7 +128,7 @@ public class UIPopUp : UtilsMonoSceneSingleton<UIPopUp>
 
 		// Width in design pixels for the current aspect ratio. Example: 1536 high on 1920x1080
 		// gives about 2730.7.
-		float fullWidthInPixels = ((float)fullHeightInPixels * (float)windowSize.x) / (float)windowSize.y;
+		float fullWidthInPixels = (fullHeightInPixels * windowSize.x) / windowSize.y;
 		float reqXSize = 0;
 
 		if (fullWidthInPixels > size.x)
@@ -137,7 +137,7 @@ public class UIPopUp : UtilsMonoSceneSingleton<UIPopUp>
 			// capped at half so the width never goes negative.
 			reqXSize =  (fullWidthInPixels - size.x) / 2;
 			reqXSize /= fullWidthInPixels;
-			reqXSize = Mathf.Round(reqXSize * (float)windowSize.x) / (float)windowSize.x;
+			reqXSize = Mathf.Round(reqXSize * windowSize.x) / windowSize.x;
 
 			if (reqXSize > 0.5f)
 			{
