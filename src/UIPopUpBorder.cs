@@ -60,7 +60,7 @@ public class UIPopUpBorder : UIPopUpBorderBase
 
 		Vector2 windowSize = UtilsGameWindow.Size;
 
-		float fullWidthInPixels = ((float)fullHeightInPixels * (float)windowSize.x) / (float)windowSize.y;
+		float fullWidthInPixels = (fullHeightInPixels * windowSize.x) / windowSize.y;
 		
 		topBorder.transform.localPosition = new Vector3(-fullWidthInPixels/2,ratio * (topBorder.DefaultSize.y - boarderOffset) + (height / 2));
 		topAlpha.transform.localPosition = new Vector3(fullWidthInPixels/2,-topBorder.DefaultSize.y * ratio * .5f);
