@@ -189,8 +189,8 @@ public class FELevelPage : MonoBehaviour
 
 	bool IsNewLevel(LevelDef ld)
 	{
-		// Cast to int so a NewState value of 0 also counts as new; the level must also be owned.
-		return (((ld.NewState == LevelDef.NewStates.Given || ld.NewState == LevelDef.NewStates.Rewarded || (int)ld.NewState == 0) && ld.Owned));
+		// A NewState of None also counts as new; the level must also be owned.
+		return (((ld.NewState == LevelDef.NewStates.Given || ld.NewState == LevelDef.NewStates.Rewarded || ld.NewState == LevelDef.NewStates.None) && ld.Owned));
 	}
 
 	static Color col = Color.white;
