@@ -22,7 +22,7 @@ public class EKSlideSuspension : MonoBehaviour
 		curPosition = position.localPosition;
 		// Reference point half a unit (suspensionLength) up from this transform; the rest distance
 		// to it is measured once.
-		Vector3 referencePoint = base.transform.position + base.transform.up * 0.5f;
+		Vector3 referencePoint = base.transform.position + base.transform.up * suspensionLength;
 		normDist = (position.position - referencePoint).magnitude;
 	}
 
@@ -32,7 +32,7 @@ public class EKSlideSuspension : MonoBehaviour
 		position.localPosition = curPosition;
 		if (normDist != 0f)
 		{
-			Vector3 referencePoint = base.transform.position + base.transform.up * 0.5f;
+			Vector3 referencePoint = base.transform.position + base.transform.up * suspensionLength;
 			float ratio = (position.position - referencePoint).magnitude / normDist;
 			// Sound plays only below 80% of rest length; intensity 1 - (ratio - 0.2) / 0.6 runs
 			// from 0 at 0.8 to 1 at 0.2.
