@@ -16,13 +16,6 @@ public class EKSubTextScale : MonoBehaviour
   TMPro.TextMeshPro textMPDependOn;
   TMPro.TextMeshPro textMP;
   UIText uiText;
-  // Use this for initialization
-  void Start()
-  {
-    textMP = GetComponent<TMPro.TextMeshPro>();
-    uiText = GetComponent<UIText>();
-  }
-
   void OnEnable()
   {
     textMP = GetComponent<TMPro.TextMeshPro>();
