@@ -207,11 +207,7 @@ public class TDQStretch2UVs : TDQStretch
 
         anch = Vector2.Scale(anch, scale);
 
-        Vector2 quadSize = Vector2.Scale(bitmap.SizeInPixels, scale);
-        if ((transformMode == TDBitmap.TransformModes.Rotate90CW) || (transformMode == TDBitmap.TransformModes.Rotate90CCW))
-        {
-            quadSize = Vector2.Scale(new Vector2(bitmap.SizeInPixels.y, bitmap.SizeInPixels.x), scale);
-        }
+        Vector2 quadSize = Vector2.Scale(bitmap.SizeInPixelsTransformed(transformMode), scale);
 
         Vector2 uvoffset;
         Vector2 uvscale;
