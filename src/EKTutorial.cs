@@ -724,11 +724,11 @@ public class EKTutorial : MonoBehaviour
 		for(int i = 0; i < pridevelGame.transform.childCount; ++i)
 		{
 			Transform pridevelGameBone = pridevelGame.transform.GetChild(i);
-			Transform pridevelCopyBone = pridevelCopy.transform.GetChild(copyIndex);
 			EKIgnoreBoneTransform pridevelGameIgnoreBone = pridevelGameBone.GetComponent<EKIgnoreBoneTransform>();
 			
 			if(pridevelGameIgnoreBone == null)
 			{
+				Transform pridevelCopyBone = pridevelCopy.transform.GetChild(copyIndex);
 				MimicPridevelBone(pridevelGameBone, pridevelCopyBone);
 				++copyIndex;
 			}
