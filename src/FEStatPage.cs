@@ -44,8 +44,8 @@ public class FEStatPage : MonoBehaviour
 				break;
 			}
 			// stat stays null if needSlider is false; OnValueChanged relies on a slider page.
-			slider.value = stat.CurValue;
 			slider.maxValue = stat.max;
+			slider.value = stat.CurValue;
 		}
 	}
 
