@@ -1,6 +1,6 @@
 /*
  * Shows or hides this object depending on whether touch input has been seen, either by toggling
- * the GameObject or by enabling its Graphic, TDQuad and TDQSprite9 components.
+ * its children's GameObjects or by enabling its Graphic, TDQuad and TDQSprite9 components.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,7 +35,9 @@ public class RenrivanControllerHide : MonoBehaviour
 		state = visible;
 		if(useActiveState)
 		{
-			gameObject.SetActive(visible);
+			// The object itself stays active, so its Update goes on watching for a touch.
+			foreach(Transform child in transform)
+				child.gameObject.SetActive(visible);
 		}
 		else if (recurseChildren)
 		{
