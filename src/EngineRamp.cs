@@ -52,8 +52,8 @@ public class EngineRamp : MonoBehaviour {
 				if(previousThrottleState != "ThrottleDown") {
 					Fabric.EventManager.Instance.PostEvent("ThrottleUp", Fabric.EventAction.StopSound, null, gameObject);
 					Fabric.EventManager.Instance.PostEvent("ThrottleDown", Fabric.EventAction.PlaySound, null, gameObject);
-					// Down pitch is the gap to max; for example, speed 4.58 gives 2.
-					Fabric.EventManager.Instance.PostEvent("ThrottleDown", Fabric.EventAction.SetPitch, max-currentSpeed, gameObject);
+					// Down pitch is the gap to max; for example, speed 4.58 gives 2, and past max 0.
+					Fabric.EventManager.Instance.PostEvent("ThrottleDown", Fabric.EventAction.SetPitch, Mathf.Max(max-currentSpeed, 0f), gameObject);
 					previousThrottleState = "ThrottleDown";
 				}
 			

@@ -532,8 +532,8 @@ public class SoundMgr : UtilsMonoSceneSingleton<SoundMgr>
                     Fabric.EventManager.Instance.PostEvent("ThrottleUp", Fabric.EventAction.StopSound, null, gameObject);
                     Fabric.EventManager.Instance.PostEvent("ThrottleDown", Fabric.EventAction.PlaySound, null, gameObject);
                     // The down loop's pitch is the distance left to max, so releasing near full
-                    // speed starts at a low value.
-                    Fabric.EventManager.Instance.PostEvent("ThrottleDown", Fabric.EventAction.SetPitch, (max - currentSpeed), gameObject);
+                    // speed starts at a low value; past max, as the up loop leaves it, it is 0.
+                    Fabric.EventManager.Instance.PostEvent("ThrottleDown", Fabric.EventAction.SetPitch, Mathf.Max(max - currentSpeed, 0f), gameObject);
                     previousThrottleState = "ThrottleDown";
                 }
 
