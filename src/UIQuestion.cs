@@ -71,14 +71,14 @@ public class UIQuestion : UtilsMonoSceneSingleton<UIQuestion>, FEDisableInfoBar
 		public string editing;
 
 		/// <summary>
-		/// The result string is kept as the entered text; finishing an edit only acts like pressing the second
+		/// The result string is kept as the entered text; finishing an edit only acts like pressing the first
 		/// button, and only for request questions.
 		/// </summary>
 		public void FinishedEdit( string result )
 		{
 			editing = result;
 			if(requestCallback != null)
-				UIQuestion.Instance.OnAnswer2();
+				UIQuestion.Instance.OnAnswer1();
 		}
 	};
 

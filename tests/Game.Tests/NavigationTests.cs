@@ -61,6 +61,15 @@ public class NavigationTests
 		Assert.Equal("Setup", Play.Screen);
 		Assert.Equal(1, answer);
 		Assert.Equal(new[] { "Setup.OnGainFocus" }, Heard());
+
+		// Finishing the edit of a request answers it with the text entered.
+		string entered = null;
+		UIQuestion.Question request = UIQuestion.Request("Name", "Who rides?", UIQuestion.Ok, UIQuestion.Cancel, "Rider", text => entered = text);
+		Play.Run("frames 60");
+		request.FinishedEdit("Ace");
+		Play.Run("frames 60");
+		Assert.Equal("Setup", Play.Screen);
+		Assert.Equal("Ace", entered);
 	}
 
 	[Fact]
