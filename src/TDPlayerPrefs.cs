@@ -913,9 +913,9 @@ public class TDPlayerPrefsStore
 
 	public void GetData(BinaryWriter writer)
 	{
-		// Format 2 adds the timestamp block; DecodeData reads it only when the version is 2 or
-		// more, so older files load without timestamps.
-		writer.Write(2); // file format version
+		// Format 2 adds the timestamp block and format 3 the version block; DecodeData reads each
+		// only when the file's format has it, so older files load without them.
+		writer.Write(3); // file format version
 		writer.Write(keys.Count);
 		foreach(KeyValuePair<string, int> kvp in keys)
 		{
@@ -943,11 +943,17 @@ public class TDPlayerPrefsStore
 			writer.Write(kvp.Key);
 			writer.Write(kvp.Value);
 		}
+		writer.Write(versions.Count);
+		foreach(KeyValuePair<string, int> kvp in versions)
+		{
+			writer.Write(kvp.Key);
+			writer.Write(kvp.Value);
+		}
 	}
 
 	/// <summary>
-	/// The read order must match GetData exactly: version, keys, integers, floats, strings, then
-	/// timestamps.
+	/// The read order must match GetData exactly: version, keys, integers, floats, strings,
+	/// timestamps, then versions.
 	/// </summary>
 	public void DecodeData(BinaryReader reader)
 	{
@@ -997,6 +1003,17 @@ public class TDPlayerPrefsStore
 				string key = reader.ReadString();
 				long val = reader.ReadInt64();
 				timeStamps.Add(key, val);
+			}
+		}
+		if (formatVersion >= 3)
+		{
+			int versionCount = reader.ReadInt32();
+			versions.Clear();
+			for (int i = 0; i < versionCount; i++)
+			{
+				string key = reader.ReadString();
+				int val = reader.ReadInt32();
+				versions.Add(key, val);
 			}
 		}
 	}

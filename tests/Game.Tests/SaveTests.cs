@@ -23,6 +23,13 @@ public class SaveTests
 		store.SetInt("Coins", 100, TDPlayerPrefsSyncType.LargestVersioned, 2);
 		Assert.Equal(200, store.GetInt("Coins"));
 		Assert.Equal(2, store.GetVersion("Coins"));
+		// Saved and loaded again, the key keeps its version, so an older one is still refused.
+		MemoryStream saved = new MemoryStream();
+		store.GetData(new BinaryWriter(saved));
+		TDPlayerPrefsStore loaded = new TDPlayerPrefsStore();
+		loaded.DecodeData(new BinaryReader(new MemoryStream(saved.ToArray())));
+		loaded.SetInt("Coins", 150, TDPlayerPrefsSyncType.LargestVersioned, 1);
+		Assert.Equal(200, loaded.GetInt("Coins"));
 
 		// MostRecent and Local take the last write, smaller or not; a write under another rule
 		// than the key's is dropped.
